@@ -1,0 +1,34 @@
+/*
+ * Acts as a markup-extension converter for compression types: the first ProvideValue call creates
+ * one instance, and every later XAML reference reuses it. ConvertBack returns null, so the
+ * converter supports only one-way bindings.
+ */
+using System;
+
+using System.Windows.Data;
+using System.Windows.Markup;
+using TeltaTro.RasterEngine.Common;
+
+namespace TeltaTro.RasterEngine.UI.Controls
+{
+    [ValueConversion(typeof(RasterCompressionType), typeof(bool))]
+    public partial class CompressionTypeToIsCompressionLevelSupportedConverter : MarkupExtension, IValueConverter
+    {
+        private static IValueConverter _converter;
+
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            if (_converter != null)
+            {
+                return _converter;
+            }
+            _converter = new CompressionTypeToIsCompressionLevelSupportedConverter();
+            return _converter;
+        }
+
+        public object ConvertBack(object value, Type targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using TeltaTro.RasterEngine.Models;
+using TeltaTro.RasterEngine.UI.Helpers;
+
+namespace TeltaTro.RasterEngine.UI.Controls
+{
+    public class LowerCutOffSettingToCanvasPositionConverter : IMultiValueConverter
+    {
+        private BreakType _breakType;
+
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (values[0] is double)
+            {
+                var value = (double)values[0];
+                _breakType = (BreakType)values[1];
+                var binPoint = HistogramPointsManager.GetXCoordinate(value, _breakType);
+                return binPoint;
+            }
+            return null;
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            if (value != null && !double.IsNaN((double)value))
+            {
+                var breakValue = HistogramPointsManager.GetBinPoint((double)value);
+                double percentage = 0;
+                switch (_breakType)
+                {
+                    case BreakType.Values:
+                        percentage = breakValue?.Bottomvalue ?? 0;
+                        break;
+                    case BreakType.Percentage:
+                        percentage = breakValue?.BottomPercentage ?? 0;
+                        break;
+                    case BreakType.Percentile:
+                        percentage = breakValue?.Percentile ?? 0;
+                        break;
+                }
+                return new object[] { percentage, (double)_breakType };
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,146 @@
+/*
+ * Fills the container's content area with a property grid whose selected object follows the
+ * DataContext, and binds the grid's error flag two-way to the DataContext's HasError. A category
+ * order can be supplied through a resource named after the control's runtime type. When the
+ * DataContext is a view model and compression settings are supported, a change to the output
+ * extension or to compression-level support sets AutoClosedOperation true and back to false; the
+ * compression-level change also refreshes the grid in between. Description text is written into
+ * TextBlocks found at a fixed position in the grid's visual tree.
+ */
+using TeltaTro.RasterEngine.UI.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using TeltaTro.RasterEngine.UI.Resources;
+using TeltaTro.RasterEngine.IO;
+
+namespace TeltaTro.RasterEngine.UI.Controls
+{
+    public class PropertyGridContainer : RasterContainer
+    {
+        public PropertyGrid _propertyGrid;
+        public bool IsCompressionSettingSupported
+        {
+            get
+            {
+                return _isCompressionSettingSupported;
+            }
+            set
+            {
+                _isCompressionSettingSupported = value;
+            }
+        }
+
+        private bool _isCompressionSettingSupported = true;
+
+        public PropertyGridContainer()
+        {
+            _propertyGrid = new PropertyGrid();
+            ChildContent.Content = _propertyGrid;
+            // GetType returns the runtime type, so for this class the key is
+            // "PropertyGridContainerCategorySortOrderResourceKey" and a derived class looks up its
+            // own key.
+            var catkey = this.GetType().Name + "CategorySortOrderResourceKey";
+            var listObject = this.TryFindResource(catkey);
+            if (listObject != null)
+            {
+                // The converter's result must be an IList; anything else becomes null through the
+                // as cast.
+                _propertyGrid.SuggestedCategoryOrder = new MultilingualKeyToTextListConverter().Convert(listObject, null, null, null) as System.Collections.IList;
+            }
+
+            _propertyGrid.SetBinding(PropertyGrid.HasErrorProperty, new System.Windows.Data.Binding("HasError") { Mode = System.Windows.Data.BindingMode.TwoWay });
+        }
+        protected override void UserControlDataContextChanged(string processname = "")
+        {
+            // The base always receives an empty process name, whatever was passed in.
+            base.UserControlDataContextChanged("");
+
+            var vm = DataContext as ViewModelBase;
+            if (vm != null)
+            {
+                _propertyGrid.SelectedObject = vm;
+                if (IsCompressionSettingSupported)
+                {
+                    vm.OutputFileUpload.PropertyChanged += (o, arg) =>
+                        {
+                            if (arg.PropertyName.Equals("OutputFileExtension"))
+                            {
+                                // Setting the flag true and straight back to false leaves it false
+                                // once the handler finishes.
+                                vm.AutoClosedOperation = true;
+                                vm.AutoClosedOperation = false;
+                            };
+                        };
+
+
+                    vm.OutputSettings.Compression.PropertyChanged += (o, arg) =>
+                    {
+                        if (arg.PropertyName.Equals("IsCompressionLevelSupported"))
+                        {
+                            vm.AutoClosedOperation = true;
+                            _propertyGrid.Invalidate();
+                            vm.AutoClosedOperation = false;
+                        };
+                    };
+                }
+            }
+            else
+            {
+                // A BaseVm DataContext is shown without the compression handlers; for any other
+                // type the grid keeps its previous selection.
+                var bvm = DataContext as BaseVm;
+                if (bvm != null)
+                {
+                    _propertyGrid.SelectedObject = bvm;
+                }
+            }
+
+
+        }
+        protected override void FindDescriptionTextBlock(string desc)
+        {
+            try
+            {
+                // Expects "titleKey,helpKey". For example, "A,B" sets the title to resource A and
+                // the help to resource B, while a string without a comma returns early.
+                var strArr = desc.Split(',');
+                if (strArr.Length < 2)
+                {
+                    return;
+                }
+                var count = System.Windows.Media.VisualTreeHelper.GetChildrenCount(_propertyGrid);
+                // The indices walk a fixed path through the grid's template. A tree of another
+                // shape makes one of these calls throw or reach a different element, and any
+                // exception is swallowed below.
+                var objPropGrid = VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(
+                                                VisualTreeHelper.GetChild(_propertyGrid, 0), 0), 1), 0), 2), 0), 0), 0);
+
+
+
+                var tbTitle = VisualTreeHelper.GetChild(objPropGrid, 0) as TextBlock;
+                if (tbTitle != null)
+                {
+                    // SetCurrentValue changes the shown text without removing any binding on Text.
+                    tbTitle.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[0]));
+                }
+                var tbHelp = VisualTreeHelper.GetChild(objPropGrid, 1) as TextBlock;
+                if (tbHelp != null)
+                {
+                    tbHelp.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[1]));
+                }
+            }
+            catch (Exception) { /*Mute Exception*/ }
+
+        }
+    }
+
+}

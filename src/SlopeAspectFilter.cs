@@ -1,0 +1,32 @@
+using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
+
+namespace TeltaTro.RasterEngine.UI.Controls
+{
+    public class SlopeAspectFilter : BaseFilter
+    {
+        public override void Filter(object selectedObject, IPropertyItem item, DataFilterEventArgs args)
+        {
+            args.IsHidden = false;
+            base.Filter(selectedObject, item, args);
+
+            var pDataSet = selectedObject as SlopeAspectViewModel;
+            if (pDataSet != null)
+            {
+                if (item.PropertyId.Equals("ID_SlopeUnit") || item.PropertyId.Equals("ID_Curvature_Type"))
+                {
+                    if (pDataSet.SelectedGridType == GridType.Aspect)
+                        args.IsHidden = true;
+                }
+
+                if (item.PropertyId.Equals("ID_SlopeUnit") && pDataSet.SelectedGridType == GridType.Curvature)
+                    args.IsHidden = true;
+                if (item.PropertyId.Equals("ID_Curvature_Type") && pDataSet.SelectedGridType == GridType.Slope)
+                    args.IsHidden = true;
+
+                if (item.PropertyName.Equals("RecentFieldBandDetails") || item.PropertyId.Equals("ID_FieldBandSelect"))
+                    args.IsHidden = !pDataSet.SinglefieldBandSelector.IsVisible;
+                
+            }
+        }
+    }
+}
