@@ -4,7 +4,7 @@ using System.Windows.Input;
 using TeltaTro.RasterEngine.OM;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
-using TeltaTro.RasterEngine.UI.Controls.PropertyGrid;
+using TeltaTro.RasterEngine.UI.Controls;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 {

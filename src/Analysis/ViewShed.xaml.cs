@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using TeltaTro.RasterEngine.OM;
-using TeltaTro.RasterEngine.UI.Controls.PropertyGrid;
+using TeltaTro.RasterEngine.UI.Controls;
 
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 using TeltaTro.RasterEngine.UI.Resources;
