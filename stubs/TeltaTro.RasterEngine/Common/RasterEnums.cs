@@ -1,0 +1,57 @@
+// Stand-in for the raster engine's common enumerations (field types, compression, gridding methods,
+// point status), with the members that the controls name.
+namespace TeltaTro.RasterEngine.Common
+{
+    public enum RasterFieldType
+    {
+        RealPixelField,
+        LongPixelField,
+        ShortPixelField,
+        BytePixelField,
+        Classified
+    }
+
+    public enum RasterCompressionType
+    {
+        Deflate,
+        LZW,
+        PackBits,
+        PyramidJpegJ2000
+    }
+
+    public enum NullType
+    {
+        USER_DEFINED
+    }
+
+    public enum PointStatus
+    {
+        Valid
+    }
+
+    public enum GriddingMethod
+    {
+        InverseDistanceWeighted,
+        DataDensity,
+        Triangulation,
+        MinimumCurvature,
+        Stamping,
+        NearestNeighbour,
+        NaturalNeighbour,
+        DataPointSeparation
+    }
+
+    public enum GriddingIdwModel
+    {
+        Inverse,
+        ModifiedShepards,
+        Squared
+    }
+
+    public enum RasterInterpolationInputFileType
+    {
+        XYZ,
+        Mif,
+        Bil
+    }
+}

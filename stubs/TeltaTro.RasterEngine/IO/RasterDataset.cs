@@ -1,0 +1,160 @@
+// Stand-in for the raster engine's dataset API: opens an ESRI ASCII grid and answers its description,
+// cell values and statistics from the file's values.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TeltaTro.RasterEngine.IO
+{
+    public enum RasterAccessMode
+    {
+        Read,
+        ReadOnly
+    }
+
+    public enum RasterCacheMode
+    {
+        SmallMemoryReads,
+        DiskCache
+    }
+
+    public enum RasterStatisticsMode
+    {
+        /// <summary>Statistics over at most the given number of cells, spread evenly over the raster.</summary>
+        Approximate
+    }
+
+    public interface IRasterOpenArgs
+    {
+        RasterAccessMode AccessMode { get; set; }
+
+        RasterCacheMode CacheMode { get; set; }
+    }
+
+    public class RasterOpenArgs : IRasterOpenArgs
+    {
+        public RasterAccessMode AccessMode { get; set; }
+
+        public RasterCacheMode CacheMode { get; set; }
+    }
+
+    public interface IRasterDataset
+    {
+        RasterInfo Info { get; }
+
+        IList<ClassTable> ClassTables { get; }
+
+        /// <summary>The value of a cell (row 0 is the northern row), or null where the cell has no data.</summary>
+        double? GetCellValue(int fieldIndex, int bandIndex, int column, int row);
+
+        RasterStatistics GetStatistics(int fieldIndex, int bandIndex, int level, RasterStatisticsMode mode, bool recompute, uint maxSampleCount, IProgress<double> progress);
+
+        void Close(IProgress<double> progress);
+    }
+
+    public class RasterStatistics
+    {
+        public long Count { get; set; }
+
+        public double Minimum { get; set; }
+
+        public double Maximum { get; set; }
+
+        public double Mean { get; set; }
+
+        public double StandardDeviation { get; set; }
+    }
+
+    public static class RasterDatasetFactory
+    {
+        /// <summary>
+        /// Opens the raster in the file. Throws FileNotFoundException for a missing file and
+        /// InvalidDataException for a file that is not an ASCII grid.
+        /// </summary>
+        public static IRasterDataset Open(string path, IRasterOpenArgs openArgs)
+        {
+            return new AsciiGridDataset(AsciiGrid.Read(path));
+        }
+    }
+
+    internal sealed class AsciiGridDataset : IRasterDataset
+    {
+        private readonly Dictionary<Tuple<int, int>, RasterStatistics> _statistics = new Dictionary<Tuple<int, int>, RasterStatistics>();
+        private AsciiGrid _grid;
+
+        public AsciiGridDataset(AsciiGrid grid)
+        {
+            _grid = grid;
+            Info = RasterInfo.From(grid);
+            ClassTables = new List<ClassTable>();
+        }
+
+        public RasterInfo Info { get; private set; }
+
+        /// <summary>An ASCII grid has no classified field, so it has no class table.</summary>
+        public IList<ClassTable> ClassTables { get; private set; }
+
+        public double? GetCellValue(int fieldIndex, int bandIndex, int column, int row)
+        {
+            return Grid(fieldIndex, bandIndex).GetValue(column, row);
+        }
+
+        public RasterStatistics GetStatistics(int fieldIndex, int bandIndex, int level, RasterStatisticsMode mode, bool recompute, uint maxSampleCount, IProgress<double> progress)
+        {
+            var grid = Grid(fieldIndex, bandIndex);
+            if (level != 0)
+            {
+                throw new ArgumentOutOfRangeException("level", "An ASCII grid has only its full resolution level, 0.");
+            }
+
+            var key = Tuple.Create(fieldIndex, bandIndex);
+            RasterStatistics statistics;
+            if (recompute || !_statistics.TryGetValue(key, out statistics))
+            {
+                var step = (int)Math.Max(1, Math.Ceiling(grid.Values.Length / (double)Math.Max(1u, maxSampleCount)));
+                var values = grid.Values.Where((v, i) => i % step == 0 && v != grid.NoDataValue).ToList();
+                var mean = values.Count == 0 ? 0 : values.Average();
+                statistics = new RasterStatistics
+                {
+                    Count = values.Count,
+                    Minimum = values.Count == 0 ? 0 : values.Min(),
+                    Maximum = values.Count == 0 ? 0 : values.Max(),
+                    Mean = mean,
+                    StandardDeviation = values.Count == 0 ? 0 : Math.Sqrt(values.Sum(v => (v - mean) * (v - mean)) / values.Count)
+                };
+                _statistics[key] = statistics;
+            }
+
+            if (progress != null)
+            {
+                progress.Report(1);
+            }
+
+            return statistics;
+        }
+
+        public void Close(IProgress<double> progress)
+        {
+            _grid = null;
+            if (progress != null)
+            {
+                progress.Report(1);
+            }
+        }
+
+        private AsciiGrid Grid(int fieldIndex, int bandIndex)
+        {
+            if (_grid == null)
+            {
+                throw new ObjectDisposedException("IRasterDataset", "The raster is closed.");
+            }
+
+            if (fieldIndex != 0 || bandIndex != 0)
+            {
+                throw new ArgumentOutOfRangeException(fieldIndex != 0 ? "fieldIndex" : "bandIndex", "An ASCII grid has one field with one band.");
+            }
+
+            return _grid;
+        }
+    }
+}
