@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using TeltaTro.RasterEngine.Common;
-using TeltaTro.RasterEngine.UI.OM.OM;
+using TeltaTro.RasterEngine.UI.OM;
 using TeltaTro.RasterEngine.UI.ViewModels;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 
