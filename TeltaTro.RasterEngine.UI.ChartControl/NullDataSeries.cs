@@ -1,0 +1,7 @@
+// A series with no points, selected to stand for "no series".
+namespace TeltaTro.RasterEngine.UI.ChartControl
+{
+    public class NullDataSeries : DataSeries
+    {
+    }
+}
