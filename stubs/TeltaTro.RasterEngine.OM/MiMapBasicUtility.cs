@@ -1,5 +1,5 @@
-// Stand-in for the desktop GIS host's utility calls: which tool window is active and which files were
-// registered as tables, held in memory.
+// Stand-in for the desktop GIS host's utility calls: which tool window is active, which tool windows
+// were closed, which help topics were opened and which files were registered as tables, held in memory.
 using System.Collections.Generic;
 
 namespace TeltaTro.RasterEngine.OM
@@ -7,6 +7,8 @@ namespace TeltaTro.RasterEngine.OM
     public class MiMapBasicUtility
     {
         private static readonly Dictionary<string, string> _registeredFiles = new Dictionary<string, string>();
+        private static readonly List<int> _closedWindows = new List<int>();
+        private static readonly List<string> _openedHelpTopics = new List<string>();
         private static int? _activeWindowId;
 
         protected MiMapBasicUtility()
@@ -17,6 +19,18 @@ namespace TeltaTro.RasterEngine.OM
         public static IReadOnlyDictionary<string, string> RegisteredFiles
         {
             get { return _registeredFiles; }
+        }
+
+        /// <summary>The ids of the tool windows closed so far, the oldest first.</summary>
+        public static IReadOnlyList<int> ClosedWindows
+        {
+            get { return _closedWindows; }
+        }
+
+        /// <summary>The help topics opened so far, the oldest first.</summary>
+        public static IReadOnlyList<string> OpenedHelpTopics
+        {
+            get { return _openedHelpTopics; }
         }
 
         public static bool IsUserControlActive(int windowId)
@@ -35,6 +49,25 @@ namespace TeltaTro.RasterEngine.OM
         public static void RegisterFileToTab(string sourceFile, string tabFile)
         {
             _registeredFiles[tabFile] = sourceFile;
+        }
+
+        /// <summary>
+        /// Closes the active tool window, the one the user last clicked in; no window is active
+        /// afterwards. Does nothing when no window is active.
+        /// </summary>
+        public static void CloseActiveUserControl()
+        {
+            if (_activeWindowId.HasValue)
+            {
+                _closedWindows.Add(_activeWindowId.Value);
+                _activeWindowId = null;
+            }
+        }
+
+        /// <summary>Opens the host's help at the topic.</summary>
+        public static void ShowHelp(string topic)
+        {
+            _openedHelpTopics.Add(topic);
         }
     }
 }
