@@ -358,6 +358,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 vm.RequestFileSaveAs += viewModel_RequestFileSaveAs;
                 vm.RequestMessageDisplay -= viewModel_RequestMessageDisplay;
                 vm.RequestMessageDisplay += viewModel_RequestMessageDisplay;
+                vm.InputFileSelectionChanged -= vm_InputFileSelectionChanged;
+                vm.InputFileSelectionChanged += vm_InputFileSelectionChanged;
             }
             else
             {

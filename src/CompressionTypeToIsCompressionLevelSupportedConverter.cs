@@ -26,6 +26,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
             return _converter;
         }
 
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // The bound item is a compression choice, a KeyValuePair<string, int> as the other
+            // compression converters take; null gives false.
+            return value != null && ViewModels.Preferences.RasterCompressionTypeExtensions.AreCompressionLevelsSupported(
+                (RasterCompressionType)((System.Collections.Generic.KeyValuePair<string, int>)value).Value);
+        }
+
         public object ConvertBack(object value, Type targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
             return null;

@@ -68,7 +68,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// </summary>
         /// <param name="element"></param>
         /// <param name="resourceNames"></param>
-        public static void LoadResourceDictionary(this FrameworkElement element, string[] resourceNames)
+        public static void LoadResourceDictionary(this FrameworkElement element, params string[] resourceNames)
         {
             foreach (var resourceName in resourceNames)
             {
