@@ -50,7 +50,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         }
                     }
                     
-                    FieldBandInfoListSingleSelectVM datacontext = this.DataContext as FieldBandInfoListSingleSelectVM;
+                    FieldBandInfoListSingleSelectVm datacontext = this.DataContext as FieldBandInfoListSingleSelectVm;
 
                     if (datacontext != null )
                     {

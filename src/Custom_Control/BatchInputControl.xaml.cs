@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using TeltaTro.RasterEngine.UI.Controls.Preferences;
 using TeltaTro.RasterEngine.UI.Helpers;
-using TeltaTro.RasterEngine.UI.ViewModels.Export.Preferences;
+using TeltaTro.RasterEngine.UI.ViewModels.Preferences;
 using TeltaTro.RasterEngine.UI.ViewModels.Processing;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Custom_Control

@@ -1,0 +1,110 @@
+/*
+ * A choice among rasters (RasterList) with their fields and bands. Single choice: SelectedRaster
+ * and, among its fields, SelectedField (the raster's FieldIndex), picked in a popup (IsPopupOpen).
+ * Multiple choice: the checked rasters, fields and bands, kept by AddSelectedRaster and
+ * RemoveSelectedRaster; SelectedRasters holds the rasters with something checked.
+ */
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace TeltaTro.RasterEngine.UI.ViewModels
+{
+    public class RasterFieldBandSelectVm : BaseVm
+    {
+        private RasterViewModel _selectedRaster;
+        private ObservableCollection<RasterViewModel> _selectedRasters = new ObservableCollection<RasterViewModel>();
+        private bool _isPopupOpen;
+
+        public RasterFieldBandSelectVm()
+        {
+            RasterList = new ObservableCollection<RasterViewModel>();
+        }
+
+        public ObservableCollection<RasterViewModel> RasterList { get; private set; }
+
+        public RasterViewModel SelectedRaster
+        {
+            get { return _selectedRaster; }
+            set
+            {
+                _selectedRaster = value;
+                NotifyPropertyChanged();
+                NotifyPropertyChanged("SelectedField");
+            }
+        }
+
+        public RasterFieldViewModel SelectedField
+        {
+            get { return SelectedRaster == null ? null : SelectedRaster.FieldList.ElementAtOrDefault(SelectedRaster.FieldIndex); }
+            set
+            {
+                SelectedRaster = value.Parent;
+                value.Parent.FieldIndex = value.FieldIndex;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public ObservableCollection<RasterViewModel> SelectedRasters
+        {
+            get { return _selectedRasters; }
+            set
+            {
+                _selectedRasters = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public bool IsPopupOpen
+        {
+            get { return _isPopupOpen; }
+            set
+            {
+                _isPopupOpen = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        /// <summary>Checks the band, or else the field, or else the raster.</summary>
+        public void AddSelectedRaster(RasterViewModel raster, RasterFieldViewModel field, RasterBandViewModel band)
+        {
+            raster.IsSelected = true;
+            if (field != null)
+            {
+                field.IsSelected = true;
+            }
+
+            if (band != null)
+            {
+                band.IsSelected = true;
+            }
+
+            if (!SelectedRasters.Contains(raster))
+            {
+                SelectedRasters.Add(raster);
+            }
+        }
+
+        /// <summary>
+        /// Unchecks the band, or else the field, or else the raster; a field left without a checked
+        /// band and a raster left without a checked field are unchecked too.
+        /// </summary>
+        public void RemoveSelectedRaster(RasterViewModel raster, RasterFieldViewModel field, RasterBandViewModel band)
+        {
+            if (band != null)
+            {
+                band.IsSelected = false;
+            }
+
+            if (field != null && !field.BandList.Any(b => b.IsSelected))
+            {
+                field.IsSelected = false;
+            }
+
+            if (field == null || !raster.FieldList.Any(f => f.IsSelected))
+            {
+                raster.IsSelected = false;
+                SelectedRasters.Remove(raster);
+            }
+        }
+    }
+}
