@@ -1,0 +1,225 @@
+/*
+ * The histogram of a raster's field band, read through the engine from the cells that hold data,
+ * in bins of equal value width from the smallest value to the largest. Each bin tells its value
+ * range (Bottomvalue to TopValue, Value its middle), its count and the count up to and including
+ * it (CumDCount), its place in the value range as a percentage (BottomPercentage to TopPercentage,
+ * Percentage its middle) and the share of cells up to and including it (Percentile).
+ * The histogram is drawn across ChartWidth pixels, the smallest value at 0: GetXCoordinate gives
+ * the pixel of a value, percentage or percentile, GetBinPoint the bin under a pixel.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TeltaTro.RasterEngine.IO;
+using TeltaTro.RasterEngine.Models;
+
+namespace TeltaTro.RasterEngine.UI.Helpers
+{
+    public static class HistogramPointsManager
+    {
+        /// <summary>The bins of the last histogram computed, the lowest values first.</summary>
+        public static List<HistogramBinPoint> HistogramBinPoints { get; private set; }
+
+        /// <summary>The width in pixels that the histogram is drawn across.</summary>
+        public static double ChartWidth { get; set; }
+
+        private static double Min
+        {
+            get { return HistogramBinPoints[0].Bottomvalue; }
+        }
+
+        private static double Max
+        {
+            get { return HistogramBinPoints[HistogramBinPoints.Count - 1].TopValue; }
+        }
+
+        private static bool HasBins
+        {
+            get { return HistogramBinPoints != null && HistogramBinPoints.Count > 0; }
+        }
+
+        /// <summary>
+        /// Computes the histogram of the field band of the raster in the file, in the given number of
+        /// bins (one when all the values are equal, none when no cell holds data), and keeps it as
+        /// HistogramBinPoints.
+        /// </summary>
+        public static List<HistogramBinPoint> Compute(string path, int fieldIndex, int bandIndex, int binCount)
+        {
+            if (binCount < 1)
+            {
+                throw new ArgumentOutOfRangeException("binCount", "A histogram has at least one bin.");
+            }
+
+            var values = new List<double>();
+            var dataset = RasterDatasetFactory.Open(path, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly, CacheMode = RasterCacheMode.SmallMemoryReads });
+            try
+            {
+                for (var row = 0; row < dataset.Info.Height; row++)
+                {
+                    for (var column = 0; column < dataset.Info.Width; column++)
+                    {
+                        var value = dataset.GetCellValue(fieldIndex, bandIndex, column, row);
+                        if (value.HasValue)
+                        {
+                            values.Add(value.Value);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                dataset.Close(null);
+            }
+
+            HistogramBinPoints = Bin(values, binCount);
+            return HistogramBinPoints;
+        }
+
+        /// <summary>The bin under the pixel, or null outside the histogram.</summary>
+        public static HistogramBinPoint GetBinPoint(double x)
+        {
+            if (!HasBins || ChartWidth <= 0 || x < 0 || x > ChartWidth)
+            {
+                return null;
+            }
+
+            return GetBinPointForValue(Min + (x / ChartWidth * (Max - Min)));
+        }
+
+        public static HistogramBinPoint GetBinPointForValue(double value)
+        {
+            return Find(b => b.Bottomvalue, b => b.TopValue, value);
+        }
+
+        public static HistogramBinPoint GetBinPointForPercentage(double percentage)
+        {
+            return Find(b => b.BottomPercentage, b => b.TopPercentage, percentage);
+        }
+
+        public static HistogramBinPoint GetBinPointForPercentile(double percentile)
+        {
+            return Find(BottomPercentile, b => b.Percentile, percentile);
+        }
+
+        /// <summary>The pixel of a value given in the units of the break type.</summary>
+        public static double GetXCoordinate(double value, BreakType breakType)
+        {
+            if (!HasBins || Max <= Min)
+            {
+                return 0;
+            }
+
+            return (ToValue(value, breakType) - Min) / (Max - Min) * ChartWidth;
+        }
+
+        /// <summary>
+        /// Converts a value between the units of two break types: percentages and min-max cut-offs
+        /// are places in the value range, percentiles shares of the cells; the other types are
+        /// values. Without a histogram the value is returned as it is.
+        /// </summary>
+        public static double ConvertValue(double value, BreakType from, BreakType to)
+        {
+            return HasBins ? FromValue(ToValue(value, from), to) : value;
+        }
+
+        private static double ToValue(double value, BreakType breakType)
+        {
+            switch (breakType)
+            {
+                case BreakType.Percentage:
+                case BreakType.MinMax:
+                    return Min + (value / 100 * (Max - Min));
+                case BreakType.Percentile:
+                    var percentile = Math.Max(0, Math.Min(100, value));
+                    var bin = GetBinPointForPercentile(percentile);
+                    var bottom = BottomPercentile(bin);
+                    var share = bin.Percentile > bottom ? (percentile - bottom) / (bin.Percentile - bottom) : 0;
+                    return bin.Bottomvalue + (share * (bin.TopValue - bin.Bottomvalue));
+                default:
+                    return value;
+            }
+        }
+
+        private static double FromValue(double value, BreakType breakType)
+        {
+            switch (breakType)
+            {
+                case BreakType.Percentage:
+                case BreakType.MinMax:
+                    return Max > Min ? (value - Min) / (Max - Min) * 100 : 0;
+                case BreakType.Percentile:
+                    var inRange = Math.Max(Min, Math.Min(Max, value));
+                    var bin = GetBinPointForValue(inRange);
+                    var bottom = BottomPercentile(bin);
+                    var share = bin.TopValue > bin.Bottomvalue ? (inRange - bin.Bottomvalue) / (bin.TopValue - bin.Bottomvalue) : 1;
+                    return bottom + (share * (bin.Percentile - bottom));
+                default:
+                    return value;
+            }
+        }
+
+        /// <summary>The bin whose range holds the value, its top excluded but for the last bin.</summary>
+        private static HistogramBinPoint Find(Func<HistogramBinPoint, double> bottom, Func<HistogramBinPoint, double> top, double value)
+        {
+            if (!HasBins)
+            {
+                return null;
+            }
+
+            return HistogramBinPoints.FirstOrDefault(b => value >= bottom(b) && value < top(b))
+                ?? HistogramBinPoints.LastOrDefault(b => value == top(b));
+        }
+
+        private static double BottomPercentile(HistogramBinPoint bin)
+        {
+            var total = HistogramBinPoints[HistogramBinPoints.Count - 1].CumDCount;
+            return (bin.CumDCount - bin.DCount) / total * 100;
+        }
+
+        private static List<HistogramBinPoint> Bin(IList<double> values, int binCount)
+        {
+            var bins = new List<HistogramBinPoint>();
+            if (values.Count == 0)
+            {
+                return bins;
+            }
+
+            var min = values.Min();
+            var max = values.Max();
+            if (max == min)
+            {
+                binCount = 1;
+            }
+
+            var width = (max - min) / binCount;
+            var counts = new double[binCount];
+            foreach (var value in values)
+            {
+                counts[width > 0 ? Math.Min((int)((value - min) / width), binCount - 1) : 0]++;
+            }
+
+            Func<double, double> percentage = v => max > min ? (v - min) / (max - min) * 100 : 0;
+            double cumulative = 0;
+            for (var i = 0; i < binCount; i++)
+            {
+                cumulative += counts[i];
+                var bottom = min + (i * width);
+                var top = i == binCount - 1 ? max : min + ((i + 1) * width);
+                bins.Add(new HistogramBinPoint
+                {
+                    Bottomvalue = bottom,
+                    TopValue = top,
+                    Value = (bottom + top) / 2,
+                    DCount = counts[i],
+                    CumDCount = cumulative,
+                    BottomPercentage = percentage(bottom),
+                    TopPercentage = percentage(top),
+                    Percentage = percentage((bottom + top) / 2),
+                    Percentile = cumulative / values.Count * 100
+                });
+            }
+
+            return bins;
+        }
+    }
+}
