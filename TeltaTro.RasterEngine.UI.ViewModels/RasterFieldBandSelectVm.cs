@@ -1,5 +1,5 @@
 /*
- * A choice among rasters (RasterList) with their fields and bands. Single choice: SelectedRaster
+ * A choice among rasters (RasterList, also read as CombinedRasterList) with their fields and bands. Single choice: SelectedRaster
  * and, among its fields, SelectedField (the raster's FieldIndex), picked in a popup (IsPopupOpen).
  * Multiple choice: the checked rasters, fields and bands, kept by AddSelectedRaster and
  * RemoveSelectedRaster; SelectedRasters holds the rasters with something checked.
@@ -21,6 +21,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         public ObservableCollection<RasterViewModel> RasterList { get; private set; }
+
+        /// <summary>The same list, under the name the tools' input selectors read it by.</summary>
+        public ObservableCollection<RasterViewModel> CombinedRasterList
+        {
+            get { return RasterList; }
+        }
 
         public RasterViewModel SelectedRaster
         {
