@@ -2,7 +2,8 @@
  * The bounds of a raster to create (gridding, rasterize): its extent (MinX, MinY to MaxX, MaxY),
  * its cell size and its size in cells. The size follows the extent and the cell size, each side
  * rounded up to whole cells; a number of columns or rows given instead sets the cell size that
- * fits it across the extent.
+ * fits it across the extent. While the extent is empty, FillRectangleRegionDetails fills it from
+ * a raster's coordinate string (RasterViewModel.RasterCoordinateString).
  */
 using System;
 using TeltaTro.RasterEngine.UI.Controls;
@@ -100,6 +101,23 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
                     _cellSize = (MaxY - MinY) / value;
                 }
 
+                Resize();
+            }
+        }
+
+        /// <summary>
+        /// Sets an empty extent (no area) to the raster's extent; an extent that is set, and an empty or
+        /// malformed coordinate string (no raster), leave it. The bounds hold one region, at regionIndex 0.
+        /// </summary>
+        public void FillRectangleRegionDetails(int regionIndex, string rasterCoordinateString = null)
+        {
+            double[] extent;
+            if ((MaxX <= MinX || MaxY <= MinY) && RasterViewModel.TryParseCoordinateString(rasterCoordinateString, out extent))
+            {
+                _minX = extent[0];
+                _minY = extent[1];
+                _maxX = extent[2];
+                _maxY = extent[3];
                 Resize();
             }
         }

@@ -1,9 +1,12 @@
 /*
  * The raster information tool: the information of the raster chosen among the given files
- * (InputFileUpload), read through the engine; the general part is a RasterBasicInfoVM. A new
- * choice reads its raster's information (RefreshRasterInfoData, which it notifies under that
- * name); IsInitializing tells, until then, that the information shown is not yet the chosen
- * raster's. HideInputFileField hides the choice where the raster is fixed (the information popup).
+ * (RecentInputFileUpload, kept in step with InputFileUpload), read through the engine; the general
+ * part is a RasterBasicInfoVM, the projection part (CurrentProjection) the raster's coordinate
+ * system, none for the stand-in engine, whose grids carry none. A new choice reads its raster's
+ * information (RefreshRasterInfoData, which it notifies under that name); IsInitializing tells,
+ * until then, that the information shown is not yet the chosen raster's. HideInputFileField hides
+ * the choice where the raster is fixed (the information popup). Checking the projection's
+ * ShowCoordsysEditor is notified as a change of CurrentProjection, which the view re-filters on.
  */
 using System.ComponentModel;
 using System.Linq;
@@ -16,6 +19,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private string _infoPath;
         private bool _isInitializing;
         private RasterBasicInfoVM _generalInfo;
+        private ProjectionSettingVm _currentProjection;
 
         /// <summary>
         /// Offers the raster files, the first one chosen; its information is read now when readInfo
@@ -24,12 +28,23 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public RasterInformationVM(string[] rasterFiles, bool hideInputFileField, bool readInfo)
         {
             HideInputFileField = hideInputFileField;
+            RecentInputFileUpload = new RasterFieldBandSelectVm();
             foreach (var file in rasterFiles ?? new string[0])
             {
                 InputFileUpload.ItemSource.Add(file);
+                RecentInputFileUpload.RasterList.Add(new RasterViewModel(file));
             }
 
             InputFileUpload.SelectedValue = InputFileUpload.ItemSource.FirstOrDefault();
+            RecentInputFileUpload.SelectedRaster = RecentInputFileUpload.RasterList.FirstOrDefault();
+            RecentInputFileUpload.PropertyChanged += (sender, e) =>
+            {
+                var raster = RecentInputFileUpload.SelectedRaster;
+                if (e.PropertyName == "SelectedRaster" && raster != null && raster.FileName != _infoPath)
+                {
+                    RefreshRasterInfoData(raster.FileName);
+                }
+            };
             InputFileSelectionChanged += (sender, e) =>
             {
                 if (e.Value != _infoPath)
@@ -61,6 +76,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
+        [PropertyId("ID_InputFile")]
+        [Category("Category_RasterInfo_General")]
+        public RasterFieldBandSelectVm RecentInputFileUpload { get; private set; }
+
         [PropertyId("ID_RasterInfo_General")]
         [Category("Category_RasterInfo_General")]
         public RasterBasicInfoVM GeneralInfo
@@ -69,6 +88,25 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             private set
             {
                 _generalInfo = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        [PropertyId("ID_RasterInfo_Projection")]
+        [Category("Category_RasterInfo_Projection")]
+        public ProjectionSettingVm CurrentProjection
+        {
+            get { return _currentProjection; }
+            private set
+            {
+                _currentProjection = value;
+                _currentProjection.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == "ShowCoordsysEditor")
+                    {
+                        NotifyPropertyChanged("CurrentProjection");
+                    }
+                };
                 NotifyPropertyChanged();
             }
         }
@@ -93,7 +131,16 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
 
             InputFileUpload.SelectedValue = path;
+            var raster = RecentInputFileUpload.RasterList.FirstOrDefault(r => r.FileName == path);
+            if (raster == null && !string.IsNullOrEmpty(path))
+            {
+                raster = new RasterViewModel(path);
+                RecentInputFileUpload.RasterList.Insert(0, raster);
+            }
+
+            RecentInputFileUpload.SelectedRaster = raster;
             GeneralInfo = new RasterBasicInfoVM(path);
+            CurrentProjection = new ProjectionSettingVm(null);
             IsInitializing = false;
             NotifyPropertyChanged("RefreshRasterInfoData");
         }

@@ -2,10 +2,13 @@
  * A raster offered by the selectors: its file, opened through the engine, and its fields with each
  * field's bands (FieldList). A file that is missing or unreadable leaves FieldList empty and IsValid
  * false. The parameterless form is an entry without a file, such as a list's "All" item (IsDummy).
- * FieldIndex is the field chosen in this raster.
+ * FieldIndex is the field chosen in this raster. RasterCoordinateString gives the raster's extent to
+ * the region editors, as "MinX,MinY,MaxX,MaxY" in invariant culture (null without a readable file).
  */
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using TeltaTro.RasterEngine.IO;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels
@@ -29,6 +32,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             _displayName = Path.GetFileName(fileName);
             var info = RasterInfo.GetRasterInfo(fileName);
             IsValid = info != null;
+            if (info != null)
+            {
+                var extent = new[] { info.XMin, info.YMin, info.XMin + (info.CellSize * info.Width), info.YMin + (info.CellSize * info.Height) };
+                RasterCoordinateString = string.Join(",", extent.Select(v => v.ToString("R", CultureInfo.InvariantCulture)));
+            }
+
             for (var i = 0; info != null && i < info.FieldInfo.Count; i++)
             {
                 FieldList.Add(new RasterFieldViewModel(this, i, info.FieldInfo[i]));
@@ -36,6 +45,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         public string FileName { get; private set; }
+
+        /// <summary>The raster's file, under the name the calculator's inputs read it by.</summary>
+        public string Name
+        {
+            get { return FileName; }
+        }
+
+        public string RasterCoordinateString { get; private set; }
 
         public string DisplayName
         {
@@ -80,6 +97,25 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
                 _selectedRasterFieldBandIndex = value;
                 NotifyPropertyChanged();
             }
+        }
+
+        /// <summary>
+        /// Reads a RasterCoordinateString into its extent (MinX, MinY, MaxX, MaxY); false for an empty
+        /// or malformed string.
+        /// </summary>
+        internal static bool TryParseCoordinateString(string rasterCoordinateString, out double[] extent)
+        {
+            var parts = (rasterCoordinateString ?? string.Empty).Split(',');
+            extent = new double[parts.Length];
+            for (var i = 0; i < parts.Length; i++)
+            {
+                if (!double.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out extent[i]))
+                {
+                    return false;
+                }
+            }
+
+            return parts.Length == 4;
         }
 
         public override string ToString()
