@@ -41,6 +41,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             this.DataContext = contextVm;
             _propertyGrid.SelectedObject = contextVm;
+            contextVm.PropertyChanged += vm_PropertyChanged;
         }
 
         private void DataTransform_PropChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -56,6 +56,12 @@ namespace TeltaTro.RasterEngine.IO
     {
         public long Count { get; set; }
 
+        /// <summary>The number of cells with data that the statistics were computed from.</summary>
+        public long ValidSampleCount
+        {
+            get { return Count; }
+        }
+
         public double Minimum { get; set; }
 
         public double Maximum { get; set; }

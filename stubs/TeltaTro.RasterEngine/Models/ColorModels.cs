@@ -14,29 +14,56 @@ namespace TeltaTro.RasterEngine.Models
         LinearOrBytescaled
     }
 
+    /// <summary>How a band's values are stretched over its colours.</summary>
     public enum DataTransform
     {
+        Linear,
+        HistogramEqualization,
+        Logarithmic,
         UserDefined
     }
 
     public enum DataTransformMethodType
     {
+        Linear,
+        HistogramEqualization,
+        Logarithmic,
         UserSpecified
     }
 
     public enum RenderStyleType
     {
-        SingleBandGreyScale
+        SingleBandGreyScale,
+        SingleBandColor,
+        ThreeBandRgb
     }
 
-    /// <summary>The colour table of a rendered raster.</summary>
+    /// <summary>The colour table of a rendered raster: its colours from the lowest value to the highest, as ARGB.</summary>
     public class ColorLookup
     {
+        public string Name { get; set; }
+
+        public uint[] Colors { get; set; }
     }
 
+    /// <summary>A colour stretch the engine offers: its name and description ("name|description") and its method.</summary>
     public class ColorStretchInfo
     {
+        public string Name { get; set; }
+
         public DataTransformMethodType DataTransformType { get; set; }
+
+        /// <summary>The stretches of the engine, one for each method.</summary>
+        public static ColorStretchInfo[] GetColorStretches()
+        {
+            return new[]
+            {
+                new ColorStretchInfo { Name = "Linear|Spreads the colours evenly from the lowest value to the highest", DataTransformType = DataTransformMethodType.Linear },
+                new ColorStretchInfo { Name = "Equalised|Gives each colour an equal share of the cells", DataTransformType = DataTransformMethodType.HistogramEqualization },
+                new ColorStretchInfo { Name = "Logarithmic|Gives the low values more of the colours", DataTransformType = DataTransformMethodType.Logarithmic },
+                new ColorStretchInfo { Name = "User defined|Colours the intervals between the user's breaks", DataTransformType = DataTransformMethodType.UserSpecified }
+            };
+        }
     }
 
     /// <summary>One bin of a raster's histogram: its value range, count and shares.</summary>
