@@ -3,9 +3,10 @@
  * through HistogramPointsManager, and its statistics; the band-pass cut-offs, in the units of the
  * break cut-off type; the breaks of a user-defined transform (UserDefinedBreakIntervals), which
  * span the cut-offs; and the colour of a histogram bin. A bin's colour comes from its break under a
- * user-defined transform, else from the colour table at the bin's place between the cut-offs
- * (linear), its percentile (equalised) or the logarithm of its place (logarithmic); with transparent
- * limits a bin outside the cut-offs is transparent. The chart is drawn across HistogramWidth pixels.
+ * user-defined transform, else from the colour table at the bin's place between the cut-offs of an
+ * applied band pass or the histogram's ends (linear), its percentile (equalised) or the logarithm
+ * of its place (logarithmic); with transparent limits a bin beyond the applied cut-offs is
+ * transparent. The chart is drawn across HistogramWidth pixels.
  */
 using System;
 using System.Collections.Generic;
@@ -429,9 +430,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         public string GetColorForBinPoint(HistogramBinPoint bin)
         {
-            var lower = HistogramPointsManager.ConvertValue(ColorTableViewModel.BandpassCutOffLowerLimit, CutOffType, BreakType.Value);
-            var upper = HistogramPointsManager.ConvertValue(ColorTableViewModel.BandpassCutOffUpperLimit, CutOffType, BreakType.Value);
-            if (ColorTableViewModel.IsBandPassApplied && ColorTableViewModel.IsLimitTransparent && (bin.Value < lower || bin.Value > upper))
+            var bandPass = ColorTableViewModel.IsBandPassApplied;
+            var lower = bandPass ? HistogramPointsManager.ConvertValue(ColorTableViewModel.BandpassCutOffLowerLimit, CutOffType, BreakType.Value) : Bins[0].Bottomvalue;
+            var upper = bandPass ? HistogramPointsManager.ConvertValue(ColorTableViewModel.BandpassCutOffUpperLimit, CutOffType, BreakType.Value) : Bins.Last().TopValue;
+            if (bandPass && ColorTableViewModel.IsLimitTransparent && (bin.Value < lower || bin.Value > upper))
             {
                 return "#00000000";
             }

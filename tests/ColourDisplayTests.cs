@@ -1,0 +1,178 @@
+// The colour and display tools: the transform filter over a channel's transform, the histograms and
+// cut-offs of the colour tool, its user-defined breaks and bin colours, and the ribbon's popups.
+using System;
+using System.IO;
+using System.Linq;
+using TeltaTro.RasterEngine.Models;
+using TeltaTro.RasterEngine.UI.Helpers;
+using TeltaTro.RasterEngine.UI.Models;
+using TeltaTro.RasterEngine.UI.ViewModels;
+using TeltaTro.RasterEngine.UI.ViewModels.Rendering;
+using Xunit;
+
+namespace TeltaTro.RasterEngine.UI.Controls.Tests
+{
+    public class ColourDisplayTests : IDisposable
+    {
+        // Five cells with data, 1 to 6.
+        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+
+        public ColourDisplayTests()
+        {
+            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_grid);
+        }
+
+        private static string[] ShownIds(TransformColorVm vm)
+        {
+            return PropertyItemReader.ReadCategories(vm, new TransformSettingCustomFilter(), null)
+                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId).OrderBy(id => id).ToArray();
+        }
+
+        [Fact]
+        public void TheTransformFilterShowsTheBandPassLimitsOnlyWhileItIsAppliedAndNoBandPassForUserBreaks()
+        {
+            var vm = new TransformColorVm();
+            Assert.Equal(new[] { "ID_RGB_DataTransform", "ID_RGB_IsBandPassApplied" }, ShownIds(vm));
+
+            vm.IsBandPassApplied = true;
+            Assert.Equal(new[] { "ID_RGB_BandpassLimits", "ID_RGB_CutOffType", "ID_RGB_DataTransform", "ID_RGB_IsBandPassApplied", "ID_RGB_IsLimitTransparent" }, ShownIds(vm));
+
+            vm.RGBDataTransforms.SelectedIndex = (int)DataTransform.UserDefined;
+            Assert.Equal(new[] { "ID_RGB_DataTransform" }, ShownIds(vm));
+        }
+
+        [Fact]
+        public void TheRgbToolDrawsEachChannelsHistogramOfTheGridAndItsCutOffsSpanIt()
+        {
+            var vm = new RGBColorVm(_grid);
+
+            var series = vm.HistogramVm.DataSeriesCollection;
+            Assert.Equal(new[] { "Red", "Green", "Blue" }, series.Select(s => s.Stroke));
+            Assert.All(series, s => Assert.Equal(ColorHistogramVm.BinCount, s.Points.Count));
+            Assert.All(series, s => Assert.Equal(new[] { 1.0, 1, 1, 1, 1 }, s.Points.Where(p => p.Y > 0).Select(p => p.Y)));
+            Assert.Equal(1 + (2.5 / ColorHistogramVm.BinCount), series[0].Points[0].X, 9);
+            Assert.Equal(1, vm.HistogramVm.MaxFrequency);
+            Assert.Equal(1, vm.HistogramVm.FrequencyLimit);
+            var limits = vm.IndividualTransformSettings.GreenChannelSettings.BandpassLimits;
+            Assert.Equal(new[] { 1.0, 6, 1, 6 }, new[] { limits.Min, limits.Max, limits.LowerValue, limits.UpperValue });
+            Assert.Single(vm.RGBDisplayModes.ItemSource);
+        }
+
+        [Fact]
+        public void ANewCutOffTypeConvertsTheCutOffsOverTheHistogram()
+        {
+            var transform = new RGBColorVm(_grid).AllChannelTransformSettings;
+            var limits = transform.BandpassLimits;
+
+            transform.BreakCutOffType.SelectedIndex = 1;
+            Assert.Equal(BreakType.Percentage, limits.BandPassCutOffType);
+            Assert.Equal(new[] { 0.0, 100, 0, 100 }, new[] { limits.Min, limits.Max, limits.LowerValue, limits.UpperValue });
+
+            limits.LowerValue = 50;
+            transform.BreakCutOffType.SelectedIndex = 0;
+            Assert.Equal(new[] { 1.0, 6, 3.5, 6 }, new[] { limits.Min, limits.Max, limits.LowerValue, limits.UpperValue });
+        }
+
+        [Fact]
+        public void UserDefinedBreaksSpanTheCutOffsCountTheirCellsAndFollowTheCutOffType()
+        {
+            var vm = new ColorTableViewModel(_grid);
+            var breaks = vm.HistogramVm.UserDefinedBreakIntervals;
+
+            vm.DataTransformVm.SelectedIndex = (int)DataTransform.UserDefined;
+            Assert.Equal(new[] { 2.0, 3, 4, 5, 6 }, vm.Breaks);
+            Assert.Equal(new[] { 1.0, 2, 3, 4, 5 }, breaks.Select(b => b.MinIntervalValue));
+            Assert.Equal(new ulong[] { 1, 1, 1, 0, 1 }, breaks.Select(b => b.Count));
+            Assert.Equal(20, breaks[0].Percent, 9);
+            Assert.Equal("#FF000000", breaks[0].Color);
+            Assert.Equal("#FFFFFFFF", breaks[4].Color);
+
+            vm.HistogramVm.AddValueToBreakTable(4.5);
+            Assert.Equal(6, vm.Intervals);
+            vm.UserDefinedBreakCutOffType.SelectedIndex = 1;
+            Assert.Equal(new[] { 20.0, 40, 60, 70, 80, 100 }, vm.Breaks.Select(b => Math.Round(b, 9)));
+            Assert.Equal(0, vm.BandpassCutOffLowerLimit);
+        }
+
+        [Fact]
+        public void ABinTakesTheColourOfItsPlaceBetweenTheAppliedCutOffsAndBeyondThemCanBeTransparent()
+        {
+            var vm = new ColorTableViewModel(_grid) { ColorLookupTable = new ColorLookup { Colors = new uint[] { 0xFFFF0000, 0xFF00FF00, 0xFF0000FF } } };
+            Func<double, string> color = value => vm.HistogramVm.GetColorForBinPoint(HistogramPointsManager.GetBinPointForValue(value));
+            Assert.Equal(new[] { "#FFFF0000", "#FF00FF00", "#FF0000FF" }, new[] { color(1), color(3.5), color(6) });
+
+            vm.BandpassCutOffLowerLimit = 2;
+            vm.BandpassCutOffUpperLimit = 4;
+            vm.IsBandPassApplied = true;
+            Assert.Equal(new[] { "#FFFF0000", "#FF00FF00", "#FF0000FF" }, new[] { color(1), color(3), color(6) });
+
+            vm.IsLimitTransparent = true;
+            Assert.Equal(new[] { "#00000000", "#FF00FF00", "#00000000" }, new[] { color(1), color(3), color(6) });
+        }
+
+        [Fact]
+        public void TheColourPopupPreviewsUntilItOpensAgainAndOpensTheToolForTheRaster()
+        {
+            var active = new ColorLookup { Colors = new uint[] { 0xFF000000 } };
+            var vm = new ColorViewModel(_grid, RenderStyleType.SingleBandColor, active);
+
+            vm.OnRequestColorLookupTableChange(new ColorLookup());
+            vm.OnSelectColorStretchType(vm.ColorStretchInfoList[2]);
+            Assert.NotSame(active, vm.ShownColorTable);
+            Assert.Same(vm.ColorStretchInfoList[2], vm.ShownColorStretch);
+            vm.ColorChangeCommand.Execute(ColorChangeType.Toggle);
+            Assert.Same(active, vm.ShownColorTable);
+            Assert.Same(vm.ColorStretchInfoList[0], vm.ShownColorStretch);
+
+            vm.ColorToolCommand.Execute(null);
+            var tool = Assert.IsType<ColorTableViewModel>(ColorMediator.Instance.AdvancedColorViewModel);
+            Assert.Same(active, tool.ColorLookupTable);
+            ColorMediator.Instance.UnRegisterAdvancedColorViewModel();
+        }
+
+        [Fact]
+        public void DisplaySettingsPreviewATemplateAndGoBackToTheRenderedOne()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "b.xml"), "<template />");
+                File.WriteAllText(Path.Combine(folder, "a.xml"), "<template />");
+                File.WriteAllText(Path.Combine(folder, "notes.txt"), "");
+                var vm = new DisplaySettingsViewModel(folder);
+                Assert.Equal(new[] { "a", "b" }, vm.Templates.Select(t => t.TemplateName));
+
+                vm.RenderSelectedTemplate.Execute("a");
+                vm.StoreOriginalColorTransform();
+                vm.PreRenderSelectedTemplate.Execute("b");
+                Assert.Equal("b", vm.AppliedTemplate);
+                vm.ResetToOriginalColorSettings();
+                Assert.Equal("a", vm.AppliedTemplate);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void TheTemporalPlayerStepsRoundTheRastersAndAsksTheToolToShowEachOne()
+        {
+            var vm = new TemporalRenderViewModel(new[] { "a.asc", "b.asc", "c.asc" });
+            var invalidated = 0;
+            vm.PropertyChanged += (s, e) => invalidated += e.PropertyName == "InValidate" ? 1 : 0;
+
+            vm.AnimationPlayer.PreviousCommand.Execute(null);
+            Assert.Equal("c.asc", vm.CurrentRaster);
+            vm.AnimationPlayer.NextCommand.Execute(null);
+            Assert.Equal("a.asc", vm.CurrentRaster);
+            Assert.Equal(2, invalidated);
+        }
+    }
+}
