@@ -1,5 +1,6 @@
 // Stand-in for the desktop GIS host's utility calls: which tool window is active, which tool windows
-// were closed, which help topics were opened and which files were registered as tables, held in memory.
+// were closed, which help topics were opened, which files were registered as tables, which map objects
+// are selected and where the map shows a marker, held in memory.
 using System.Collections.Generic;
 
 namespace TeltaTro.RasterEngine.OM
@@ -10,6 +11,11 @@ namespace TeltaTro.RasterEngine.OM
         private static readonly List<int> _closedWindows = new List<int>();
         private static readonly List<string> _openedHelpTopics = new List<string>();
         private static int? _activeWindowId;
+
+        static MiMapBasicUtility()
+        {
+            SelectedObjects = new List<double[][]>();
+        }
 
         protected MiMapBasicUtility()
         {
@@ -32,6 +38,12 @@ namespace TeltaTro.RasterEngine.OM
         {
             get { return _openedHelpTopics; }
         }
+
+        /// <summary>The map objects selected in the host, each as its nodes, each node {x, y}.</summary>
+        public static IList<double[][]> SelectedObjects { get; private set; }
+
+        /// <summary>The point {x, y} that the map marks, or null when it marks none.</summary>
+        public static double[] MapMarker { get; set; }
 
         public static bool IsUserControlActive(int windowId)
         {

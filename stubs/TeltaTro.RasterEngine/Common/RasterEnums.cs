@@ -26,7 +26,11 @@ namespace TeltaTro.RasterEngine.Common
 
     public enum PointStatus
     {
-        Valid
+        Valid,
+        /// <summary>The cell holds the no-data value.</summary>
+        NullCell,
+        /// <summary>The point lies outside the raster.</summary>
+        OutsideRaster
     }
 
     public enum GriddingMethod
