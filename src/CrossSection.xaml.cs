@@ -302,6 +302,28 @@ namespace TeltaTro.RasterEngine.UI.Controls {
             }
         }
 
+        /// <summary>
+        /// Writes the shown columns of the data grid to the file: a header of the column names, made
+        /// fit for a table's columns, then the rows, separated by the culture's list separator.
+        /// </summary>
+        private bool SaveToCSV(string fileName)
+        {
+            try
+            {
+                var separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+                var columns = CrossSectionDataGrid.Columns.Where(c => c.Visibility == Visibility.Visible).ToList();
+                var header = string.Join(separator, columns.Select(c => FormatStringForSplChar(c.Header.ToString())));
+                var rows = CrossSectionDataGrid.Items.Cast<object>().Select(item => string.Join(separator, columns.Select(c => c.OnCopyingCellClipboardContent(item))));
+                File.WriteAllLines(fileName, new[] { header }.Concat(rows));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, Strings.ResourceManager.GetString("TeltaTro_Raster_Title"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
+        }
+
 
         private string FormatStringForSplChar(String inputStr)
         {

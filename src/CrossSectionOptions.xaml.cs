@@ -30,6 +30,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void CrossSectionOptions_Loaded(object sender, RoutedEventArgs e)
         {
             OptionsPropertyGrid.DataContext = Options;
+            OptionsPropertyGrid.CustomFilter = new CrossSectionOptionFilter();
             OptionsPropertyGrid.SelectedObject = Options;
             Options.PropertyChanged += Options_PropertyChanged;
         }
