@@ -1,20 +1,16 @@
 /*
- * The root of the view models: property change notification, and the validation errors that the
+ * The view models' validation errors (their notification is NotifyPropertyBase's), which the
  * validation rules record per property. HasError is true while an error is recorded; the property
  * grid also sets it, through its two-way binding, while one of its editors holds an invalid value.
  */
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels
 {
-    public class ValidatableViewModel : INotifyPropertyChanged
+    public class ValidatableViewModel : NotifyPropertyBase
     {
         private readonly Dictionary<string, string> _validationErrors = new Dictionary<string, string>();
         private bool _hasError;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public bool HasError
         {
@@ -39,15 +35,6 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         {
             _validationErrors.Remove(propertyName);
             HasError = _validationErrors.Count > 0;
-        }
-
-        public virtual void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
-        {
-            var handler = PropertyChanged;
-            if (handler != null)
-            {
-                handler(this, new PropertyChangedEventArgs(propertyName));
-            }
         }
     }
 }
