@@ -2,8 +2,10 @@
  * The property grid: shows the SelectedObject's properties, read and filtered by
  * PropertyItemReader, as labelled editors grouped under category headers. A property gets the
  * template of the first CustomTypeEditor whose ElementType takes its value, laid out by its
- * PanelType; else a check box for bool, a combo box for an enum, an expander over its children
- * when its value has shown properties, and a text box otherwise. Invalidate() reads and builds
+ * PanelType (GridView shows the value's own shown properties under the template); else a check
+ * box for bool, a combo box for an enum or for a value that offers a choice (a selector: its
+ * ItemSource and SelectedValue), an expander over its children when its value has shown
+ * properties, and a text box otherwise. Invalidate() reads and builds
  * everything again, keeping which items were expanded. HasError is true while an editor holds a
  * validation error or an item is marked HasError. Tabs added by AddTab show in place of the
  * properties (or above them), the last one added on top.
@@ -11,6 +13,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -257,7 +260,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
             FrameworkElement row;
             if (editor != null)
             {
-                row = Layout(item, label, new ContentPresenter { Content = item, ContentTemplate = editor.EditorTemplate, IsEnabled = !item.IsReadOnly }, editor.PanelType);
+                FrameworkElement shown = new ContentPresenter { Content = item, ContentTemplate = editor.EditorTemplate, IsEnabled = !item.IsReadOnly };
+                if (editor.PanelType == ItemDisplayPanelType.GridView && item.Children.Count > 0)
+                {
+                    var withChildren = new StackPanel();
+                    withChildren.Children.Add(shown);
+                    foreach (PropertyDescriptorGridItem child in item.Children)
+                    {
+                        withChildren.Children.Add(BuildItem(child));
+                    }
+
+                    shown = withChildren;
+                }
+
+                row = Layout(item, label, shown, editor.PanelType);
             }
             else if (item.Children.Count > 0)
             {
@@ -300,6 +316,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 editor = new ComboBox { ItemsSource = Enum.GetValues(type) };
                 editor.SetBinding(Selector.SelectedItemProperty, binding);
             }
+            else if (IsChoice(item.PropertyValue))
+            {
+                // A choice among the value's ItemSource (a selector view model), key-value pairs by their key.
+                var choices = TypeDescriptor.GetProperties(item.PropertyValue)["ItemSource"].PropertyType;
+                var itemType = choices.IsGenericType ? choices.GetGenericArguments()[0] : typeof(object);
+                editor = new ComboBox { DisplayMemberPath = itemType.IsGenericType && itemType.GetGenericTypeDefinition() == typeof(KeyValuePair<,>) ? "Key" : null };
+                editor.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ItemSource") { Source = item.PropertyValue });
+                editor.SetBinding(Selector.SelectedItemProperty, new Binding("SelectedValue") { Source = item.PropertyValue, Mode = BindingMode.TwoWay });
+            }
             else
             {
                 if (type == typeof(double))
@@ -315,6 +340,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
             editor.IsEnabled = !item.IsReadOnly;
             editor.Margin = new Thickness(2);
             return editor;
+        }
+
+        private static bool IsChoice(object value)
+        {
+            var properties = value == null ? null : TypeDescriptor.GetProperties(value);
+            return properties != null && properties["ItemSource"] != null && properties["SelectedValue"] != null;
         }
 
         private FrameworkElement Layout(PropertyGridItem item, FrameworkElement label, FrameworkElement value, ItemDisplayPanelType panelType)
