@@ -1,0 +1,167 @@
+/*
+ * The contour tool (Contours). A new input raster (SelectedRaster) gives the data range, read
+ * through the engine into ContourModel, over which the contours are laid at the intervals that
+ * ContourMoreOption lists: its table, shown as the interval list, which the interval setup
+ * (ContourIntervalVM) lays anew at a spacing or a count (ResetIntervalsFromGivenCount) and the user
+ * edits row by row. ContourMoreOption also holds the contour type and the options shown under the
+ * list (minimum area, sub-regions, region), whose rectangle follows the raster or the map extent
+ * as the region choice asks. A classified grid is contoured along its classes
+ * (ClassifiedContourOptions) instead. Process hands the options, the contour levels and the region
+ * choice to the engine, and reports an interval whose lower limit is not below its upper limit.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using TeltaTro.RasterEngine.Common;
+using TeltaTro.RasterEngine.UI.Controls;
+using TeltaTro.RasterEngine.UI.Resources;
+
+namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
+{
+    public class ContoursViewModel : ViewModelBase
+    {
+        private const string Category = "Category_Contours";
+        private RasterViewModel _selectedRaster;
+        private bool _isClassifiedGrid;
+
+        public ContoursViewModel()
+        {
+            ContourModel = new ContourModel();
+            ContourMoreOption = new ContourOptionsViewModel();
+            ContourIntervalVM = new ContourIntervalsVM(ContourModel);
+            ClassifiedContourOptions = new ClassifiedOptionsVm();
+            SinglefieldBandSelector = new SingleFieldBandSelectorVm();
+            ContourMoreOption.ContourRegionArea.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "SelectedIndex")
+                {
+                    FillRegionDetails();
+                }
+            };
+            InputFileSelectionChanged += (sender, e) => SelectRaster(e.Value);
+        }
+
+        public ContourModel ContourModel { get; private set; }
+
+        public ContourOptionsViewModel ContourMoreOption { get; private set; }
+
+        public ContourIntervalsVM ContourIntervalVM { get; private set; }
+
+        public RasterViewModel SelectedRaster
+        {
+            get { return _selectedRaster; }
+            private set
+            {
+                _selectedRaster = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public bool IsClassifiedGrid
+        {
+            get { return _isClassifiedGrid; }
+            set
+            {
+                _isClassifiedGrid = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        [PropertyId("ID_FieldBandSelect")]
+        [Category(Category)]
+        public SingleFieldBandSelectorVm SinglefieldBandSelector { get; private set; }
+
+        [PropertyId("ID_ContourMethod")]
+        [Category(Category)]
+        public ContourMethods ContourMethod
+        {
+            get { return ContourModel.CurrentContourMethod; }
+            set
+            {
+                ContourModel.CurrentContourMethod = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        [PropertyId("ID_ContourType")]
+        [Category(Category)]
+        public ContourType ContourType
+        {
+            get { return ContourMoreOption.ContourType; }
+            set { ContourMoreOption.ContourType = value; }
+        }
+
+        /// <summary>The intervals, shown by their table with the further options under it.</summary>
+        [PropertyId("ID_IntervalList")]
+        [Category(Category)]
+        public ContourOptionsViewModel IntervalList
+        {
+            get { return ContourMoreOption; }
+        }
+
+        [PropertyId("ID_ClassifiedContourOptions")]
+        [Category(Category)]
+        public ClassifiedOptionsVm ClassifiedContourOptions { get; private set; }
+
+        protected override string ToolName
+        {
+            get { return "Contours"; }
+        }
+
+        /// <summary>
+        /// Lays the intervals anew over ContourModel's data range: as many as its IntervalValue when
+        /// the user defines them by a number of contours, else at its Spacing.
+        /// </summary>
+        public void ResetIntervalsFromGivenCount()
+        {
+            var byCount = ContourModel.CurrentContourMethod == ContourMethods.DefineCustom
+                && ContourModel.IntervalTypeSelectedIndex == (int)IntervalType.SpecifyContOnContSpacing;
+            ContourMoreOption.SetIntervals(ContourModel, byCount);
+        }
+
+        protected override void AddSettings(IDictionary<string, object> settings)
+        {
+            if (ContourMoreOption.IntervalItems.Any(i => !i.IsIntervalLineValid))
+            {
+                throw new InvalidOperationException(Strings.Contour_Inerval_GreaterValue_validation);
+            }
+
+            settings["ContourLevels"] = ContourMoreOption.IntervalItems.Select(i => i.LineValue).ToArray();
+            settings["ID_Contour_RegionArea"] = ContourMoreOption.ContourRegionArea.SelectedValue.Value;
+            settings["ID_ContourShowBorderInRegion"] = ContourIntervalVM.ShowBorderInRegion;
+        }
+
+        private void SelectRaster(string path)
+        {
+            SelectedRaster = new RasterViewModel(path);
+            SinglefieldBandSelector.SelectedRasterVm = SelectedRaster;
+            var field = SelectedRaster.FieldList.FirstOrDefault(f => f.IsSelected);
+            IsClassifiedGrid = field != null && field.FieldType == RasterFieldType.Classified;
+            if (field != null)
+            {
+                ContourModel.ReadDataRange(path, field.FieldIndex);
+                ResetIntervalsFromGivenCount();
+            }
+
+            FillRegionDetails();
+        }
+
+        /// <summary>Fills the region's rectangle from the raster (rectangle) or the map that shows it (map extent).</summary>
+        private void FillRegionDetails()
+        {
+            var details = ContourMoreOption.ContourRegionDetails;
+            var coordinates = SelectedRaster == null ? null : SelectedRaster.RasterCoordinateString;
+            switch (ContourMoreOption.ContourRegionArea.SelectedValue.Value)
+            {
+                case 1:
+                    details.ResetRectangleDetails();
+                    details.FillRectangleRegionDetails(0, coordinates);
+                    break;
+                case 2:
+                    details.FillMapExtentDetails(SelectedRaster == null ? null : SelectedRaster.FileName, coordinates);
+                    break;
+            }
+        }
+    }
+}

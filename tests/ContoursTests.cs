@@ -1,0 +1,135 @@
+// The contour tool: its filter over the real view model as the grid reads it, the interval list
+// laid over the raster's value range at a spacing or a count, and processing with valid and
+// invalid intervals.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TeltaTro.Engine;
+using TeltaTro.RasterEngine.UI.Helpers;
+using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
+using Xunit;
+
+namespace TeltaTro.RasterEngine.UI.Controls.Tests
+{
+    public class ContoursTests : IDisposable
+    {
+        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+
+        public ContoursTests()
+        {
+            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n0 2 4\n6 8 10\n");
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_grid);
+        }
+
+        /// <summary>The ids of the items the grid shows for the object through the filter, children included.</summary>
+        internal static List<string> ShownIds(object selectedObject, IDataFilter filter)
+        {
+            Func<IEnumerable<PropertyGridItem>, IEnumerable<string>> ids = null;
+            ids = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i.PropertyId }.Concat(ids(i.Children)));
+            return PropertyItemReader.ReadCategories(selectedObject, filter, null).SelectMany(c => ids(c.Children)).ToList();
+        }
+
+        private ContoursViewModel ContoursOnGrid()
+        {
+            var vm = new ContoursViewModel();
+            vm.InputFileUpload.SelectedValue = _grid;
+            return vm;
+        }
+
+        [Fact]
+        public void TheOptionsFollowTheContourTypeTheSubRegionsAndTheRegion()
+        {
+            var vm = ContoursOnGrid();
+            var shown = ShownIds(vm, new ContourCustomFilter());
+            Assert.DoesNotContain("ID_Contour_UseMinArea", shown);
+            Assert.DoesNotContain("ID_Contour_MinArea", shown);
+            Assert.DoesNotContain("ID_Contour_rows", shown);
+            Assert.DoesNotContain("ID_Contour_RegionDetails", shown);
+            Assert.Contains("ID_Contour_RegionArea", shown);
+
+            vm.ContourType = ContourType.ContourOnWholeGrid;
+            vm.ContourMoreOption.BreakIntoSubRegion = true;
+            vm.ContourMoreOption.ContourRegionArea.SelectedIndex = 1;
+            shown = ShownIds(vm, new ContourCustomFilter());
+
+            Assert.Contains("ID_Contour_UseMinArea", shown);
+            Assert.Contains("ID_Contour_MinArea", shown);
+            Assert.Contains("ID_Contour_rows", shown);
+            Assert.Contains("ID_Contour_Cols", shown);
+            Assert.Contains("ID_Contour_RegionDetails", shown);
+            var region = vm.ContourMoreOption.ContourRegionDetails;
+            Assert.Equal(new[] { 0.0, 0, 30, 20 }, new[] { region.MinX, region.MinY, region.MaxX, region.MaxY });
+        }
+
+        [Fact]
+        public void AClassifiedGridSwapsTheIntervalOptionsForItsClasses()
+        {
+            var vm = ContoursOnGrid();
+            var intervalIds = new[] { "ID_ContourMethod", "ID_ContourType", "ID_IntervalList" };
+
+            var shown = ShownIds(vm, new ContourCustomFilter());
+            Assert.False(vm.IsClassifiedGrid);
+            Assert.All(intervalIds, id => Assert.Contains(id, shown));
+            Assert.DoesNotContain("ID_ClassifiedContourOptions", shown);
+            Assert.DoesNotContain("ID_FieldBandSelect", shown);
+
+            vm.IsClassifiedGrid = true;
+            shown = ShownIds(vm, new ContourCustomFilter());
+            Assert.All(intervalIds, id => Assert.DoesNotContain(id, shown));
+            Assert.DoesNotContain("ID_Contour_UseMinArea", shown);
+            Assert.Contains("ID_ClassifiedContourOptions", shown);
+        }
+
+        [Fact]
+        public void TheIntervalsAreLaidOverTheRastersRangeAtASpacingOrACount()
+        {
+            var vm = ContoursOnGrid();
+            Func<double[][]> intervals = () => vm.ContourMoreOption.IntervalItems.Select(i => new[] { i.LineValue, i.RangeValueHigh }).ToArray();
+            Assert.Equal(0, vm.ContourModel.IntervalMinValue);
+            Assert.Equal(10, vm.ContourModel.IntervalMaxValue);
+            Assert.Equal(10, vm.IntervalList.IntervalCount);
+            Assert.Equal(new[] { 9.0, 10 }, intervals().Last());
+
+            vm.ContourModel.Spacing = 3;
+            vm.ResetIntervalsFromGivenCount();
+            Assert.Equal(new[] { new[] { 0.0, 3 }, new[] { 3.0, 6 }, new[] { 6.0, 9 }, new[] { 9.0, 10 } }, intervals());
+            Assert.Equal(4u, vm.ContourModel.IntervalValue);
+
+            vm.ContourMethod = ContourMethods.DefineCustom;
+            vm.ContourModel.IntervalTypeSelectedIndex = (int)IntervalType.SpecifyContOnContSpacing;
+            vm.ContourModel.IntervalValue = 5;
+            vm.ResetIntervalsFromGivenCount();
+            Assert.Equal(new[] { 0.0, 2, 4, 6, 8 }, intervals().Select(i => i[0]));
+            Assert.Equal(10, intervals().Last()[1]);
+            Assert.Equal(2, vm.ContourModel.Spacing);
+        }
+
+        [Fact]
+        public void ProcessHandsTheLevelsToTheEngineAndReportsAnIntervalWhoseLimitsAreReversed()
+        {
+            var vm = ContoursOnGrid();
+            vm.ContourMoreOption.ContourRegionArea.SelectedIndex = 2;
+            var messages = new List<MessageUIEventArgs>();
+            vm.RequestMessageDisplay += (s, e) => messages.Add((MessageUIEventArgs)e);
+            Func<int> runs = () => RasterProcessing.Runs.Count(r => r.Tool == "Contours" && Equals(r.Settings[RasterProcessing.InputFileKey], _grid));
+
+            vm.ProcessCommand.Execute(null);
+            var run = RasterProcessing.Runs.Last(r => r.Tool == "Contours" && Equals(r.Settings[RasterProcessing.InputFileKey], _grid));
+            Assert.Equal(Enumerable.Range(0, 10).Select(v => (double)v), (double[])run.Settings["ContourLevels"]);
+            Assert.Equal(2, run.Settings["ID_Contour_RegionArea"]);
+            Assert.Equal(ContourType.Continuous, run.Settings["ID_ContourType"]);
+            Assert.Empty(messages);
+
+            vm.ContourMoreOption.IntervalItems[3].RangeValueHigh = 2;
+            Assert.False(vm.ContourMoreOption.IntervalItems[3].IsIntervalLineValid);
+            vm.ProcessCommand.Execute(null);
+            Assert.Equal(1, runs());
+            Assert.Equal(MessageBoxUIImage.Error, messages.Single().Image);
+        }
+    }
+}
