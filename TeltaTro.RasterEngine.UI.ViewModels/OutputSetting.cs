@@ -1,7 +1,8 @@
 /*
  * The settings of a tool's output raster beside its path: the path's extension, which decides
  * whether the output can be compressed (RasterConfiguration's AllowedExtensionForCompressionSetting),
- * and the compression, whose level applies only to the types that take one.
+ * and the compression, whose level applies only to the types that take one. OpenAdvSettingPanel
+ * asks the view for the advanced output settings (OutputSettingAdvPanel).
  */
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
     public class OutputSetting : BaseVm
     {
         private string _extension;
+        private bool _openAdvSettingPanel;
 
         public OutputSetting()
         {
@@ -33,6 +35,16 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         [PropertyId("ID_Compression")]
         public CompressionViewModel Compression { get; private set; }
+
+        public bool OpenAdvSettingPanel
+        {
+            get { return _openAdvSettingPanel; }
+            set
+            {
+                _openAdvSettingPanel = value;
+                NotifyPropertyChanged();
+            }
+        }
     }
 
     public class CompressionViewModel : BaseVm

@@ -1,5 +1,6 @@
 // Stand-in for the desktop GIS host's utility calls: which tool window is active, which tool windows
-// were closed, which help topics were opened and which files were registered as tables, held in memory.
+// were closed, which help topics were opened, which files were registered as tables and which table's
+// regions are selected, held in memory.
 using System.Collections.Generic;
 
 namespace TeltaTro.RasterEngine.OM
@@ -32,6 +33,9 @@ namespace TeltaTro.RasterEngine.OM
         {
             get { return _openedHelpTopics; }
         }
+
+        /// <summary>The table whose regions are selected in the host's map, null when none is.</summary>
+        public static string SelectedRegionTable { get; set; }
 
         public static bool IsUserControlActive(int windowId)
         {
