@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using TeltaTro.RasterEngine.OM;
 using TeltaTro.RasterEngine.UI.Helpers;
+using TeltaTro.RasterEngine.UI.ViewModels;
 using TeltaTro.RasterEngine.UI.ViewModels.Processing;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Processing
