@@ -1,0 +1,82 @@
+// The reproject, resample, combine and align jobs: ReprojectFilter over ReprojectViewmodel with the
+// runs of reprojection and resampling, and AlignFilter over AlignRasterViewModel and its options.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TeltaTro.Engine;
+using TeltaTro.RasterEngine.UI.Controls.Processing;
+using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
+using TeltaTro.RasterEngine.UI.ViewModels.Processing;
+using Xunit;
+
+namespace TeltaTro.RasterEngine.UI.Controls.Tests
+{
+    public class ReprojectResampleCombineAlignTests : IDisposable
+    {
+        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+
+        public ReprojectResampleCombineAlignTests()
+        {
+            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 25\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_grid);
+        }
+
+        private static List<string> ShownIds(object selectedObject, IDataFilter filter)
+        {
+            Func<IEnumerable<PropertyGridItem>, IEnumerable<PropertyDescriptorGridItem>> flatten = null;
+            flatten = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i }.Concat(flatten(i.Children)));
+            return flatten(PropertyItemReader.ReadCategories(selectedObject, filter, null).SelectMany(c => c.Children)).Select(i => i.PropertyId).ToList();
+        }
+
+        [Fact]
+        public void ReprojectionAndResamplingRunWithTheirOptions()
+        {
+            var reproject = new ReprojectViewmodel();
+            reproject.InputFileUpload.SelectedValue = _grid;
+            var shown = ShownIds(reproject, new ReprojectFilter());
+            Assert.Contains("ID_CoordinateSystem", shown);
+            Assert.DoesNotContain("ID_FieldBandSelect", shown);
+
+            reproject.ReprojectMoreOption.ProjectionModes.SelectedValue = "Universal Transverse Mercator (WGS 84)";
+            reproject.ReprojectMoreOption.SubProjectionModes.SelectedValue = "UTM Zone 33 North (WGS 84)";
+            reproject.ProcessCommand.Execute(null);
+            Assert.Equal("Reproject", RasterProcessing.LastRun.Tool);
+            Assert.Equal("EPSG:32633", RasterProcessing.LastRun.Settings["ID_CoordinateSystem"]);
+
+            var resample = new ReSampleViewModel();
+            resample.InputFileUpload.SelectedValue = _grid;
+            Assert.Equal(25.0, resample.CellSize);
+            resample.CellSize = 5;
+            resample.ProcessCommand.Execute(null);
+            Assert.Equal("Resample", RasterProcessing.LastRun.Tool);
+            Assert.Equal(5.0, RasterProcessing.LastRun.Settings["ID_Resample_CellSize"]);
+        }
+
+        [Fact]
+        public void AlignFilterShowsTheCellSizeWhenOverriddenAndNullInterpolationForAnInputThatTakesIt()
+        {
+            var vm = new AlignRasterViewModel();
+            var changes = new List<string>();
+            vm.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+            var shown = ShownIds(vm, new AlignFilter());
+            Assert.DoesNotContain("ID_Align_CellSizeX", shown);
+            Assert.DoesNotContain("ID_InterpolationNullModes", shown);
+
+            vm.InputFileUpload.SelectedValue = _grid;
+            vm.PrimaryRaster = _grid;
+            vm.MoreOptions.OverrideCellSize = true;
+
+            shown = ShownIds(vm, new AlignFilter());
+            Assert.Contains("ID_Align_CellSizeX", shown);
+            Assert.Contains("ID_Align_CellSizeY", shown);
+            Assert.Contains("ID_InterpolationNullModes", shown);
+            Assert.DoesNotContain("ID_PrimaryRaster_Fields", shown);
+            Assert.Equal(3, changes.Count(c => c == "InValidate"));
+        }
+    }
+}
