@@ -29,6 +29,9 @@ namespace TeltaTro.RasterEngine.IO
         /// <summary>Cell values row by row, the northern row first.</summary>
         public double[] Values { get; private set; }
 
+        /// <summary>The classes of a classified grid, or null.</summary>
+        public ClassTable ClassTable { get; private set; }
+
         public static AsciiGrid Read(string path)
         {
             var tokens = File.ReadAllText(path).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -61,6 +64,7 @@ namespace TeltaTro.RasterEngine.IO
             }
 
             grid.Values = tokens.Skip(index).Select(t => Parse(t, path)).ToArray();
+            grid.ClassTable = ClassTable.ReadColorMap(path);
             return grid;
         }
 

@@ -86,12 +86,12 @@ namespace TeltaTro.RasterEngine.IO
         {
             _grid = grid;
             Info = RasterInfo.From(grid);
-            ClassTables = new List<ClassTable>();
+            ClassTables = grid.ClassTable == null ? new List<ClassTable>() : new List<ClassTable> { grid.ClassTable };
         }
 
         public RasterInfo Info { get; private set; }
 
-        /// <summary>An ASCII grid has no classified field, so it has no class table.</summary>
+        /// <summary>The class table of a classified grid; none for another.</summary>
         public IList<ClassTable> ClassTables { get; private set; }
 
         public double? GetCellValue(int fieldIndex, int bandIndex, int column, int row)

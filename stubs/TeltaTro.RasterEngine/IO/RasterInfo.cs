@@ -1,5 +1,6 @@
 // Stand-in for the raster engine's raster description: size, cell size, extent and the fields with
-// their bands, read from an ESRI ASCII grid. Such a grid has one field with one band.
+// their bands, read from an ESRI ASCII grid. Such a grid has one field with one band; the field is
+// classified when the grid has a class table (ClassTable.ReadColorMap).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,7 +58,7 @@ namespace TeltaTro.RasterEngine.IO
                     new RasterFieldInfo
                     {
                         Name = "Field 1",
-                        Type = FieldTypeOf(grid),
+                        Type = grid.ClassTable != null ? RasterFieldType.Classified : FieldTypeOf(grid),
                         BandInfo = new BandInfoCollection { new RasterBandInfo { Name = "Band 1" } }
                     }
                 }
