@@ -9,6 +9,14 @@ namespace TeltaTro.RasterEngine.Common
     public class RasterPreferences
     {
         public PreferencesHandler Handler { get; set; }
+
+        /// <summary>How many samples the analyses take along a line.</summary>
+        public int SampleFrequency { get; set; }
+
+        /// <summary>Whether the tool windows show numbers with at most DecimalPlaces decimals.</summary>
+        public bool RestrictDecimals { get; set; }
+
+        public int DecimalPlaces { get; set; }
     }
 
     public static class RasterConfig
@@ -24,7 +32,9 @@ namespace TeltaTro.RasterEngine.Common
                     EnableProcessing = true
                 })),
                 GdalFormats = new FormatPreferences(Enumerable.Empty<FormatPreference>())
-            }
+            },
+            SampleFrequency = 100,
+            DecimalPlaces = 2
         };
 
         /// <summary>
@@ -50,7 +60,10 @@ namespace TeltaTro.RasterEngine.Common
                     NativeFormats = new FormatPreferences(handler.NativeFormats.SupportedFormats.Select(Copy)),
                     GdalFormats = new FormatPreferences(handler.GdalFormats.SupportedFormats.Select(Copy)),
                     BlockAccess = handler.BlockAccess
-                }
+                },
+                SampleFrequency = preferences.SampleFrequency,
+                RestrictDecimals = preferences.RestrictDecimals,
+                DecimalPlaces = preferences.DecimalPlaces
             };
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the raster engine's raster description: size, cell size, extent and the fields with
-// their bands, read from an ESRI ASCII grid. Such a grid has one field with one band.
+// their bands, read from an ESRI ASCII grid. Such a grid has one uncompressed field with one band.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,9 @@ namespace TeltaTro.RasterEngine.IO
 {
     public class RasterInfo
     {
+        /// <summary>The file the raster was read from.</summary>
+        public string FilePath { get; private set; }
+
         public int Width { get; private set; }
 
         public int Height { get; private set; }
@@ -34,7 +37,9 @@ namespace TeltaTro.RasterEngine.IO
         {
             try
             {
-                return From(AsciiGrid.Read(path));
+                var info = From(AsciiGrid.Read(path));
+                info.FilePath = path;
+                return info;
             }
             catch (Exception e) when (e is IOException || e is InvalidDataException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
             {
@@ -58,7 +63,8 @@ namespace TeltaTro.RasterEngine.IO
                     {
                         Name = "Field 1",
                         Type = FieldTypeOf(grid),
-                        BandInfo = new BandInfoCollection { new RasterBandInfo { Name = "Band 1" } }
+                        CompressionType = "None",
+                        BandInfo = new List<RasterBandInfo> { new RasterBandInfo { Name = "Band 1" } }
                     }
                 }
             };
@@ -97,15 +103,26 @@ namespace TeltaTro.RasterEngine.IO
 
         public RasterFieldType Type { get; set; }
 
-        public BandInfoCollection BandInfo { get; set; }
+        public IList<RasterBandInfo> BandInfo { get; set; }
+
+        /// <summary>How the field's values are compressed: "None" for an ASCII grid.</summary>
+        public string CompressionType { get; set; }
+
+        public int CompressionLevel { get; set; }
     }
 
-    public class BandInfoCollection : List<RasterBandInfo>
-    {
-    }
-
+    /// <summary>
+    /// A band. An ASCII grid's band has no decimal restriction, no clip range and no transform of its
+    /// values (offset and scale).
+    /// </summary>
     public class RasterBandInfo
     {
         public string Name { get; set; }
+
+        public bool DecimalRestricted { get; set; }
+
+        public bool Clipped { get; set; }
+
+        public bool TransformRequired { get; set; }
     }
 }
