@@ -1,7 +1,8 @@
 /*
  * The raster information tool: the information of the raster chosen among the given files
  * (RecentInputFileUpload, kept in step with InputFileUpload), read through the engine; the general
- * part is a RasterBasicInfoVM, the projection part (CurrentProjection) the raster's coordinate
+ * part is a RasterBasicInfoVM, the field part its fields with their bands (Fields, and SingleField
+ * when it has one), the projection part (CurrentProjection) the raster's coordinate
  * system, none for the stand-in engine, whose grids carry none. A new choice reads its raster's
  * information (RefreshRasterInfoData, which it notifies under that name); IsInitializing tells,
  * until then, that the information shown is not yet the chosen raster's. HideInputFileField hides
@@ -20,6 +21,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private bool _isInitializing;
         private RasterBasicInfoVM _generalInfo;
         private ProjectionSettingVm _currentProjection;
+        private FieldInfoCollection _fields = new FieldInfoCollection();
 
         /// <summary>
         /// Offers the raster files, the first one chosen; its information is read now when readInfo
@@ -92,6 +94,28 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
+        /// <summary>The raster's one field; shown when it has no more.</summary>
+        [PropertyId("ID_SingleField")]
+        [Category("Category_RasterInfo_Fields")]
+        public FieldInfoVM SingleField
+        {
+            get { return Fields.FirstOrDefault(); }
+        }
+
+        /// <summary>The raster's fields; shown when it has more than one.</summary>
+        [PropertyId("ID_MultipleField")]
+        [Category("Category_RasterInfo_Fields")]
+        public FieldInfoCollection Fields
+        {
+            get { return _fields; }
+            private set
+            {
+                _fields = value;
+                NotifyPropertyChanged();
+                NotifyPropertyChanged("SingleField");
+            }
+        }
+
         [PropertyId("ID_RasterInfo_Projection")]
         [Category("Category_RasterInfo_Projection")]
         public ProjectionSettingVm CurrentProjection
@@ -109,6 +133,25 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
                 };
                 NotifyPropertyChanged();
             }
+        }
+
+        /// <summary>
+        /// The projection's lists as items of the raster information itself, which RasterInfoCustomFilter
+        /// is given with them and shows them by while the projection's editor is on (the projection's
+        /// own lists, filtered with the projection, stay hidden).
+        /// </summary>
+        [PropertyId("ID_RasterInfo_ProjectionModes")]
+        [Category("Category_RasterInfo_Projection")]
+        public SelectorVM<string> ProjectionModes
+        {
+            get { return CurrentProjection == null ? null : CurrentProjection.ProjectionModes; }
+        }
+
+        [PropertyId("ID_RasterInfo_SubProjectionModes")]
+        [Category("Category_RasterInfo_Projection")]
+        public SelectorVM<string> SubProjectionModes
+        {
+            get { return CurrentProjection == null ? null : CurrentProjection.SubProjectionModes; }
         }
 
         public int FieldCount
@@ -140,6 +183,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
             RecentInputFileUpload.SelectedRaster = raster;
             GeneralInfo = new RasterBasicInfoVM(path);
+            var fields = new FieldInfoCollection();
+            foreach (var field in GeneralInfo._rasterInfo == null ? Enumerable.Empty<RasterFieldViewModel>() : raster.FieldList)
+            {
+                fields.Add(new FieldInfoVM(GeneralInfo._rasterInfo, field));
+            }
+
+            Fields = fields;
             CurrentProjection = new ProjectionSettingVm(null);
             IsInitializing = false;
             NotifyPropertyChanged("RefreshRasterInfoData");
