@@ -13,6 +13,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public BandInfoCollectionEditor()
         {
             InitializeComponent();
+            advancedCollectionGrid.CustomFilter = new BandInfoCustomFilter();
 
             //set the data context for collection grid when it is available
             DataContextChanged += AdvancedCollectionTypeEditor_DataContextChanged;
