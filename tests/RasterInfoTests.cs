@@ -1,0 +1,103 @@
+// The raster information: RasterInfoCustomFilter and FieldInfoCustomFilter over the information
+// read from a small grid, and the band filter of the bands' editor.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TeltaTro.RasterEngine.UI.ViewModels;
+using Xunit;
+
+namespace TeltaTro.RasterEngine.UI.Controls.Tests
+{
+    public class RasterInfoTests : IDisposable
+    {
+        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+
+        public RasterInfoTests()
+        {
+            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_grid);
+        }
+
+        private static List<string> ShownIds(object selectedObject, IDataFilter filter)
+        {
+            return Flatten(PropertyItemReader.ReadCategories(selectedObject, filter, null)).Select(i => i.PropertyId).ToList();
+        }
+
+        private static IEnumerable<PropertyDescriptorGridItem> Flatten(IEnumerable<PropertyGridItem> items)
+        {
+            return items.SelectMany(i => (i is PropertyDescriptorGridItem ? new[] { (PropertyDescriptorGridItem)i } : new PropertyDescriptorGridItem[0]).Concat(Flatten(i.Children)));
+        }
+
+        [Fact]
+        public void RasterInfoCustomFilterShowsTheGridsOneUncompressedField()
+        {
+            var vm = new RasterInformationVM(new[] { _grid }, false, true);
+
+            var shown = ShownIds(vm, new RasterInfoCustomFilter());
+
+            Assert.Contains("ID_InputFile", shown);
+            Assert.Contains("ID_SingleField", shown);
+            Assert.DoesNotContain("ID_MultipleField", shown);
+            Assert.Contains("ID_RasterInfo_FieldName", shown);
+            Assert.DoesNotContain("ID_CompressionType", shown);
+            Assert.DoesNotContain("ID_CompressionLevel", shown);
+            Assert.Contains("ID_RasterInfo_BandName", shown);
+            Assert.DoesNotContain("ID_RasterInfo_ProjectionModes", shown);
+            Assert.Equal(_grid, vm.SingleField.RasterInfo.FilePath);
+            Assert.Equal(0, vm.SingleField.RasterFieldType.FieldIndex);
+        }
+
+        [Fact]
+        public void RasterInfoCustomFilterHidesTheInputInThePopupAndShowsTheProjectionEditorOnRequest()
+        {
+            var vm = new RasterInformationVM(new[] { _grid }, true, true);
+            vm.CurrentProjection.ShowCoordsysEditor = true;
+
+            var shown = ShownIds(vm, new RasterInfoCustomFilter());
+
+            Assert.DoesNotContain("ID_InputFile", shown);
+            Assert.Contains("ID_RasterInfo_ProjectionModes", shown);
+            Assert.Contains("ID_RasterInfo_SubProjectionModes", shown);
+        }
+
+        [Fact]
+        public void FieldInfoCustomFilterShowsTheCompressionOfACompressedFieldOnly()
+        {
+            var fields = new RasterInformationVM(new[] { _grid }, false, true).Fields;
+            var info = IO.RasterInfo.GetRasterInfo(_grid);
+            info.FieldInfo[0].CompressionType = "Deflate";
+            var compressed = new FieldInfoCollection { new FieldInfoVM(info, new RasterFieldViewModel(new RasterViewModel(_grid), 0, info.FieldInfo[0])) };
+
+            var uncompressedIds = ShownIds(fields, new FieldInfoCustomFilter());
+            var compressedIds = ShownIds(compressed, new FieldInfoCustomFilter());
+
+            Assert.Contains("ID_RasterInfo_FieldItem", uncompressedIds);
+            Assert.DoesNotContain("ID_CompressionType", uncompressedIds);
+            Assert.DoesNotContain("ID_CompressionLevel", uncompressedIds);
+            Assert.Contains("ID_CompressionType", compressedIds);
+            Assert.Contains("ID_CompressionLevel", compressedIds);
+        }
+
+        [Fact]
+        public void BandFilterHidesTheFlagsThatAreFalseAndAUserDefinedNullValue()
+        {
+            var withNoData = new RasterInformationVM(new[] { _grid }, false, true).SingleField.Bands;
+            File.WriteAllText(_grid, "ncols 1\nnrows 1\nxllcorner 0\nyllcorner 0\ncellsize 10\n7\n");
+            var withoutNoData = new RasterInformationVM(new[] { _grid }, false, true).SingleField.Bands;
+
+            var shown = ShownIds(withNoData, new BandInfoCustomFilter());
+
+            Assert.Contains("ID_RasterInfo_BandName", shown);
+            Assert.DoesNotContain("ID_DecimalRestricted", shown);
+            Assert.DoesNotContain("ID_Clipped", shown);
+            Assert.DoesNotContain("ID_IsTransformRequired", shown);
+            Assert.DoesNotContain("Id_Info_NULLValue", shown);
+            Assert.Contains("Id_Info_NULLValue", ShownIds(withoutNoData, new BandInfoCustomFilter()));
+        }
+    }
+}
