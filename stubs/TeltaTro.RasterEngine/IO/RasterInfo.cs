@@ -1,6 +1,7 @@
 // Stand-in for the raster engine's raster description: size, cell size, extent and the fields with
 // their bands, read from an ESRI ASCII grid. Such a grid has one field with one band; the field is
 // classified when the grid has a class table (ClassTable.ReadColorMap).
+// their bands, read from an ESRI ASCII grid. Such a grid has one uncompressed field with one band.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,9 @@ namespace TeltaTro.RasterEngine.IO
 {
     public class RasterInfo
     {
+        /// <summary>The file the raster was read from.</summary>
+        public string FilePath { get; private set; }
+
         public int Width { get; private set; }
 
         public int Height { get; private set; }
@@ -35,7 +39,9 @@ namespace TeltaTro.RasterEngine.IO
         {
             try
             {
-                return From(AsciiGrid.Read(path));
+                var info = From(AsciiGrid.Read(path));
+                info.FilePath = path;
+                return info;
             }
             catch (Exception e) when (e is IOException || e is InvalidDataException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
             {
@@ -60,6 +66,9 @@ namespace TeltaTro.RasterEngine.IO
                         Name = "Field 1",
                         Type = grid.ClassTable != null ? RasterFieldType.Classified : FieldTypeOf(grid),
                         BandInfo = new BandInfoCollection { new RasterBandInfo { Name = "Band 1" } }
+                        Type = FieldTypeOf(grid),
+                        CompressionType = "None",
+                        BandInfo = new List<RasterBandInfo> { new RasterBandInfo { Name = "Band 1" } }
                     }
                 }
             };
@@ -98,15 +107,26 @@ namespace TeltaTro.RasterEngine.IO
 
         public RasterFieldType Type { get; set; }
 
-        public BandInfoCollection BandInfo { get; set; }
+        public IList<RasterBandInfo> BandInfo { get; set; }
+
+        /// <summary>How the field's values are compressed: "None" for an ASCII grid.</summary>
+        public string CompressionType { get; set; }
+
+        public int CompressionLevel { get; set; }
     }
 
-    public class BandInfoCollection : List<RasterBandInfo>
-    {
-    }
-
+    /// <summary>
+    /// A band. An ASCII grid's band has no decimal restriction, no clip range and no transform of its
+    /// values (offset and scale).
+    /// </summary>
     public class RasterBandInfo
     {
         public string Name { get; set; }
+
+        public bool DecimalRestricted { get; set; }
+
+        public bool Clipped { get; set; }
+
+        public bool TransformRequired { get; set; }
     }
 }
