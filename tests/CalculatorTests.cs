@@ -10,9 +10,6 @@ using TeltaTro.Engine;
 using TeltaTro.RasterEngine.UI.ViewModels;
 using Xunit;
 
-// The engine records every tool run in one static list, so the tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class CalculatorTests : IDisposable

@@ -9,10 +9,6 @@ using TeltaTro.RasterEngine.UI.Controls.Utilities;
 using TeltaTro.RasterEngine.UI.ViewModels.Utilities;
 using Xunit;
 
-// RasterProcessing records the runs of the whole process, which the tests that run tools read: they
-// must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ImportExportRenderTests : IDisposable

@@ -42,7 +42,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.DoesNotContain("ID_FieldBandSelect", shownIds());
             Assert.Contains("ID_Statistics_Calculate", shownIds());
 
-            var second = new RasterFieldInfo { Name = "Field 2", BandInfo = new BandInfoCollection { new RasterBandInfo { Name = "Band 1" } } };
+            var second = new RasterFieldInfo { Name = "Field 2", BandInfo = new List<RasterBandInfo> { new RasterBandInfo { Name = "Band 1" } } };
             vm.GridFieldBandInfo.FieldList.Add(new FieldBandInfo(new RasterFieldViewModel(vm.SelectedRaster, 1, second)));
             Assert.Contains("ID_FieldBandSelect", shownIds());
         }

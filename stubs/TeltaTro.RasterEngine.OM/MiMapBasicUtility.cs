@@ -1,8 +1,6 @@
 // Stand-in for the desktop GIS host's utility calls: which tool window is active, which tool windows
 // were closed, which help topics were opened, which files were registered as tables, which map objects
-// are selected and where the map shows a marker, held in memory.
-// were closed, which help topics were opened, which files were registered as tables and which table's
-// regions are selected, held in memory.
+// are selected, which table's regions are selected and where the map shows a marker, held in memory.
 using System.Collections.Generic;
 
 namespace TeltaTro.RasterEngine.OM
@@ -46,6 +44,7 @@ namespace TeltaTro.RasterEngine.OM
 
         /// <summary>The point {x, y} that the map marks, or null when it marks none.</summary>
         public static double[] MapMarker { get; set; }
+
         /// <summary>The table whose regions are selected in the host's map, null when none is.</summary>
         public static string SelectedRegionTable { get; set; }
 

@@ -1,7 +1,6 @@
 // Stand-in for the raster engine's raster description: size, cell size, extent and the fields with
 // their bands, read from an ESRI ASCII grid. Such a grid has one field with one band; the field is
-// classified when the grid has a class table (ClassTable.ReadColorMap).
-// their bands, read from an ESRI ASCII grid. Such a grid has one uncompressed field with one band.
+// classified when the grid has a class table (ClassTable.ReadColorMap), and uncompressed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,8 +64,6 @@ namespace TeltaTro.RasterEngine.IO
                     {
                         Name = "Field 1",
                         Type = grid.ClassTable != null ? RasterFieldType.Classified : FieldTypeOf(grid),
-                        BandInfo = new BandInfoCollection { new RasterBandInfo { Name = "Band 1" } }
-                        Type = FieldTypeOf(grid),
                         CompressionType = "None",
                         BandInfo = new List<RasterBandInfo> { new RasterBandInfo { Name = "Band 1" } }
                     }
