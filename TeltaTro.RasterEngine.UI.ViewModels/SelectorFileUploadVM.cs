@@ -3,7 +3,8 @@
  * hands a FileUIEventArgs (its parameter, or a new one) with the current path and driver to the
  * owner's request, which raises RequestFileBrowser or RequestFileSaveAs; the control answers by
  * writing the chosen path and driver into it, and these become SelectedValue and DriverId. A
- * cancelled request, or one that comes back without a path, keeps the old ones.
+ * cancelled request, or one that comes back without a path, keeps the old ones. EditableText is
+ * the path as a text, set in place of a choice (none when empty).
  */
 using System;
 using System.IO;
@@ -33,6 +34,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public string OutputFileExtension
         {
             get { return _outputFileExtension; }
+        }
+
+        public string EditableText
+        {
+            get { return SelectedValue; }
+            set { SelectedValue = string.IsNullOrEmpty(value) ? null : value; }
         }
 
         public override void NotifyPropertyChanged([CallerMemberName] string propertyName = "")

@@ -11,7 +11,8 @@
  * - Files: InputFileUpload and OutputFileUpload hold the paths (InputFile and OutputFile, which a tool
  *   that picks them otherwise overrides). Their BrowseCommand raises RequestFileBrowser and
  *   RequestFileSaveAs, which the control answers through the FileUIEventArgs; a cancelled request keeps
- *   the old path. A new input raises InputFileSelectionChanged.
+ *   the old path (RequestFile raises RequestFileBrowser for other files a tool needs). A new input
+ *   raises InputFileSelectionChanged.
  * - CloseCommand closes the tool's window and HelpCommand opens HelpTopicId, through the host.
  */
 using System;
@@ -166,6 +167,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
                     AddItemValues(item.Children, settings);
                 }
             }
+        }
+
+        /// <summary>Asks the control for files to open, as the input's BrowseCommand does.</summary>
+        protected void RequestFile(FileUIEventArgs args)
+        {
+            RaiseFileRequest(RequestFileBrowser, args);
         }
 
         private void RaiseFileRequest(EventHandler request, FileUIEventArgs args)

@@ -52,8 +52,10 @@ namespace TeltaTro.RasterEngine.Common
         Squared
     }
 
+    /// <summary>The types of gridding's point files: delimited text, x y z text, MapInfo interchange, band interleaved.</summary>
     public enum RasterInterpolationInputFileType
     {
+        Ascii,
         XYZ,
         Mif,
         Bil
