@@ -43,6 +43,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
                    PanelType = ItemDisplayPanelType.Autosize,
                }
            });
+           this.LoadResourceDictionary("GriddingTemplateDictionary.xaml");
+           _propertyGrid.Editors.Add(new CustomTypeEditor { EditorTemplate = FindResource("GriddingRasterBoundVm") as DataTemplate, ElementType = typeof(GriddingRasterBoundVm) });
+           _propertyGrid.Editors.Add(new CustomTypeEditor { EditorTemplate = FindResource("MultiFileGriddingInputVm") as DataTemplate, ElementType = typeof(MultiFileGriddingInputVm), PanelType = ItemDisplayPanelType.Autosize });
         }
 
         /// <summary>

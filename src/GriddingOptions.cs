@@ -19,6 +19,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public GriddingOptions()
         {
             this.InitializeComponent();
+            this.propertyGrid.Editors.Add(new CustomTypeEditor { EditorTemplate = (DataTemplate)this.FindResource("GriddingInValidRange"), ElementType = typeof(ViewModels.Gridding.GriddingInValidRange), PanelType = ItemDisplayPanelType.Topdown });
 
             this.Name = "pnlGriddingFilterOpions";
             this.DataContextChanged += new DependencyPropertyChangedEventHandler(this.GriddingOptions_DataContextChanged);

@@ -46,7 +46,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             PropertyGrid propertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(sender as DependencyObject);
             if (propertyGrid != null)
             {
-                RasterContainer optContainer = (RasterContainer)propertyGrid.Parent.Parent.Parent;
+                RasterContainer optContainer = (RasterContainer)((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent;
                 optContainer.FooterVisibility = Visibility.Collapsed;
 
                 // view model
@@ -129,7 +129,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     var dataContent = propertyGrid.DataContext;
 
                     // refresh
-                    RasterContainer optContainer = (RasterContainer)propertyGrid.Parent.Parent.Parent;
+                    RasterContainer optContainer = (RasterContainer)((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent;
                     optContainer.FooterVisibility = Visibility.Collapsed;
 
                     // view model
