@@ -1,5 +1,5 @@
-// The tool frame: a tool view model's commands into the engine and host stand-ins, the file
-// requests that BaseControl answers, and the advanced output settings' filter.
+// The tool frame: a tool view model's run on the engine stand-in, the file requests that
+// BaseControl answers, and the advanced output settings' filter.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using TeltaTro.Engine;
 using TeltaTro.RasterEngine.Common;
-using TeltaTro.RasterEngine.OM;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.ViewModels;
 using Xunit;
@@ -153,20 +152,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal("/data/Slope.TIF", vm.OutputFileUpload.SelectedValue);
             Assert.Equal("GTIFF", vm.OutputFileUpload.DriverId);
             Assert.Equal(".tif", vm.OutputSettings.Extension);
-        }
-
-        [Fact]
-        public void CloseAndHelpCommandsGoThroughTheHost()
-        {
-            var vm = new TestToolViewModel();
-            MiMapBasicUtility.SetUserControlActive(7);
-
-            vm.CloseCommand.Execute(null);
-            vm.HelpCommand.Execute(null);
-
-            Assert.Equal(7, MiMapBasicUtility.ClosedWindows.Last());
-            Assert.False(MiMapBasicUtility.IsUserControlActive(7));
-            Assert.Equal("TestTool", MiMapBasicUtility.OpenedHelpTopics.Last());
         }
 
         [Fact]

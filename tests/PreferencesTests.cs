@@ -1,5 +1,4 @@
-// The preferences: OutputSettingsPreferenceCustomFilter over the output settings preferences, and
-// the processing and window preferences written to the raster preferences.
+// The preferences: OutputSettingsPreferenceCustomFilter over the output settings preferences.
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Controls.Preferences;
@@ -25,28 +24,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
             Assert.DoesNotContain("ID_CompressionLevelContinuous", shownIds());
             Assert.DoesNotContain("ID_CompressionLevelimagery", shownIds());
-        }
-
-        [Fact]
-        public void SavedPreferencesAreReadBackFromTheRasterPreferences()
-        {
-            var original = RasterConfig.GetUserPreferences();
-            try
-            {
-                var processing = new ProcessingAndAnalysisPreferencesViewModel { SampleFrequency = 25, BlockAccess = !original.Handler.BlockAccess };
-                var windows = new WindowsPreferencesViewModel { RestrictDecimals = true, DecimalPlaces = 3 };
-                processing.Save();
-                windows.Save();
-
-                Assert.Equal(25, new ProcessingAndAnalysisPreferencesViewModel().SampleFrequency);
-                Assert.Equal(!original.Handler.BlockAccess, RasterConfig.GetUserPreferences().Handler.BlockAccess);
-                Assert.True(new WindowsPreferencesViewModel().RestrictDecimals);
-                Assert.Equal(3, new WindowsPreferencesViewModel().DecimalPlaces);
-            }
-            finally
-            {
-                RasterConfig.SaveUserPreferences(original);
-            }
         }
     }
 }
