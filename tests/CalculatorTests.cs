@@ -14,12 +14,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class CalculatorTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+        private readonly string _grid = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
 
         public CalculatorTests()
         {
-            File.WriteAllText(_grid, "ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2\n3 4\n");
-
             // As Calculator and its ExpressionEditor do when they are made.
             RasterCalcSyntaxProvider.Reset();
             RasterCalcSyntaxProvider.FromEmbededResourceFile("RasterCalculatorSyntaxProvider.xml");

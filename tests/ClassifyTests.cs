@@ -18,13 +18,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ClassifyTests : IDisposable
     {
-        private readonly string _real = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-        private readonly string _classified = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+        private readonly string _real = ToolTestData.WriteGrid("ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n0.5 1.5\n-9999 3\n");
+        private readonly string _classified = ToolTestData.WriteGrid("ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2\n2 3\n");
 
         public ClassifyTests()
         {
-            File.WriteAllText(_real, "ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n0.5 1.5\n-9999 3\n");
-            File.WriteAllText(_classified, "ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2\n2 3\n");
             File.WriteAllText(Path.ChangeExtension(_classified, ".clr"), "1 0 0 255 Water\n2 0 128 0 Mixed forest\n3 255 255 0 Sand\n");
         }
 
@@ -40,15 +38,13 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         {
             var filter = (IDataFilter)Activator.CreateInstance(Type.GetType("TeltaTro.RasterEngine.UI.Controls.ClassifiedIntervalSetupFilter, TeltaTro.RasterEngine.UI.Controls", true), true);
             var setup = new ClassifiedIntervalsVm();
-            Func<IEnumerable<string>> shownIds = () => PropertyItemReader.ReadCategories(setup, filter, null)
-                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId);
 
             Assert.True(setup.UseNullForUndefined);
-            Assert.DoesNotContain("ID_ClassifiedDefineNullClassValues", shownIds());
-            Assert.Contains("ID_ClassifiedIntervalsValue", shownIds());
+            Assert.DoesNotContain("ID_ClassifiedDefineNullClassValues", ToolTestData.ShownIds(setup, filter));
+            Assert.Contains("ID_ClassifiedIntervalsValue", ToolTestData.ShownIds(setup, filter));
 
             setup.UseNullForUndefined = false;
-            Assert.Contains("ID_ClassifiedDefineNullClassValues", shownIds());
+            Assert.Contains("ID_ClassifiedDefineNullClassValues", ToolTestData.ShownIds(setup, filter));
         }
 
         [Fact]

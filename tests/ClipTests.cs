@@ -14,23 +14,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ClipTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public ClipTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 100\nyllcorner 200\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid("ncols 3\nnrows 2\nxllcorner 100\nyllcorner 200\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
 
         public void Dispose()
         {
             File.Delete(_grid);
-        }
-
-        private static List<string> ShownIds(object selectedObject, IDataFilter filter)
-        {
-            Func<IEnumerable<PropertyGridItem>, IEnumerable<PropertyDescriptorGridItem>> flatten = null;
-            flatten = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i }.Concat(flatten(i.Children)));
-            return flatten(PropertyItemReader.ReadCategories(selectedObject, filter, null).SelectMany(c => c.Children)).Select(i => i.PropertyId).ToList();
         }
 
         [Fact]
@@ -52,7 +40,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             foreach (var type in vm.ClipRegionTypesVm.ItemSource.ToList())
             {
                 vm.ClipRegionTypesVm.SelectedValue = type;
-                var shown = ShownIds(vm, new ClipFilter());
+                var shown = ToolTestData.ShownIds(vm, new ClipFilter());
 
                 Assert.Equal(expected[type.Key], shown.Intersect(regionIds));
                 Assert.Contains("ID_Clip_RegionType", shown);

@@ -15,12 +15,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
     public class ColourDisplayTests : IDisposable
     {
         // Five cells with data, 1 to 6.
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public ColourDisplayTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
 
         public void Dispose()
         {
@@ -29,8 +24,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
         private static string[] ShownIds(TransformColorVm vm)
         {
-            return PropertyItemReader.ReadCategories(vm, new TransformSettingCustomFilter(), null)
-                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId).OrderBy(id => id).ToArray();
+            return ToolTestData.ShownIds(vm, new TransformSettingCustomFilter()).OrderBy(id => id).ToArray();
         }
 
         [Fact]

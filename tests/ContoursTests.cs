@@ -14,24 +14,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ContoursTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public ContoursTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n0 2 4\n6 8 10\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid("ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n0 2 4\n6 8 10\n");
 
         public void Dispose()
         {
             File.Delete(_grid);
-        }
-
-        /// <summary>The ids of the items the grid shows for the object through the filter, children included.</summary>
-        internal static List<string> ShownIds(object selectedObject, IDataFilter filter)
-        {
-            Func<IEnumerable<PropertyGridItem>, IEnumerable<string>> ids = null;
-            ids = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i.PropertyId }.Concat(ids(i.Children)));
-            return PropertyItemReader.ReadCategories(selectedObject, filter, null).SelectMany(c => ids(c.Children)).ToList();
         }
 
         private ContoursViewModel ContoursOnGrid()
@@ -45,7 +32,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         public void TheOptionsFollowTheContourTypeTheSubRegionsAndTheRegion()
         {
             var vm = ContoursOnGrid();
-            var shown = ShownIds(vm, new ContourCustomFilter());
+            var shown = ToolTestData.ShownIds(vm, new ContourCustomFilter());
             Assert.DoesNotContain("ID_Contour_UseMinArea", shown);
             Assert.DoesNotContain("ID_Contour_MinArea", shown);
             Assert.DoesNotContain("ID_Contour_rows", shown);
@@ -55,7 +42,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ContourType = ContourType.ContourOnWholeGrid;
             vm.ContourMoreOption.BreakIntoSubRegion = true;
             vm.ContourMoreOption.ContourRegionArea.SelectedIndex = 1;
-            shown = ShownIds(vm, new ContourCustomFilter());
+            shown = ToolTestData.ShownIds(vm, new ContourCustomFilter());
 
             Assert.Contains("ID_Contour_UseMinArea", shown);
             Assert.Contains("ID_Contour_MinArea", shown);
@@ -72,14 +59,14 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var vm = ContoursOnGrid();
             var intervalIds = new[] { "ID_ContourMethod", "ID_ContourType", "ID_IntervalList" };
 
-            var shown = ShownIds(vm, new ContourCustomFilter());
+            var shown = ToolTestData.ShownIds(vm, new ContourCustomFilter());
             Assert.False(vm.IsClassifiedGrid);
             Assert.All(intervalIds, id => Assert.Contains(id, shown));
             Assert.DoesNotContain("ID_ClassifiedContourOptions", shown);
             Assert.DoesNotContain("ID_FieldBandSelect", shown);
 
             vm.IsClassifiedGrid = true;
-            shown = ShownIds(vm, new ContourCustomFilter());
+            shown = ToolTestData.ShownIds(vm, new ContourCustomFilter());
             Assert.All(intervalIds, id => Assert.DoesNotContain(id, shown));
             Assert.DoesNotContain("ID_Contour_UseMinArea", shown);
             Assert.Contains("ID_ClassifiedContourOptions", shown);

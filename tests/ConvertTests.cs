@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using TeltaTro.Engine;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Controls.Processing;
@@ -14,32 +13,22 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ConvertTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public ConvertTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 300\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid("ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 300\n");
 
         public void Dispose()
         {
             File.Delete(_grid);
         }
 
-        private static List<string> ShownIds(object selectedObject, IDataFilter filter)
-        {
-            return PropertyItemReader.ReadCategories(selectedObject, filter, null).SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId).ToList();
-        }
-
         [Fact]
         public void ConvertFilterOffersTheOutputFieldTypeOnceTheInputIsRead()
         {
             var vm = new ConvertViewModel();
-            Assert.DoesNotContain("ID_Convert_OutputFieldType", ShownIds(vm, new ConvertFilter()));
+            Assert.DoesNotContain("ID_Convert_OutputFieldType", ToolTestData.ShownIds(vm, new ConvertFilter()));
 
             vm.InputFileUpload.SelectedValue = _grid;
 
-            var shown = ShownIds(vm, new ConvertFilter());
+            var shown = ToolTestData.ShownIds(vm, new ConvertFilter());
             Assert.Contains("ID_Convert_OutputFieldType", shown);
             Assert.Contains("ID_Convert_AdvancedSettings", shown);
             Assert.DoesNotContain("ID_FieldBandSelect", shown);

@@ -13,22 +13,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class FilterTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public FilterTests()
-        {
-            File.WriteAllText(_grid, "ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1.5 2\n3 4\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid("ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1.5 2\n3 4\n");
 
         public void Dispose()
         {
             File.Delete(_grid);
-        }
-
-        private static List<string> ShownIds(FilterViewModel vm)
-        {
-            return PropertyItemReader.ReadCategories(vm, new FilterCustomFilter(), null)
-                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId).ToList();
         }
 
         private static void ChooseFolder(FilterViewModel vm, FilterFolderEnum folder)
@@ -44,13 +33,13 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal(Raster.ExtendedFieldType.Continuous, vm.SelectedFieldType);
 
             vm.FilterSubCategory.SelectedValue = vm.FilterSubCategory.ItemSource.OfType<CustomGaussianFilter>().Single();
-            var shown = ShownIds(vm);
+            var shown = ToolTestData.ShownIds(vm, new FilterCustomFilter());
             Assert.Equal(FilterFolderEnum.Defined, vm.GetSelectedFilter().FolderType);
             Assert.Subset(new HashSet<string>(shown), new HashSet<string> { "ID_Filter_SelectFilter", "ID_Filter_Rows", "ID_Filter_Columns", "ID_Filter_StdDev", "ID_Filter_UseStdDev" });
             Assert.Empty(shown.Intersect(new[] { "ID_FilterTool_Properties", "ID_Filter_MinimumRegionArea", "ID_Filter_SelectFilterString", "ID_FieldBandSelect" }));
 
             ChooseFolder(vm, FilterFolderEnum.User);
-            shown = ShownIds(vm);
+            shown = ToolTestData.ShownIds(vm, new FilterCustomFilter());
             Assert.Contains("ID_FilterTool_Properties", shown);
             Assert.Contains("ID_Filter_SelectFilter", shown);
             Assert.Empty(shown.Intersect(new[] { "ID_Filter_Rows", "ID_Filter_Columns", "ID_Filter_StdDev", "ID_Filter_UseStdDev" }));
@@ -63,12 +52,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal(Raster.ExtendedFieldType.Unknown, vm.SelectedFieldType);
 
             ChooseFolder(vm, FilterFolderEnum.Post);
-            var shown = ShownIds(vm);
+            var shown = ToolTestData.ShownIds(vm, new FilterCustomFilter());
             Assert.Contains("ID_Filter_MinimumRegionArea", shown);
             Assert.Empty(shown.Intersect(new[] { "ID_FilterTool_Properties", "ID_Filter_SelectFilter", "ID_Filter_SelectFilterString" }));
 
             ChooseFolder(vm, FilterFolderEnum.Defined);
-            shown = ShownIds(vm);
+            shown = ToolTestData.ShownIds(vm, new FilterCustomFilter());
             Assert.Contains("ID_Filter_SelectFilterString", shown);
             Assert.Empty(shown.Intersect(new[] { "ID_Filter_MinimumRegionArea", "ID_Filter_SelectFilter" }));
         }

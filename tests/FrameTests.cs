@@ -49,17 +49,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             public int Passes { get; set; }
         }
 
-        private static string WriteGrid()
-        {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-            File.WriteAllText(path, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-            return path;
-        }
-
         [Fact]
         public void ProcessCommandRunsTheToolOnTheEngineWithItsSettings()
         {
-            var input = WriteGrid();
+            var input = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
             var output = Path.ChangeExtension(input, ".out.asc");
             try
             {
@@ -158,12 +151,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         public void CompressionLevelIsShownOnlyForTheTypesThatTakeOne()
         {
             var vm = new OutputSettingAdvViewModel { SuggestedRaster_Info = new SuggestedRasterInfo { Compression = RasterCompressionType.LZW } };
-            Func<IEnumerable<string>> shownIds = () => PropertyItemReader.ReadCategories(vm, new OutputSettingAdvPanelFilter(), null)
-                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId);
 
-            Assert.DoesNotContain("ID_CompressionLevel", shownIds());
+            Assert.DoesNotContain("ID_CompressionLevel", ToolTestData.ShownIds(vm, new OutputSettingAdvPanelFilter()));
             vm.Compression = RasterCompressionType.Deflate;
-            Assert.Contains("ID_CompressionLevel", shownIds());
+            Assert.Contains("ID_CompressionLevel", ToolTestData.ShownIds(vm, new OutputSettingAdvPanelFilter()));
 
             var compression = new TestToolViewModel().OutputSettings.Compression;
             var changed = new List<string>();

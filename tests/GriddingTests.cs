@@ -30,8 +30,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
         private string Write(string extension, string text)
         {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
-            File.WriteAllText(path, text);
+            var path = ToolTestData.WriteFile(extension, text);
             _files.Add(path);
             return path;
         }

@@ -13,12 +13,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ImportExportRenderTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+        private readonly string _grid = ToolTestData.WriteGrid("ncols 3\nnrows 2\nxllcorner 100\nyllcorner 200\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
         private readonly ExportViewModel _vm = new ExportViewModel();
 
         public ImportExportRenderTests()
         {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 100\nyllcorner 200\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
             _vm.InputFileUpload.SelectedValue = _grid;
         }
 
@@ -29,12 +28,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
         private List<string> ShownIds()
         {
-            return Flatten(PropertyItemReader.ReadCategories(_vm, new ExportFilter(), null)).Select(i => i.PropertyId).ToList();
-        }
-
-        private static IEnumerable<PropertyDescriptorGridItem> Flatten(IEnumerable<PropertyGridItem> items)
-        {
-            return items.SelectMany(i => (i is PropertyDescriptorGridItem ? new[] { (PropertyDescriptorGridItem)i } : new PropertyDescriptorGridItem[0]).Concat(Flatten(i.Children)));
+            return ToolTestData.ShownIds(_vm, new ExportFilter());
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 // The merge job: MergeOptionsFilter over MergeViewModel and its options, a merge run reaching the
 // engine with the rasters in order, and the primary raster that the list keeps.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TeltaTro.Engine;
@@ -15,14 +14,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class MergeTests : IDisposable
     {
-        private readonly string _first = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-        private readonly string _second = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public MergeTests()
-        {
-            File.WriteAllText(_first, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-            File.WriteAllText(_second, "ncols 2\nnrows 2\nxllcorner 30\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n7 8\n9 10\n");
-        }
+        private readonly string _first = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
+        private readonly string _second = ToolTestData.WriteGrid("ncols 2\nnrows 2\nxllcorner 30\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n7 8\n9 10\n");
 
         public void Dispose()
         {
@@ -30,18 +23,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             File.Delete(_second);
         }
 
-        private static List<string> ShownIds(object selectedObject)
-        {
-            Func<IEnumerable<PropertyGridItem>, IEnumerable<PropertyDescriptorGridItem>> flatten = null;
-            flatten = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i }.Concat(flatten(i.Children)));
-            return flatten(PropertyItemReader.ReadCategories(selectedObject, new MergeOptionsFilter(), null).SelectMany(c => c.Children)).Select(i => i.PropertyId).ToList();
-        }
-
         [Fact]
         public void MergeOptionsFilterFollowsTheRegionTypeAndEditingThePrimaryRaster()
         {
             var vm = new MergeViewModel();
-            var shown = ShownIds(vm);
+            var shown = ToolTestData.ShownIds(vm, new MergeOptionsFilter());
             Assert.DoesNotContain("ID_Merge_RectangleRegion", shown);
             Assert.DoesNotContain("ID_Merge_DisplayMergeOutput", shown);
             Assert.DoesNotContain("ID_MultiResolutionMode_Method", shown);
@@ -49,12 +35,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
             vm.MergeRegionTypesVm.SelectedIndex = 1;
             vm.MergeGridMoreOptions.IsMRTOutput = true;
-            shown = ShownIds(vm);
+            shown = ToolTestData.ShownIds(vm, new MergeOptionsFilter());
             Assert.Contains("ID_Merge_RectangleRegion", shown);
             Assert.Contains("ID_MultiResolutionMode_Method", shown);
 
             vm.EditPrimaryRaster = true;
-            shown = ShownIds(vm);
+            shown = ToolTestData.ShownIds(vm, new MergeOptionsFilter());
             Assert.Contains("ID_Merge_DisplayMergeOutput", shown);
             foreach (var id in new[] { "ID_Merge_RectangleRegion", "ID_Merge_RegionType", "ID_Merge_Operators", "ID_Merge_OutputSelector", "ID_Merge_AddOffset", "ID_IsMRTOutPut_Method", "ID_MultiResolutionMode_Method" })
             {

@@ -1,6 +1,5 @@
 // The polygonise tool: its filter over the real view model as the grid reads it, and its interval
 // setup's filter with the intervals that follow the setup's method.
-using System;
 using System.IO;
 using System.Linq;
 using TeltaTro.RasterEngine.UI.Controls.Analysis;
@@ -19,17 +18,17 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.PropertyChanged += (s, e) => invalidated += e.PropertyName == "InValidate" ? 1 : 0;
             var colourIds = new[] { "ID_Polygonise_PickColorFromSource", "ID_Polygonise_PickOutlineFromSource" };
 
-            var shown = ContoursTests.ShownIds(vm, new PolygoniseFilter());
+            var shown = ToolTestData.ShownIds(vm, new PolygoniseFilter());
             Assert.DoesNotContain("ID_Polygonize_IntervalList", shown);
             Assert.All(colourIds, id => Assert.Contains(id, shown));
 
             vm.PolygonisationMethod.SelectedIndex = 1;
-            shown = ContoursTests.ShownIds(vm, new PolygoniseFilter());
+            shown = ToolTestData.ShownIds(vm, new PolygoniseFilter());
             Assert.DoesNotContain("ID_Polygonize_IntervalList", shown);
             Assert.All(colourIds, id => Assert.DoesNotContain(id, shown));
 
             vm.PolygonisationMethod.SelectedIndex = 2;
-            shown = ContoursTests.ShownIds(vm, new PolygoniseFilter());
+            shown = ToolTestData.ShownIds(vm, new PolygoniseFilter());
             Assert.Contains("ID_Polygonize_IntervalList", shown);
             Assert.All(colourIds, id => Assert.Contains(id, shown));
             Assert.Equal(2, invalidated);
@@ -38,14 +37,13 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         [Fact]
         public void TheIntervalSetupShowsACountOrASpacingAndTheIntervalsFollowIt()
         {
-            var grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-            File.WriteAllText(grid, "ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 1\nNODATA_value -9999\n10 20\n30 -9999\n");
+            var grid = ToolTestData.WriteGrid("ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 1\nNODATA_value -9999\n10 20\n30 -9999\n");
             try
             {
                 var vm = new PolygoniseViewModel();
                 vm.InputFileUpload.SelectedValue = grid;
                 var settings = vm.PolygonizeIntervalVM;
-                var shown = ContoursTests.ShownIds(settings, new PolygonizeIntervalSetupCustomFilter());
+                var shown = ToolTestData.ShownIds(settings, new PolygonizeIntervalSetupCustomFilter());
                 Assert.Contains("ID_PolygonizeInterval", shown);
                 Assert.DoesNotContain("ID_PolygonizeSpacing", shown);
                 Assert.Equal(10, vm.IntervalList.IntervalCount);
@@ -53,7 +51,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
                 settings.IntervalMethod.SelectedIndex = 1;
                 vm.PolygonizeModel.Spacing = 8;
                 vm.CalculateIntervals();
-                shown = ContoursTests.ShownIds(settings, new PolygonizeIntervalSetupCustomFilter());
+                shown = ToolTestData.ShownIds(settings, new PolygonizeIntervalSetupCustomFilter());
                 Assert.DoesNotContain("ID_PolygonizeInterval", shown);
                 Assert.Contains("ID_PolygonizeSpacing", shown);
                 Assert.Equal(new[] { 10.0, 18, 26 }, vm.IntervalList.IntervalItems.Select(i => i.LineValue));

@@ -13,17 +13,14 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         public void CompressionLevelsAreShownForTheCompressionTypesThatTakeOne()
         {
             var vm = new OutputSettingsPreferencesViewModel();
-            System.Func<string[]> shownIds = () => PropertyItemReader.ReadCategories(vm, new OutputSettingsPreferenceCustomFilter(), null)
-                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId).ToArray();
-
-            Assert.Contains("ID_CompressionLevelContinuous", shownIds());
-            Assert.Contains("ID_CompressionLevelimagery", shownIds());
+            Assert.Contains("ID_CompressionLevelContinuous", ToolTestData.ShownIds(vm, new OutputSettingsPreferenceCustomFilter()));
+            Assert.Contains("ID_CompressionLevelimagery", ToolTestData.ShownIds(vm, new OutputSettingsPreferenceCustomFilter()));
 
             vm.MrrCompressionMethodContinuous.SelectedIndex = vm.MrrCompressionMethodContinuous.ItemSource.ToList().FindIndex(p => p.Key == RasterCompressionType.LZW);
             vm.MrrCompressionMethodImagery.SelectedIndex = vm.MrrCompressionMethodImagery.ItemSource.ToList().FindIndex(p => p.Key == RasterCompressionType.PackBits);
 
-            Assert.DoesNotContain("ID_CompressionLevelContinuous", shownIds());
-            Assert.DoesNotContain("ID_CompressionLevelimagery", shownIds());
+            Assert.DoesNotContain("ID_CompressionLevelContinuous", ToolTestData.ShownIds(vm, new OutputSettingsPreferenceCustomFilter()));
+            Assert.DoesNotContain("ID_CompressionLevelimagery", ToolTestData.ShownIds(vm, new OutputSettingsPreferenceCustomFilter()));
         }
     }
 }

@@ -1,9 +1,7 @@
 // The raster information: RasterInfoCustomFilter and FieldInfoCustomFilter over the information
 // read from a small grid, and the band filter of the bands' editor.
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using TeltaTro.RasterEngine.UI.ViewModels;
 using Xunit;
 
@@ -11,26 +9,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class RasterInfoTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public RasterInfoTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
 
         public void Dispose()
         {
             File.Delete(_grid);
-        }
-
-        private static List<string> ShownIds(object selectedObject, IDataFilter filter)
-        {
-            return Flatten(PropertyItemReader.ReadCategories(selectedObject, filter, null)).Select(i => i.PropertyId).ToList();
-        }
-
-        private static IEnumerable<PropertyDescriptorGridItem> Flatten(IEnumerable<PropertyGridItem> items)
-        {
-            return items.SelectMany(i => (i is PropertyDescriptorGridItem ? new[] { (PropertyDescriptorGridItem)i } : new PropertyDescriptorGridItem[0]).Concat(Flatten(i.Children)));
         }
 
         [Fact]
@@ -38,7 +21,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         {
             var vm = new RasterInformationVM(new[] { _grid }, false, true);
 
-            var shown = ShownIds(vm, new RasterInfoCustomFilter());
+            var shown = ToolTestData.ShownIds(vm, new RasterInfoCustomFilter());
 
             Assert.Contains("ID_InputFile", shown);
             Assert.Contains("ID_SingleField", shown);
@@ -58,7 +41,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var vm = new RasterInformationVM(new[] { _grid }, true, true);
             vm.CurrentProjection.ShowCoordsysEditor = true;
 
-            var shown = ShownIds(vm, new RasterInfoCustomFilter());
+            var shown = ToolTestData.ShownIds(vm, new RasterInfoCustomFilter());
 
             Assert.DoesNotContain("ID_InputFile", shown);
             Assert.Contains("ID_RasterInfo_ProjectionModes", shown);
@@ -73,8 +56,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             info.FieldInfo[0].CompressionType = "Deflate";
             var compressed = new FieldInfoCollection { new FieldInfoVM(info, new RasterFieldViewModel(new RasterViewModel(_grid), 0, info.FieldInfo[0])) };
 
-            var uncompressedIds = ShownIds(fields, new FieldInfoCustomFilter());
-            var compressedIds = ShownIds(compressed, new FieldInfoCustomFilter());
+            var uncompressedIds = ToolTestData.ShownIds(fields, new FieldInfoCustomFilter());
+            var compressedIds = ToolTestData.ShownIds(compressed, new FieldInfoCustomFilter());
 
             Assert.Contains("ID_RasterInfo_FieldItem", uncompressedIds);
             Assert.DoesNotContain("ID_CompressionType", uncompressedIds);
@@ -90,14 +73,14 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             File.WriteAllText(_grid, "ncols 1\nnrows 1\nxllcorner 0\nyllcorner 0\ncellsize 10\n7\n");
             var withoutNoData = new RasterInformationVM(new[] { _grid }, false, true).SingleField.Bands;
 
-            var shown = ShownIds(withNoData, new BandInfoCustomFilter());
+            var shown = ToolTestData.ShownIds(withNoData, new BandInfoCustomFilter());
 
             Assert.Contains("ID_RasterInfo_BandName", shown);
             Assert.DoesNotContain("ID_DecimalRestricted", shown);
             Assert.DoesNotContain("ID_Clipped", shown);
             Assert.DoesNotContain("ID_IsTransformRequired", shown);
             Assert.DoesNotContain("Id_Info_NULLValue", shown);
-            Assert.Contains("Id_Info_NULLValue", ShownIds(withoutNoData, new BandInfoCustomFilter()));
+            Assert.Contains("Id_Info_NULLValue", ToolTestData.ShownIds(withoutNoData, new BandInfoCustomFilter()));
         }
     }
 }

@@ -1,6 +1,5 @@
 // The rasterize job: RasterizeOptionsFilter over RasterizeViewModel and its options for each
 // foreground value type, and a rasterize run handing the engine the vector table.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using TeltaTro.Engine;
@@ -13,13 +12,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class RasterizeTests
     {
-        private static List<string> ShownIds(object selectedObject)
-        {
-            Func<IEnumerable<PropertyGridItem>, IEnumerable<PropertyDescriptorGridItem>> flatten = null;
-            flatten = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i }.Concat(flatten(i.Children)));
-            return flatten(PropertyItemReader.ReadCategories(selectedObject, new RasterizeOptionsFilter(), null).SelectMany(c => c.Children)).Select(i => i.PropertyId).ToList();
-        }
-
         [Fact]
         public void RasterizeOptionsFilterShowsTheSettingsOfTheForegroundValueType()
         {
@@ -37,19 +29,19 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             foreach (var type in expected.Keys)
             {
                 vm.OverlayValueType = type;
-                Assert.Equal(expected[type], ShownIds(vm).Intersect(valueIds));
+                Assert.Equal(expected[type], ToolTestData.ShownIds(vm, new RasterizeOptionsFilter()).Intersect(valueIds));
             }
 
             Assert.Equal(2, changes.Count(c => c == "ResetOutputGridTypeOptionToNumeric"));
 
             vm.OverlayValueType = RasterizeForegroundValueType.LabelTableField;
             var options = vm.MoreRasterizeOptions;
-            Assert.Contains("ID_Rasterize_BackgroundOption", ShownIds(vm));
-            Assert.DoesNotContain("ID_ClipDataBound", ShownIds(vm));
+            Assert.Contains("ID_Rasterize_BackgroundOption", ToolTestData.ShownIds(vm, new RasterizeOptionsFilter()));
+            Assert.DoesNotContain("ID_ClipDataBound", ToolTestData.ShownIds(vm, new RasterizeOptionsFilter()));
             options.OutputGridTypeOption.SelectedIndex = 1;
             options.ClipDataOption = true;
 
-            var shown = ShownIds(vm);
+            var shown = ToolTestData.ShownIds(vm, new RasterizeOptionsFilter());
             Assert.DoesNotContain("ID_Rasterize_CellValueAssignment", shown);
             Assert.DoesNotContain("ID_Rasterize_BackgroundOption", shown);
             Assert.Contains("ID_ClipDataBound", shown);

@@ -14,23 +14,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class ReprojectResampleCombineAlignTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public ReprojectResampleCombineAlignTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 25\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid("ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 25\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
 
         public void Dispose()
         {
             File.Delete(_grid);
-        }
-
-        private static List<string> ShownIds(object selectedObject, IDataFilter filter)
-        {
-            Func<IEnumerable<PropertyGridItem>, IEnumerable<PropertyDescriptorGridItem>> flatten = null;
-            flatten = items => items.Cast<PropertyDescriptorGridItem>().SelectMany(i => new[] { i }.Concat(flatten(i.Children)));
-            return flatten(PropertyItemReader.ReadCategories(selectedObject, filter, null).SelectMany(c => c.Children)).Select(i => i.PropertyId).ToList();
         }
 
         [Fact]
@@ -38,7 +26,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         {
             var reproject = new ReprojectViewmodel();
             reproject.InputFileUpload.SelectedValue = _grid;
-            var shown = ShownIds(reproject, new ReprojectFilter());
+            var shown = ToolTestData.ShownIds(reproject, new ReprojectFilter());
             Assert.Contains("ID_CoordinateSystem", shown);
             Assert.DoesNotContain("ID_FieldBandSelect", shown);
 
@@ -63,7 +51,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var vm = new AlignRasterViewModel();
             var changes = new List<string>();
             vm.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
-            var shown = ShownIds(vm, new AlignFilter());
+            var shown = ToolTestData.ShownIds(vm, new AlignFilter());
             Assert.DoesNotContain("ID_Align_CellSizeX", shown);
             Assert.DoesNotContain("ID_InterpolationNullModes", shown);
 
@@ -71,7 +59,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.PrimaryRaster = _grid;
             vm.MoreOptions.OverrideCellSize = true;
 
-            shown = ShownIds(vm, new AlignFilter());
+            shown = ToolTestData.ShownIds(vm, new AlignFilter());
             Assert.Contains("ID_Align_CellSizeX", shown);
             Assert.Contains("ID_Align_CellSizeY", shown);
             Assert.Contains("ID_InterpolationNullModes", shown);

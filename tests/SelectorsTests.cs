@@ -11,14 +11,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class SelectorsTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-        private readonly string _empty = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public SelectorsTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-            File.WriteAllText(_empty, string.Empty);
-        }
+        private readonly string _grid = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
+        private readonly string _empty = ToolTestData.WriteGrid(string.Empty);
 
         public void Dispose()
         {

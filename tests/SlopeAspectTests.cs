@@ -1,9 +1,6 @@
 // The slope and aspect tool: SlopeAspectFilter shows the units of the chosen grid type only, and the
 // run hands the choice to the engine.
-using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using TeltaTro.Engine;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 using Xunit;
@@ -15,27 +12,23 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         [Fact]
         public void EachGridTypeShowsItsOwnUnitsAndTheRunCarriesThem()
         {
-            var input = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-            File.WriteAllText(input, "ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2\n3 4\n");
+            var input = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
             try
             {
                 var vm = new SlopeAspectViewModel();
                 vm.InputFileUpload.SelectedValue = input;
-                Func<IEnumerable<string>> shownIds = () => PropertyItemReader.ReadCategories(vm, new SlopeAspectFilter(), null)
-                    .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId);
-
-                Assert.Contains("ID_SlopeUnit", shownIds());
-                Assert.DoesNotContain("ID_Curvature_Type", shownIds());
-                Assert.DoesNotContain("ID_FieldBandSelect", shownIds());
+                Assert.Contains("ID_SlopeUnit", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
+                Assert.DoesNotContain("ID_Curvature_Type", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
+                Assert.DoesNotContain("ID_FieldBandSelect", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
 
                 vm.SelectedGridType = GridType.Aspect;
-                Assert.DoesNotContain("ID_SlopeUnit", shownIds());
-                Assert.DoesNotContain("ID_Curvature_Type", shownIds());
+                Assert.DoesNotContain("ID_SlopeUnit", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
+                Assert.DoesNotContain("ID_Curvature_Type", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
 
                 vm.SelectedGridType = GridType.Curvature;
                 vm.CurvatureType = CurvatureType.Plan;
-                Assert.DoesNotContain("ID_SlopeUnit", shownIds());
-                Assert.Contains("ID_Curvature_Type", shownIds());
+                Assert.DoesNotContain("ID_SlopeUnit", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
+                Assert.Contains("ID_Curvature_Type", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
 
                 vm.ProcessCommand.Execute(null);
                 var run = RasterProcessing.LastRun;

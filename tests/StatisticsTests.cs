@@ -13,12 +13,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class StatisticsTests : IDisposable
     {
-        private readonly string _grid = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-
-        public StatisticsTests()
-        {
-            File.WriteAllText(_grid, "ncols 3\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2 3\n4 -9999 6\n");
-        }
+        private readonly string _grid = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
 
         public void Dispose()
         {
@@ -36,15 +31,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         public void TheFieldBandChoiceIsShownOnlyWhenTheRasterOffersOne()
         {
             var vm = ChooseGrid(_grid);
-            Func<IEnumerable<string>> shownIds = () => PropertyItemReader.ReadCategories(vm, new StatisticsFilter(), null)
-                .SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().Select(i => i.PropertyId);
-
-            Assert.DoesNotContain("ID_FieldBandSelect", shownIds());
-            Assert.Contains("ID_Statistics_Calculate", shownIds());
+            Assert.DoesNotContain("ID_FieldBandSelect", ToolTestData.ShownIds(vm, new StatisticsFilter()));
+            Assert.Contains("ID_Statistics_Calculate", ToolTestData.ShownIds(vm, new StatisticsFilter()));
 
             var second = new RasterFieldInfo { Name = "Field 2", BandInfo = new List<RasterBandInfo> { new RasterBandInfo { Name = "Band 1" } } };
             vm.GridFieldBandInfo.FieldList.Add(new FieldBandInfo(new RasterFieldViewModel(vm.SelectedRaster, 1, second)));
-            Assert.Contains("ID_FieldBandSelect", shownIds());
+            Assert.Contains("ID_FieldBandSelect", ToolTestData.ShownIds(vm, new StatisticsFilter()));
         }
 
         [Fact]
