@@ -138,9 +138,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
             vm.PrimaryGridIndex = 1;
             Assert.Same(second, vm.PrimaryInputGridItem);
-            Assert.True(vm.Inputs.Remove((System.ComponentModel.IEditableObject)second));
+            Assert.True(vm.Inputs.Remove(second));
             Assert.Same(first, vm.PrimaryInputGridItem);
-            Assert.True(vm.Variables.Remove((System.ComponentModel.IEditableObject)variable));
+            Assert.True(vm.Variables.Remove(variable));
             Assert.Empty(vm.Variables);
         }
     }

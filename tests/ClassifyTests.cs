@@ -36,7 +36,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         [Fact]
         public void TheIntervalSetUpHidesTheValueOutsideTheIntervalsWhileThoseCellsGetNone()
         {
-            var filter = (IDataFilter)Activator.CreateInstance(Type.GetType("TeltaTro.RasterEngine.UI.Controls.ClassifiedIntervalSetupFilter, TeltaTro.RasterEngine.UI.Controls", true), true);
+            var filter = new ClassifiedIntervalSetupFilter();
             var setup = new ClassifiedIntervalsVm();
 
             Assert.True(setup.UseNullForUndefined);

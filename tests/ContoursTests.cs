@@ -103,10 +103,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ContourMoreOption.ContourRegionArea.SelectedIndex = 2;
             var messages = new List<MessageUIEventArgs>();
             vm.RequestMessageDisplay += (s, e) => messages.Add((MessageUIEventArgs)e);
-            Func<int> runs = () => RasterProcessing.Runs.Count(r => r.Tool == "Contours" && Equals(r.Settings[RasterProcessing.InputFileKey], _grid));
 
             vm.ProcessCommand.Execute(null);
-            var run = RasterProcessing.Runs.Last(r => r.Tool == "Contours" && Equals(r.Settings[RasterProcessing.InputFileKey], _grid));
+            var run = RasterProcessing.LastRun;
+            Assert.Equal("Contours", run.Tool);
             Assert.Equal(Enumerable.Range(0, 10).Select(v => (double)v), (double[])run.Settings["ContourLevels"]);
             Assert.Equal(2, run.Settings["ID_Contour_RegionArea"]);
             Assert.Equal(ContourType.Continuous, run.Settings["ID_ContourType"]);
@@ -115,7 +115,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ContourMoreOption.IntervalItems[3].RangeValueHigh = 2;
             Assert.False(vm.ContourMoreOption.IntervalItems[3].IsIntervalLineValid);
             vm.ProcessCommand.Execute(null);
-            Assert.Equal(1, runs());
+            Assert.Same(run, RasterProcessing.LastRun);
             Assert.Equal(MessageBoxUIImage.Error, messages.Single().Image);
         }
     }

@@ -84,7 +84,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
                 _vm.ProcessCommand.Execute(null);
 
-                var run = RasterProcessing.Runs.Last(r => r.Tool == "Export" && Equals(r.Settings[RasterProcessing.InputFileKey], _grid));
+                var run = RasterProcessing.LastRun;
+                Assert.Equal("Export", run.Tool);
                 Assert.Equal(ExportToOption.Tab, run.Settings["ID_ExportTo"]);
                 Assert.Equal(ClipExtentTypes.Region, run.Settings["ID_Export_ClipExtentType"]);
                 Assert.Equal(100.0, run.Settings["ID_Region_MinX"]);

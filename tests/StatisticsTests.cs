@@ -67,8 +67,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         [Fact]
         public void AnUnreadableFileIsReportedAndABinCountBelowOneIsRefused()
         {
-            var missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
-            var vm = ChooseGrid(missing);
+            var vm = ChooseGrid(_grid + ".missing");
             var messages = new List<MessageUIEventArgs>();
             vm.RequestMessageDisplay += (s, e) => messages.Add((MessageUIEventArgs)e);
 
