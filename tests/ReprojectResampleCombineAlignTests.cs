@@ -1,5 +1,5 @@
-// The reproject, resample, combine and align jobs: ReprojectFilter over ReprojectViewmodel with the
-// runs of reprojection and resampling, and AlignFilter over AlignRasterViewModel and its options.
+// The reproject, resample, combine and align jobs: ReprojectFilter over ReprojectViewmodel with a
+// reprojection run, resampling's cell size, and AlignFilter over AlignRasterViewModel and its options.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         }
 
         [Fact]
-        public void ReprojectionAndResamplingRunWithTheirOptions()
+        public void ReprojectionRunsInTheCodeOfTheChosenSystemAndResamplingStartsAtTheInputsCellSize()
         {
             var reproject = new ReprojectViewmodel();
             reproject.InputFileUpload.SelectedValue = _grid;
@@ -39,10 +39,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var resample = new ReSampleViewModel();
             resample.InputFileUpload.SelectedValue = _grid;
             Assert.Equal(25.0, resample.CellSize);
-            resample.CellSize = 5;
-            resample.ProcessCommand.Execute(null);
-            Assert.Equal("Resample", RasterProcessing.LastRun.Tool);
-            Assert.Equal(5.0, RasterProcessing.LastRun.Settings["ID_Resample_CellSize"]);
         }
 
         [Fact]

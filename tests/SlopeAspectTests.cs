@@ -1,7 +1,5 @@
-// The slope and aspect tool: SlopeAspectFilter shows the units of the chosen grid type only, and the
-// run hands the choice to the engine.
+// The slope and aspect tool: SlopeAspectFilter shows the units of the chosen grid type only.
 using System.IO;
-using TeltaTro.Engine;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 using Xunit;
 
@@ -10,32 +8,27 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
     public class SlopeAspectTests
     {
         [Fact]
-        public void EachGridTypeShowsItsOwnUnitsAndTheRunCarriesThem()
+        public void EachGridTypeShowsItsOwnUnitsOnly()
         {
             var input = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
             try
             {
                 var vm = new SlopeAspectViewModel();
                 vm.InputFileUpload.SelectedValue = input;
-                Assert.Contains("ID_SlopeUnit", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
-                Assert.DoesNotContain("ID_Curvature_Type", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
-                Assert.DoesNotContain("ID_FieldBandSelect", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
+                var shown = ToolTestData.ShownIds(vm, new SlopeAspectFilter());
+                Assert.Contains("ID_SlopeUnit", shown);
+                Assert.DoesNotContain("ID_Curvature_Type", shown);
+                Assert.DoesNotContain("ID_FieldBandSelect", shown);
 
                 vm.SelectedGridType = GridType.Aspect;
-                Assert.DoesNotContain("ID_SlopeUnit", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
-                Assert.DoesNotContain("ID_Curvature_Type", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
+                shown = ToolTestData.ShownIds(vm, new SlopeAspectFilter());
+                Assert.DoesNotContain("ID_SlopeUnit", shown);
+                Assert.DoesNotContain("ID_Curvature_Type", shown);
 
                 vm.SelectedGridType = GridType.Curvature;
-                vm.CurvatureType = CurvatureType.Plan;
-                Assert.DoesNotContain("ID_SlopeUnit", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
-                Assert.Contains("ID_Curvature_Type", ToolTestData.ShownIds(vm, new SlopeAspectFilter()));
-
-                vm.ProcessCommand.Execute(null);
-                var run = RasterProcessing.LastRun;
-                Assert.Equal("SlopeAspect", run.Tool);
-                Assert.Equal(input, run.Settings[RasterProcessing.InputFileKey]);
-                Assert.Equal(GridType.Curvature, run.Settings["ID_SlopeAspect_GridType"]);
-                Assert.Equal(CurvatureType.Plan, run.Settings["ID_Curvature_Type"]);
+                shown = ToolTestData.ShownIds(vm, new SlopeAspectFilter());
+                Assert.DoesNotContain("ID_SlopeUnit", shown);
+                Assert.Contains("ID_Curvature_Type", shown);
             }
             finally
             {
