@@ -15,7 +15,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 {
     public class FrameTests
     {
-        // No tool view model exists yet: a minimal one.
+        // A tool as the frame sees it: a setting, a nested one and one that AddSettings adds.
         public class TestToolViewModel : ViewModelBase
         {
             public TestToolViewModel()
