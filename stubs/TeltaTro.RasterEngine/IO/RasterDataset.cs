@@ -85,8 +85,7 @@ namespace TeltaTro.RasterEngine.IO
 
     internal sealed class AsciiGridDataset : IRasterDataset
     {
-        private readonly Dictionary<Tuple<int, int>, RasterStatistics> _statistics = new Dictionary<Tuple<int, int>, RasterStatistics>();
-        private AsciiGrid _grid;
+        private readonly AsciiGrid _grid;
 
         public AsciiGridDataset(AsciiGrid grid)
         {
@@ -108,53 +107,25 @@ namespace TeltaTro.RasterEngine.IO
         public RasterStatistics GetStatistics(int fieldIndex, int bandIndex, int level, RasterStatisticsMode mode, bool recompute, uint maxSampleCount, IProgress<double> progress)
         {
             var grid = Grid(fieldIndex, bandIndex);
-            if (level != 0)
+            var step = (int)Math.Max(1, Math.Ceiling(grid.Values.Length / (double)Math.Max(1u, maxSampleCount)));
+            var values = grid.Values.Where((v, i) => i % step == 0 && v != grid.NoDataValue).ToList();
+            var mean = values.Count == 0 ? 0 : values.Average();
+            return new RasterStatistics
             {
-                throw new ArgumentOutOfRangeException("level", "An ASCII grid has only its full resolution level, 0.");
-            }
-
-            var key = Tuple.Create(fieldIndex, bandIndex);
-            RasterStatistics statistics;
-            if (recompute || !_statistics.TryGetValue(key, out statistics))
-            {
-                var step = (int)Math.Max(1, Math.Ceiling(grid.Values.Length / (double)Math.Max(1u, maxSampleCount)));
-                var values = grid.Values.Where((v, i) => i % step == 0 && v != grid.NoDataValue).ToList();
-                var mean = values.Count == 0 ? 0 : values.Average();
-                statistics = new RasterStatistics
-                {
-                    Count = values.Count,
-                    Minimum = values.Count == 0 ? 0 : values.Min(),
-                    Maximum = values.Count == 0 ? 0 : values.Max(),
-                    Mean = mean,
-                    StandardDeviation = values.Count == 0 ? 0 : Math.Sqrt(values.Sum(v => (v - mean) * (v - mean)) / values.Count)
-                };
-                _statistics[key] = statistics;
-            }
-
-            if (progress != null)
-            {
-                progress.Report(1);
-            }
-
-            return statistics;
+                Count = values.Count,
+                Minimum = values.Count == 0 ? 0 : values.Min(),
+                Maximum = values.Count == 0 ? 0 : values.Max(),
+                Mean = mean,
+                StandardDeviation = values.Count == 0 ? 0 : Math.Sqrt(values.Sum(v => (v - mean) * (v - mean)) / values.Count)
+            };
         }
 
         public void Close(IProgress<double> progress)
         {
-            _grid = null;
-            if (progress != null)
-            {
-                progress.Report(1);
-            }
         }
 
         private AsciiGrid Grid(int fieldIndex, int bandIndex)
         {
-            if (_grid == null)
-            {
-                throw new ObjectDisposedException("IRasterDataset", "The raster is closed.");
-            }
-
             if (fieldIndex != 0 || bandIndex != 0)
             {
                 throw new ArgumentOutOfRangeException(fieldIndex != 0 ? "fieldIndex" : "bandIndex", "An ASCII grid has one field with one band.");
