@@ -263,13 +263,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 FrameworkElement shown = new ContentPresenter { Content = item, ContentTemplate = editor.EditorTemplate, IsEnabled = !item.IsReadOnly };
                 if (editor.PanelType == ItemDisplayPanelType.GridView && item.Children.Count > 0)
                 {
-                    var withChildren = new StackPanel();
-                    withChildren.Children.Add(shown);
-                    foreach (PropertyDescriptorGridItem child in item.Children)
-                    {
-                        withChildren.Children.Add(BuildItem(child));
-                    }
-
+                    var withChildren = BuildChildren(item);
+                    withChildren.Children.Insert(0, shown);
                     shown = withChildren;
                 }
 
@@ -277,12 +272,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
             else if (item.Children.Count > 0)
             {
-                var children = new StackPanel { Margin = new Thickness(12, 0, 0, 0), IsEnabled = !item.IsReadOnly };
-                foreach (PropertyDescriptorGridItem child in item.Children)
-                {
-                    children.Children.Add(BuildItem(child));
-                }
-
+                var children = BuildChildren(item);
+                children.Margin = new Thickness(12, 0, 0, 0);
+                children.IsEnabled = !item.IsReadOnly;
                 row = Layout(item, label, children, ItemDisplayPanelType.ExpandableList);
             }
             else
@@ -292,6 +284,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
             row.DataContext = item;
             return row;
+        }
+
+        private StackPanel BuildChildren(PropertyGridItem item)
+        {
+            var children = new StackPanel();
+            foreach (PropertyDescriptorGridItem child in item.Children)
+            {
+                children.Children.Add(BuildItem(child));
+            }
+
+            return children;
         }
 
         private FrameworkElement BuildEditor(PropertyDescriptorGridItem item)
