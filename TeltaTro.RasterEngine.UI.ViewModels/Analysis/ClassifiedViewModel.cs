@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.Controls;
 using TeltaTro.RasterEngine.UI.Models;

@@ -2,7 +2,6 @@
  * File dialog helpers: the file type filters of the open and save dialogs ("text|pattern" pairs
  * joined by '|'), a save dialog that returns the chosen path, and file name suffixes.
  */
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Win32;

@@ -1,6 +1,5 @@
 // The colour tool's small option models: the colour of the cells without data, the more options of a
 // colour table, and the channels of a red-green-blue raster.
-using System.ComponentModel;
 using TeltaTro.RasterEngine.UI.Controls;
 using TeltaTro.RasterEngine.UI.ViewModels;
 
