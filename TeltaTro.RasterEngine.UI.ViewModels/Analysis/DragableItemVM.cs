@@ -40,10 +40,5 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         }
 
         public double ClassValue { get; private set; }
-
-        internal uint Argb
-        {
-            get { return _argb; }
-        }
     }
 }
