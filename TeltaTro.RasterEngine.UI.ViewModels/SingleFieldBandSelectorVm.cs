@@ -3,8 +3,8 @@
  * all bands (IsAllFieldBandSelected) or one field (its IsSelected) with some of its bands (theirs).
  * Selecting a raster chooses its first field with all its bands, unless all are chosen.
  * AllSingleEnabled tells the view which bands the user may not uncheck: "All" (all are chosen),
- * "Single" (the one band left checked) or "" (none); IsBandAlwaysDisabled keeps every band fixed.
- * IsVisible is true when the raster offers a choice.
+ * "Single" (the one band left checked) or "" (none). IsBandAlwaysDisabled, which would keep every
+ * band fixed, stays false: no tool fixes them. IsVisible is true when the raster offers a choice.
  */
 using System.Linq;
 using TeltaTro.RasterEngine.UI.Resources;
@@ -17,11 +17,6 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private bool _isAllFieldBandSelected;
         private string _allSingleEnabled = string.Empty;
         private string _selectedFieldBand;
-
-        public SingleFieldBandSelectorVm(bool isBandAlwaysDisabled = false)
-        {
-            IsBandAlwaysDisabled = isBandAlwaysDisabled;
-        }
 
         public RasterViewModel SelectedRasterVm
         {
