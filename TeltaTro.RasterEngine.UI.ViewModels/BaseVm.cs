@@ -24,17 +24,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
-        /// <summary>Shows the message and returns the user's answer (None when no control shows it).</summary>
-        protected MessageUIEventResult DisplayMessage(string message, MessageBoxUIImage image, MessageUIButton buttons = MessageUIButton.Ok)
+        /// <summary>Shows the message with an OK button.</summary>
+        protected void DisplayMessage(string message, MessageBoxUIImage image)
         {
-            var args = new MessageUIEventArgs { Message = message, Image = image, Buttons = buttons };
             var handler = RequestMessageDisplay;
             if (handler != null)
             {
-                handler(this, args);
+                handler(this, new MessageUIEventArgs { Message = message, Image = image });
             }
-
-            return args.Result;
         }
     }
 }
