@@ -1,25 +1,19 @@
 /*
  * An input raster of the raster calculator: the raster in GridPath, named Alias in the expression.
  * RasterFieldWithGridNamesVm offers the raster with its fields; GridFieldIndex is the field chosen
- * in it. The primary input (IsPrimary) gives the output its grid. A new alias is announced as the
- * change of PreviosAlias, while Alias still holds the old one, then as the change of Alias, and
- * the calculator is told the old and new names. BrowseCommand asks for the raster through
- * RequestFileBrowser. The grid edits a row between BeginEdit and EndEdit; CancelEdit restores it.
+ * in it. The primary input (IsPrimary) gives the output its grid. BrowseCommand asks for the raster
+ * through RequestFileBrowser.
  */
 using System;
-using System.ComponentModel;
 using System.Windows.Input;
 using TeltaTro.RasterEngine.UI.Helpers;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels
 {
-    public class CalculatorInputGrid : BaseVm, IEditableObject
+    public class CalculatorInputGrid : CalculatorRow
     {
-        private readonly CalculatorViewModel _calculator;
-        private string _alias;
         private string _gridPath;
         private bool _isPrimary;
-        private Tuple<string, string> _beforeEdit;
 
         public CalculatorInputGrid(CalculatorViewModel calculator)
             : this(calculator, null, null)
@@ -27,36 +21,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         public CalculatorInputGrid(CalculatorViewModel calculator, string alias, string gridPath)
+            : base(calculator, alias)
         {
-            _calculator = calculator;
-            _alias = alias;
             RasterFieldWithGridNamesVm = new RasterFieldBandSelectVm();
             GridPath = gridPath;
             BrowseCommand = new RelayCommand(p => Browse());
         }
 
         public event EventHandler RequestFileBrowser;
-
-        public string Alias
-        {
-            get { return _alias; }
-            set
-            {
-                if (value == _alias)
-                {
-                    return;
-                }
-
-                var previous = _alias;
-                NotifyPropertyChanged("PreviosAlias");
-                _alias = value;
-                NotifyPropertyChanged();
-                if (_calculator != null && !string.IsNullOrEmpty(previous))
-                {
-                    _calculator.OnInputVarNameChanged(previous, value);
-                }
-            }
-        }
 
         public string GridPath
         {
@@ -95,24 +67,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         public ICommand BrowseCommand { get; private set; }
 
-        public void BeginEdit()
+        protected override string RowValue
         {
-            _beforeEdit = Tuple.Create(Alias, GridPath);
-        }
-
-        public void EndEdit()
-        {
-            _beforeEdit = null;
-        }
-
-        public void CancelEdit()
-        {
-            if (_beforeEdit != null)
-            {
-                Alias = _beforeEdit.Item1;
-                GridPath = _beforeEdit.Item2;
-                _beforeEdit = null;
-            }
+            get { return GridPath; }
+            set { GridPath = value; }
         }
 
         private void Browse()
