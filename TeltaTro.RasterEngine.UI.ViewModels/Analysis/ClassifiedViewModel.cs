@@ -17,6 +17,7 @@ using System.Globalization;
 using System.Linq;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.Controls;
+using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Models;
 using TeltaTro.RasterEngine.UI.Resources;
 
@@ -164,18 +165,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             try
             {
                 var statistics = dataset.GetStatistics(fieldIndex, bandIndex, 0, RasterStatisticsMode.Approximate, false, uint.MaxValue, null);
-                var values = new SortedSet<double>();
-                for (var row = 0; row < dataset.Info.Height; row++)
-                {
-                    for (var column = 0; column < dataset.Info.Width; column++)
-                    {
-                        var value = dataset.GetCellValue(fieldIndex, bandIndex, column, row);
-                        if (value.HasValue)
-                        {
-                            values.Add(value.Value);
-                        }
-                    }
-                }
+                var values = new SortedSet<double>(RasterSampler.CellValues(dataset, fieldIndex, bandIndex));
 
                 var data = new ClassificationData { InputIntervalMin = (decimal)statistics.Minimum, InputIntervalMax = (decimal)statistics.Maximum };
                 if (IntervalType.SelectedIndex == 1)

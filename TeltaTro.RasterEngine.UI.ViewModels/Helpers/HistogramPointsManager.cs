@@ -50,21 +50,11 @@ namespace TeltaTro.RasterEngine.UI.Helpers
                 throw new ArgumentOutOfRangeException("binCount", "A histogram has at least one bin.");
             }
 
-            var values = new List<double>();
+            List<double> values;
             var dataset = RasterDatasetFactory.Open(path, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly, CacheMode = RasterCacheMode.SmallMemoryReads });
             try
             {
-                for (var row = 0; row < dataset.Info.Height; row++)
-                {
-                    for (var column = 0; column < dataset.Info.Width; column++)
-                    {
-                        var value = dataset.GetCellValue(fieldIndex, bandIndex, column, row);
-                        if (value.HasValue)
-                        {
-                            values.Add(value.Value);
-                        }
-                    }
-                }
+                values = RasterSampler.CellValues(dataset, fieldIndex, bandIndex);
             }
             finally
             {

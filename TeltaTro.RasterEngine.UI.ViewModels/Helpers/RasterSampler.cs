@@ -2,7 +2,7 @@
  * Reads a raster's values at map coordinates, from the first band of its first field: at a point,
  * at evenly spaced points along a line, and at the cells whose centre lies inside a region. A point
  * outside the raster or on a no-data cell carries that status (and NaN as its value). The host
- * hands map objects as nodes {x, y}.
+ * hands map objects as nodes {x, y}. CellValues reads the values of a field band's cells.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,25 @@ namespace TeltaTro.RasterEngine.UI.Helpers
         public static IRasterDataset Open(string path)
         {
             return RasterDatasetFactory.Open(path, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly });
+        }
+
+        /// <summary>The values of the field band's cells that hold data, row by row.</summary>
+        public static List<double> CellValues(IRasterDataset raster, int fieldIndex, int bandIndex)
+        {
+            var values = new List<double>();
+            for (var row = 0; row < raster.Info.Height; row++)
+            {
+                for (var column = 0; column < raster.Info.Width; column++)
+                {
+                    var value = raster.GetCellValue(fieldIndex, bandIndex, column, row);
+                    if (value.HasValue)
+                    {
+                        values.Add(value.Value);
+                    }
+                }
+            }
+
+            return values;
         }
 
         public static List<Point> ToPoints(IEnumerable<double[]> nodes)
