@@ -164,10 +164,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             var dataset = RasterDatasetFactory.Open(_selectedRaster.FileName, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly, CacheMode = RasterCacheMode.SmallMemoryReads });
             try
             {
-                var statistics = dataset.GetStatistics(fieldIndex, bandIndex, 0, RasterStatisticsMode.Approximate, false, uint.MaxValue, null);
                 var values = new SortedSet<double>(RasterSampler.CellValues(dataset, fieldIndex, bandIndex));
-
-                var data = new ClassificationData { InputIntervalMin = (decimal)statistics.Minimum, InputIntervalMax = (decimal)statistics.Maximum };
+                var data = new ClassificationData { InputIntervalMin = (decimal)values.Min, InputIntervalMax = (decimal)values.Max };
                 if (IntervalType.SelectedIndex == 1)
                 {
                     data.IntervalLines.AddRange(values.Select(v => new IntervalLine { LowerLimit = (decimal)v, UpperLimit = (decimal)v, NewValue = (decimal)v, NewClassName = v.ToString(CultureInfo.CurrentCulture) }));
