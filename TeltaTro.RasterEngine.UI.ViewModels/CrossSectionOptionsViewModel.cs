@@ -41,7 +41,6 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             ShowMarkerOnMap = new MapMarkerOptionVm { IsShown = true };
             ShowXAxisLabel = true;
             ShowYAxisLabel = true;
-            OriginalSampleCount = DefaultSampleCount;
         }
 
         [PropertyId("ID_CrossSection_AspectRatio")]
@@ -94,7 +93,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         /// <summary>The count that a line-of-sight profile's options fall back to while it is not specified.</summary>
-        public int OriginalSampleCount { get; private set; }
+        public int OriginalSampleCount
+        {
+            get { return DefaultSampleCount; }
+        }
 
         public bool DisplayLineOfSightOptions { get; set; }
 
@@ -106,7 +108,6 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
                 ShowYAxisLabel = ShowYAxisLabel,
                 SpecifySampleCount = SpecifySampleCount,
                 SampleCount = SampleCount,
-                OriginalSampleCount = OriginalSampleCount,
                 DisplayLineOfSightOptions = DisplayLineOfSightOptions
             };
             clone.AspectRatio = new ChartAspectRatioVm { Auto = AspectRatio.Auto, RatioX = AspectRatio.RatioX, RatioY = AspectRatio.RatioY };
