@@ -70,7 +70,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
-        /// <summary>Checks the band, or else the field, or else the raster.</summary>
+        /// <summary>Checks the raster, and the field and the band when they are given.</summary>
         public void AddSelectedRaster(RasterViewModel raster, RasterFieldViewModel field, RasterBandViewModel band)
         {
             raster.IsSelected = true;
@@ -91,8 +91,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         /// <summary>
-        /// Unchecks the band, or else the field, or else the raster; a field left without a checked
-        /// band and a raster left without a checked field are unchecked too.
+        /// Unchecks the band when it is given, the field when it is given and none of its bands is
+        /// left checked, and the raster when no field is given or none of its fields is left checked.
         /// </summary>
         public void RemoveSelectedRaster(RasterViewModel raster, RasterFieldViewModel field, RasterBandViewModel band)
         {

@@ -1,7 +1,8 @@
 /*
  * The statistics of the raster values that an inspection read (along a line, inside a region): how
  * many cells have a value and how many are null or outside the raster, and over the values the
- * minimum, maximum, mean, sum, standard deviation and median (all NaN without values).
+ * minimum, maximum, mean, sum, standard deviation and median (without values the sum is 0 and the
+ * others NaN).
  */
 using System;
 using System.Collections.Generic;
