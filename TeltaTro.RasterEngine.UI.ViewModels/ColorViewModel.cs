@@ -2,10 +2,9 @@
  * The ribbon's colour popups for a raster: its colour tables and its colour stretches. Hovering an
  * entry previews it (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values);
  * a click selects a stretch (SelectColorStretchCommand); leaving the list goes back to what was
- * selected (ResetToOriginalColorInfo). A popup opening or closing
- * (ColorChangeCommand) shows what is selected.
- * ColorToolCommand opens the colour tool for the raster: a colour table tool, or a red-green-blue one
- * for a raster shown in three bands, registered with the ColorMediator.
+ * selected (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what
+ * is selected. ColorToolCommand opens the colour tool for the raster: a colour table tool, or a
+ * red-green-blue one for a raster shown in three bands, registered with the ColorMediator.
  */
 using System.Collections.Generic;
 using System.Windows.Input;

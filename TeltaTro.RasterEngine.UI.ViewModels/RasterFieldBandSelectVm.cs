@@ -1,8 +1,9 @@
 /*
- * A choice among rasters (RasterList, also read as CombinedRasterList) with their fields and bands. Single choice: SelectedRaster
- * and, among its fields, SelectedField (the raster's FieldIndex), picked in a popup (IsPopupOpen).
- * Multiple choice: the checked rasters, fields and bands, kept by AddSelectedRaster and
- * RemoveSelectedRaster; SelectedRasters holds the rasters with something checked.
+ * A choice among rasters (RasterList, also read as CombinedRasterList) with their fields and bands.
+ * Single choice: SelectedRaster and, among its fields, SelectedField (the raster's FieldIndex),
+ * picked in a popup (IsPopupOpen). Multiple choice: the checked rasters, fields and bands, kept by
+ * AddSelectedRaster and RemoveSelectedRaster; SelectedRasters holds the rasters with something
+ * checked.
  */
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -2,12 +2,12 @@
  * The raster information tool: the information of the raster chosen among the given files
  * (RecentInputFileUpload, kept in step with InputFileUpload), read through the engine; the general
  * part is a RasterBasicInfoVM, the field part its fields with their bands (Fields, and SingleField
- * when it has one), the projection part (CurrentProjection) the raster's coordinate
- * system, none for the stand-in engine, whose grids carry none. A new choice reads its raster's
- * information (RefreshRasterInfoData, which it notifies under that name); IsInitializing tells,
- * until then, that the information shown is not yet the chosen raster's. HideInputFileField hides
- * the choice where the raster is fixed (the information popup). Checking the projection's
- * ShowCoordsysEditor is notified as a change of CurrentProjection, which the view re-filters on.
+ * when it has one), the projection part (CurrentProjection) the raster's coordinate system, none
+ * for the stand-in engine, whose grids carry none. A new choice reads its raster's information
+ * (RefreshRasterInfoData, which it notifies under that name); IsInitializing tells, until then,
+ * that the information shown is not yet the chosen raster's. HideInputFileField hides the choice
+ * where the raster is fixed (the information popup). Checking the projection's ShowCoordsysEditor
+ * is notified as a change of CurrentProjection, which the view re-filters on.
  */
 using System.ComponentModel;
 using System.Linq;

@@ -1,6 +1,7 @@
 /*
- * The settings of the raster tools, which the host may change at start: AllowedExtensionForCompressionSetting
- * lists, comma separated, in lower case with their dots, the output extensions that can be compressed.
+ * The settings of the raster tools, which the host may change at start:
+ * AllowedExtensionForCompressionSetting lists, comma separated, in lower case with their dots, the
+ * output extensions that can be compressed.
  */
 using System.Collections.Specialized;
 
