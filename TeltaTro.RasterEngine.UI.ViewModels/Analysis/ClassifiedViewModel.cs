@@ -200,10 +200,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
                 return values.Select((v, i) => new DragableItemVM(v.ToString(CultureInfo.CurrentCulture), v, 0xFF000000 | (0x010101u * (uint)(255 * i / Math.Max(1, values.Count - 1)))));
             }
 
-            var fields = classTable.Info.Fields;
-            var valueField = fields.ToList().FindIndex(f => f.FieldType == TableFieldType.Integer);
-            var nameField = fields.ToList().FindIndex(f => f.FieldType == TableFieldType.String);
-            var colorField = fields.ToList().FindIndex(f => f.DataType == RasterBandDataType.RedGreenBlue);
+            var fields = classTable.Info.Fields.ToList();
+            var valueField = fields.FindIndex(f => f.FieldType == TableFieldType.Integer);
+            var nameField = fields.FindIndex(f => f.FieldType == TableFieldType.String);
+            var colorField = fields.FindIndex(f => f.DataType == RasterBandDataType.RedGreenBlue);
             return classTable.TableRecords.Select(r => new DragableItemVM(
                 Convert.ToString(r.RecordFields[nameField], CultureInfo.CurrentCulture),
                 Convert.ToDouble(r.RecordFields[valueField], CultureInfo.InvariantCulture),
