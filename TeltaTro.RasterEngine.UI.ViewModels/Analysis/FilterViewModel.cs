@@ -8,6 +8,7 @@
  * than MinimumRegionArea. A new folder raises FilterSubCategory, a new filter InValidate, a new
  * input SelectedFieldType, so the view reads the grid again.
  */
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -68,7 +69,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
                     NotifyPropertyChanged("InValidate");
                 }
             };
-            foreach (FilterFolderEnum folder in System.Enum.GetValues(typeof(FilterFolderEnum)))
+            foreach (FilterFolderEnum folder in Enum.GetValues(typeof(FilterFolderEnum)))
             {
                 FilterCategory.AddValue(new KeyValuePair<string, string>(Strings.ResourceManager.GetString("Filter_Folder_" + folder), folder.ToString()));
             }
