@@ -15,9 +15,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.Controls;
+using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Models;
 using TeltaTro.RasterEngine.UI.Resources;
 
@@ -164,21 +164,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             var dataset = RasterDatasetFactory.Open(_selectedRaster.FileName, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly, CacheMode = RasterCacheMode.SmallMemoryReads });
             try
             {
-                var statistics = dataset.GetStatistics(fieldIndex, bandIndex, 0, RasterStatisticsMode.Approximate, false, uint.MaxValue, null);
-                var values = new SortedSet<double>();
-                for (var row = 0; row < dataset.Info.Height; row++)
-                {
-                    for (var column = 0; column < dataset.Info.Width; column++)
-                    {
-                        var value = dataset.GetCellValue(fieldIndex, bandIndex, column, row);
-                        if (value.HasValue)
-                        {
-                            values.Add(value.Value);
-                        }
-                    }
-                }
-
-                var data = new ClassificationData { InputIntervalMin = (decimal)statistics.Minimum, InputIntervalMax = (decimal)statistics.Maximum };
+                var values = new SortedSet<double>(RasterSampler.CellValues(dataset, fieldIndex, bandIndex));
+                var data = new ClassificationData { InputIntervalMin = (decimal)values.Min, InputIntervalMax = (decimal)values.Max };
                 if (IntervalType.SelectedIndex == 1)
                 {
                     data.IntervalLines.AddRange(values.Select(v => new IntervalLine { LowerLimit = (decimal)v, UpperLimit = (decimal)v, NewValue = (decimal)v, NewClassName = v.ToString(CultureInfo.CurrentCulture) }));
@@ -213,10 +200,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
                 return values.Select((v, i) => new DragableItemVM(v.ToString(CultureInfo.CurrentCulture), v, 0xFF000000 | (0x010101u * (uint)(255 * i / Math.Max(1, values.Count - 1)))));
             }
 
-            var fields = classTable.Info.Fields;
-            var valueField = fields.ToList().FindIndex(f => f.FieldType == TableFieldType.Integer);
-            var nameField = fields.ToList().FindIndex(f => f.FieldType == TableFieldType.String);
-            var colorField = fields.ToList().FindIndex(f => f.DataType == RasterBandDataType.RedGreenBlue);
+            var fields = classTable.Info.Fields.ToList();
+            var valueField = fields.FindIndex(f => f.FieldType == TableFieldType.Integer);
+            var nameField = fields.FindIndex(f => f.FieldType == TableFieldType.String);
+            var colorField = fields.FindIndex(f => f.DataType == RasterBandDataType.RedGreenBlue);
             return classTable.TableRecords.Select(r => new DragableItemVM(
                 Convert.ToString(r.RecordFields[nameField], CultureInfo.CurrentCulture),
                 Convert.ToDouble(r.RecordFields[valueField], CultureInfo.InvariantCulture),
