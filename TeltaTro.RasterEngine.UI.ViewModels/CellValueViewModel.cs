@@ -1,14 +1,15 @@
 /*
- * The cell-value panel: the values of the rasters in InputFile at map locations, one row per
- * location in CapturedValuesDataGrid: X, Y, then one column per raster, empty where the location has
- * no value. A change to the raster list replaces the table with one whose columns follow the list.
- * SaveDataTableToCSV writes the table with a header line, its fields separated by the culture's list
- * separator.
+ * The cell-value panel: the values of the rasters in InputFile at the map locations that the host
+ * hands in (CaptureCellValues), one row per location in CapturedValuesDataGrid: X, Y, then one
+ * column per raster, empty where the location has no value. A change to the raster list replaces
+ * the table with one whose columns follow the list. SaveDataTableToCSV writes the table with a header
+ * line, its fields separated by the culture's list separator.
  */
 using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Resources;
 
@@ -37,10 +38,30 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
-        /// <summary>Writes the table to the file the user chooses (none chosen: nothing written).</summary>
-        public void SaveDataTableToCSV()
+        public void CaptureCellValues(double x, double y)
         {
-            var fileName = FileSystemUtils.SaveFileAs(Strings.CellValue_SaveAs, FileSystemUtils.ConstructFileTypeFilter(new[] { FileSystemUtils.FileTypeFilters.CSV }));
+            var row = CapturedValuesDataGrid.NewRow();
+            row[0] = x;
+            row[1] = y;
+            var rasters = InputFile.CombinedRasterList.Where(r => !r.IsDummy).ToList();
+            for (var i = 0; i < rasters.Count; i++)
+            {
+                var raster = RasterSampler.Open(rasters[i].FileName);
+                var value = RasterSampler.ValueAt(raster, x, y);
+                raster.Close(null);
+                if (value.PointStatus == PointStatus.Valid)
+                {
+                    row[i + 2] = value.Value;
+                }
+            }
+
+            CapturedValuesDataGrid.Rows.Add(row);
+        }
+
+        /// <summary>Writes the table to the file, asking for one when none is given (none chosen: nothing written).</summary>
+        public void SaveDataTableToCSV(string fileName = null)
+        {
+            fileName = fileName ?? FileSystemUtils.SaveFileAs(Strings.CellValue_SaveAs, FileSystemUtils.ConstructFileTypeFilter(new[] { FileSystemUtils.FileTypeFilters.CSV }));
             if (string.IsNullOrEmpty(fileName))
             {
                 return;
