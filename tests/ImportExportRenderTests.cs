@@ -1,5 +1,5 @@
 // The export tool: ExportFilter over ExportViewModel (the table and ASCII options, the null value,
-// the cell origin, the clip region), and what an export hands to the engine.
+// the cell origin, the clip region), and what an export hands to the engine; render to file's run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,6 +96,30 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             finally
             {
                 File.Delete(output);
+            }
+        }
+
+        [Fact]
+        public void RenderToFileWritesTheInputToTheChosenImage()
+        {
+            var vm = new RenderToFileVM();
+            var image = Path.ChangeExtension(_grid, ".png");
+            try
+            {
+                vm.InputRaster.SelectedValue = _grid;
+                vm.OutputImage.SelectedValue = image;
+
+                vm.ProcessCommand.Execute(null);
+
+                var run = RasterProcessing.LastRun;
+                Assert.Equal("RenderToFile", run.Tool);
+                Assert.Equal(_grid, run.Settings[RasterProcessing.InputFileKey]);
+                Assert.Equal(image, run.OutputFile);
+                Assert.True(File.Exists(image));
+            }
+            finally
+            {
+                File.Delete(image);
             }
         }
     }

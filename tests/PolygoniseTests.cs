@@ -1,9 +1,10 @@
 // The polygonise tool: its filter over the real view model as the grid reads it, and its interval
-// setup's filter with the intervals that follow the setup's method.
+// setup's filter with the intervals that follow the setup's method; the levels a run by intervals gets.
 using System.IO;
 using System.Linq;
 using TeltaTro.RasterEngine.UI.Controls.Analysis;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
+using TeltaTro.Engine;
 using Xunit;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Tests
@@ -56,6 +57,33 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
                 Assert.Contains("ID_PolygonizeSpacing", shown);
                 Assert.Equal(new[] { 10.0, 18, 26 }, vm.IntervalList.IntervalItems.Select(i => i.LineValue));
                 Assert.Equal(30, vm.IntervalList.IntervalItems.Last().RangeValueHigh);
+            }
+            finally
+            {
+                File.Delete(grid);
+            }
+        }
+
+        [Fact]
+        public void ByIntervalsTheRunGetsTheIntervalLevels()
+        {
+            var grid = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
+            try
+            {
+                var vm = new PolygoniseViewModel();
+                vm.InputFileUpload.SelectedValue = grid;
+                vm.ProcessCommand.Execute(null);
+                Assert.Equal(0, RasterProcessing.LastRun.Settings["ID_Polygonise_Method"]);
+                Assert.False(RasterProcessing.LastRun.Settings.ContainsKey("PolygonLevels"));
+
+                vm.PolygonisationMethod.SelectedIndex = 2;
+                vm.ProcessCommand.Execute(null);
+
+                var run = RasterProcessing.LastRun;
+                Assert.Equal("Polygonise", run.Tool);
+                Assert.Equal(99, run.Settings["ID_Polygonise_Method"]);
+                Assert.Equal(vm.IntervalList.IntervalItems.Select(i => i.LineValue), (double[])run.Settings["PolygonLevels"]);
+                Assert.Equal(1.0, ((double[])run.Settings["PolygonLevels"])[0]);
             }
             finally
             {

@@ -1,5 +1,6 @@
 // The reproject, resample, combine and align jobs: ReprojectFilter over ReprojectViewmodel with a
-// reprojection run, resampling's cell size, and AlignFilter over AlignRasterViewModel and its options.
+// reprojection run, resampling's cell size and run, and AlignFilter over AlignRasterViewModel, its
+// options and its run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +62,41 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Contains("ID_InterpolationNullModes", shown);
             Assert.DoesNotContain("ID_PrimaryRaster_Fields", shown);
             Assert.Equal(3, changes.Count(c => c == "InValidate"));
+        }
+
+        [Fact]
+        public void ResamplingRunsAtTheChosenCellSize()
+        {
+            var vm = new ReSampleViewModel();
+            vm.InputFileUpload.SelectedValue = _grid;
+            vm.CellSize = 50;
+
+            vm.ProcessCommand.Execute(null);
+
+            var run = RasterProcessing.LastRun;
+            Assert.Equal("Resample", run.Tool);
+            Assert.Equal(_grid, run.Settings[RasterProcessing.InputFileKey]);
+            Assert.Equal(50.0, run.Settings["ID_Resample_CellSize"]);
+        }
+
+        [Fact]
+        public void AligningRunsOnThePrimaryRasterWithTheOverriddenCellSize()
+        {
+            var vm = new AlignRasterViewModel();
+            vm.InputFileUpload.SelectedValue = _grid;
+            vm.PrimaryRaster = _grid;
+            vm.MoreOptions.OverrideCellSize = true;
+            vm.MoreOptions.CellSizeX = 5;
+            vm.MoreOptions.CellSizeY = 8;
+
+            vm.ProcessCommand.Execute(null);
+
+            var run = RasterProcessing.LastRun;
+            Assert.Equal("Align", run.Tool);
+            Assert.Equal(_grid, run.Settings["ID_Align_PrimaryRaster"]);
+            Assert.Equal(true, run.Settings["ID_Align_OverrideCellSize"]);
+            Assert.Equal(5.0, run.Settings["ID_Align_CellSizeX"]);
+            Assert.Equal(8.0, run.Settings["ID_Align_CellSizeY"]);
         }
     }
 }
