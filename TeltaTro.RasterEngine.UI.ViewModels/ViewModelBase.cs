@@ -119,7 +119,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         {
         }
 
-        private void Process()
+        protected virtual void Process()
         {
             try
             {

@@ -1,11 +1,13 @@
-// The convert job: ConvertFilter over ConvertViewModel, and the advanced output settings, edited as
-// the advanced panel edits them, reaching the engine.
+// The convert job: ConvertFilter over ConvertViewModel, the advanced output settings, edited as
+// the advanced panel edits them, reaching the engine, and the batch input, run file by file.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TeltaTro.Engine;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Controls.Processing;
+using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.ViewModels.Processing;
 using Xunit;
 
@@ -64,6 +66,40 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ProcessCommand.Execute(null);
             Assert.False(RasterProcessing.LastRun.Settings.ContainsKey("ID_OutputAdv_CellSize"));
             Assert.Equal(RasterFieldType.ShortPixelField, RasterProcessing.LastRun.Settings["ID_Convert_OutputFieldType"]);
+        }
+
+        [Fact]
+        public void ProcessRunsConvertOnEachFileOfTheBatchOrOnTheInputWhenItIsEmpty()
+        {
+            var second = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
+            var output = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".asc");
+            var vm = new ConvertViewModel();
+            vm.RequestFileBrowser += (s, e) => ((FileUIEventArgs)e).RequestedPaths = new[] { _grid, second };
+            vm.OutputFileUpload.SelectedValue = output;
+            vm.MultiInputFileUpload.InputFileUpload.BrowseCommand.Execute(null);
+
+            var before = RasterProcessing.Runs.Count;
+            vm.ProcessCommand.Execute(null);
+            var runs = RasterProcessing.Runs.Skip(before).ToList();
+            Assert.Equal(new[] { _grid, second }, runs.Select(r => r.Settings[RasterProcessing.InputFileKey]));
+            Assert.Equal(new[] { output.AppendSuffixToFileName("1", "_"), output.AppendSuffixToFileName("2", "_") }, runs.Select(r => Path.GetFileName(r.OutputFile)));
+            Assert.All(runs, r => Assert.True(File.Exists(r.OutputFile)));
+
+            foreach (var raster in vm.MultiInputFileUpload.RasterInputSelector.SelectedRasters.ToList())
+            {
+                vm.MultiInputFileUpload.RemoveFileCommand.Execute(raster);
+            }
+
+            vm.InputFileUpload.SelectedValue = second;
+            before = RasterProcessing.Runs.Count;
+            vm.ProcessCommand.Execute(null);
+            Assert.Equal(before + 1, RasterProcessing.Runs.Count);
+            Assert.Equal(second, RasterProcessing.LastRun.Settings[RasterProcessing.InputFileKey]);
+            Assert.Equal(output, RasterProcessing.LastRun.OutputFile);
+            foreach (var file in runs.Select(r => r.OutputFile).Concat(new[] { second, output }))
+            {
+                File.Delete(file);
+            }
         }
     }
 }

@@ -5,25 +5,42 @@
  * OpenAdvSettingPanel asks the view (through RasterOutputSelector, the output settings) for the
  * advanced output settings, which edit SuggestedRaster_Info, filled by InitSuggestedRaster from the
  * input and the output settings; once filled, and until the input changes, its cell size, field
- * type and compression are what the engine gets.
+ * type and compression are what the engine gets. A batch (MultiInputFileUpload) replaces the input:
+ * Process runs the tool once on each of its files, each written to the output file's name with the
+ * file's place in the batch appended ("out_1.tif"); the first file of an applied batch becomes the
+ * input (RasterInputSelector's SelectedRaster).
  */
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.Controls;
+using TeltaTro.RasterEngine.UI.Helpers;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
 {
-    public class ConvertViewModel : ViewModelBase
+    public class ConvertViewModel : ViewModelBase, IBatchProcessable
     {
         private const string Category = "Category_Convert";
         private RasterViewModel _inputRaster;
         private RasterFieldType _outputFieldType;
+        private string _batchFile;
+        private int _batchIndex;
 
         public ConvertViewModel()
         {
+            MultiInputFileUpload = new BatchInputSelectorVm(RequestFile);
+            RasterInputSelector = new RasterFieldBandSelectVm();
+            RasterInputSelector.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "SelectedRaster" && RasterInputSelector.SelectedRaster != null)
+                {
+                    InputFileUpload.SelectedValue = RasterInputSelector.SelectedRaster.FileName;
+                }
+            };
             SinglefieldBandSelector = new SingleFieldBandSelectorVm();
             InputFileSelectionChanged += (sender, e) =>
             {
@@ -39,6 +56,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
                 NotifyPropertyChanged("IsConvertFieldTypeOptionVisible");
             };
         }
+
+        [PropertyId("ID_BatchInput")]
+        [Category("Category_Input")]
+        public BatchInputSelectorVm MultiInputFileUpload { get; private set; }
+
+        public RasterFieldBandSelectVm RasterInputSelector { get; private set; }
 
         [PropertyId("ID_FieldBandSelect")]
         [Category(Category)]
@@ -85,6 +108,25 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
             get { return "Convert"; }
         }
 
+        protected override string InputFile
+        {
+            get { return _batchFile ?? base.InputFile; }
+        }
+
+        protected override string OutputFile
+        {
+            get
+            {
+                var output = base.OutputFile;
+                if (_batchFile == null || string.IsNullOrEmpty(output))
+                {
+                    return output;
+                }
+
+                return Path.Combine(Path.GetDirectoryName(output), output.AppendSuffixToFileName(_batchIndex.ToString(CultureInfo.InvariantCulture), "_"));
+            }
+        }
+
         /// <summary>Suggests the output raster: the input's cell size, the output field type and the output's compression.</summary>
         public void InitSuggestedRaster()
         {
@@ -96,6 +138,25 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
                 Compression = (RasterCompressionType)OutputSettings.Compression.CompressionOptions.SelectedValue.Value,
                 CompressionLevel = OutputSettings.Compression.CompressionLevel
             };
+        }
+
+        /// <summary>Runs the tool on each file of the batch, or on the input when the batch is empty.</summary>
+        protected override void Process()
+        {
+            var batch = MultiInputFileUpload.RasterInputSelector.SelectedRasters.ToList();
+            if (batch.Count == 0)
+            {
+                base.Process();
+                return;
+            }
+
+            for (_batchIndex = 1; _batchIndex <= batch.Count; _batchIndex++)
+            {
+                _batchFile = batch[_batchIndex - 1].FileName;
+                base.Process();
+            }
+
+            _batchFile = null;
         }
 
         protected override void AddSettings(IDictionary<string, object> settings)
