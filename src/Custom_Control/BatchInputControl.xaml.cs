@@ -18,6 +18,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Custom_Control
         public BatchInputControl()
         {
             InitializeComponent();
+            propertyGrid.Editors.Add(new CustomTypeEditor { EditorTemplate = FindResource("BatchInputFiles") as DataTemplate, ElementType = typeof(ViewModels.SelectorFileUploadVM) });
             DataContextChanged += BatchInputControl_DataContextChanged;
         }
 

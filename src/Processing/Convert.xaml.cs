@@ -15,6 +15,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Processing
         public Convert()
         {
             InitializeComponent();
+            _propertyGrid.Editors.Add(new CustomTypeEditor { EditorTemplate = FindResource("BatchInputSelectorVm") as DataTemplate, ElementType = typeof(BatchInputSelectorVm) });
             DataContextChanged += Convert_DataContextChanged;
         }
 
