@@ -387,5 +387,22 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal("depth.tif", run.Settings[RasterProcessing.OutputFileKey]);
             Assert.Equal(0, messages);
         }
+
+        [Fact]
+        public void ProcessHandsTheEngineTheClippingAndCoincidentPointsOfTheChosenMethod()
+        {
+            var vm = new GridCreationViewModel();
+            vm.InputFileUpload.SelectedValue = Write(".xyz", Points);
+            vm.IdwMethodOptions.Clipping.SelectedIndex = 1;
+            vm.IdwMethodOptions.CoincidentPointMethods.SelectedIndex = 2;
+            vm.IdwMethodOptions.CoincidentPointRange = 3;
+
+            vm.ProcessCommand.Execute(null);
+
+            var settings = RasterProcessing.LastRun.Settings;
+            Assert.Equal(1, ((KeyValueSelectorVm<string, int>)settings["ID_Gridding_Clipping"]).SelectedValue.Value);
+            Assert.Equal(2, ((KeyValueSelectorVm<string, int>)settings["ID_Gridding_CoincidentPointMethods"]).SelectedValue.Value);
+            Assert.Equal(3.0, settings["ID_Gridding_CoincidentPointRange"]);
+        }
     }
 }

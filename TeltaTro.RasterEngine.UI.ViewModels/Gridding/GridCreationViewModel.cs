@@ -373,6 +373,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             settings["ID_Gridding_Options"] = OptionsVm;
             settings["ID_Gridding_Grouping"] = GroupSelectionVm == null ? null : GroupSelectionVm.SelectedColumn.SelectedValue;
             settings["ID_Gridding_GroupIntervals"] = GroupSelectionVm == null ? null : GroupSelectionVm.GroupingVm.Intervals.ToList();
+
+            // Every method's options share these ids: the chosen method's, not the last read, go to the run.
+            var options = new GriddingMethodOptionsVm[] { IdwMethodOptions, DataDensityMethodOptions, TriangulationMethodOptions, MinimumCurvatureMethodOptions,
+                StampingMethodOptions, NearestlNeighbourMethodOptions, NaturalNeighbourMethodOptions, DataPointSeparationMethodOptions }[GriddingMethods.SelectedValue.Value];
+            settings["ID_Gridding_CoincidentPointMethods"] = options.CoincidentPointMethods;
+            settings["ID_Gridding_CoincidentPointRange"] = options.CoincidentPointRange;
+            settings["ID_Gridding_Clipping"] = options is GriddingClippedMethodOptionsVm ? ((GriddingClippedMethodOptionsVm)options).Clipping : null;
         }
 
         /// <summary>Gives each field to grid its conditioning: the one it had, else a new one.</summary>
