@@ -404,5 +404,20 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal(2, ((KeyValueSelectorVm<string, int>)settings["ID_Gridding_CoincidentPointMethods"]).SelectedValue.Value);
             Assert.Equal(3.0, settings["ID_Gridding_CoincidentPointRange"]);
         }
+
+        [Fact]
+        public void ASecondInputFileGivesTheBoundsItsPointsExtentAndCellSize()
+        {
+            var vm = new GridCreationViewModel { ClipDataOption = true };
+            vm.InputFileUpload.SelectedValue = Write(".xyz", Points);
+            vm.InputFileUpload.SelectedValue = Write(".xyz", "100 100 1\n140 100 2\n100 110 3\n140 110 4\n");
+
+            vm.ProcessCommand.Execute(null);
+
+            // 40 by 10 with 4 points: a mean spacing of sqrt(400 / 4).
+            var settings = RasterProcessing.LastRun.Settings;
+            var ids = new[] { "ID_RasterBound_MinX", "ID_RasterBound_MinY", "ID_RasterBound_MaxX", "ID_RasterBound_MaxY", "ID_RasterBound_CellSize", "ID_RasterBound_Columns", "ID_RasterBound_Rows" };
+            Assert.Equal(new object[] { 100.0, 100.0, 140.0, 110.0, 10.0, 4, 1 }, ids.Select(id => settings[id]));
+        }
     }
 }

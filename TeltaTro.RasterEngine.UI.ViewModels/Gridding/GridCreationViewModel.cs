@@ -19,7 +19,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Controls;
@@ -403,12 +402,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
 
             GeometryMoreOptions.CellSize = Math.Sqrt((extent[2] - extent[0]) * (extent[3] - extent[1]) / points.Count);
-            if (ClipDataBound.CellSize <= 0)
-            {
-                ClipDataBound.CellSize = GeometryMoreOptions.CellSize;
-            }
-
-            ClipDataBound.FillRectangleRegionDetails(0, string.Join(",", extent.Select(v => v.ToString("R", CultureInfo.InvariantCulture))));
+            ClipDataBound.CellSize = GeometryMoreOptions.CellSize;
+            ClipDataBound.MinX = extent[0];
+            ClipDataBound.MinY = extent[1];
+            ClipDataBound.MaxX = extent[2];
+            ClipDataBound.MaxY = extent[3];
         }
     }
 
