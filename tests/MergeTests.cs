@@ -99,5 +99,17 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             grids.GridsToMerge.Clear();
             Assert.Equal(-1, grids.PrimaryGridIndex);
         }
+
+        [Fact]
+        public void ClearingTheInputAddsNoRasterToMerge()
+        {
+            var vm = new MergeViewModel();
+            vm.InputFileUpload.SelectedValue = _first;
+            vm.InputFileUpload.SelectedValue = null;
+
+            vm.ProcessCommand.Execute(null);
+
+            Assert.Equal(new[] { _first }, (string[])RasterProcessing.LastRun.Settings["ID_Merge_GridsToMerge"]);
+        }
     }
 }

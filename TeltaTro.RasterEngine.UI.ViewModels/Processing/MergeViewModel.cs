@@ -46,6 +46,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
             MergeOperators.SelectedIndex = 0;
             InputFileSelectionChanged += (sender, e) =>
             {
+                if (string.IsNullOrEmpty(e.Value))
+                {
+                    return;
+                }
+
                 if (!MultiGridSelector.GridsToMerge.Any(g => g.GridFileName == e.Value))
                 {
                     MultiGridSelector.GridsToMerge.Add(new MergeGridItem { GridFileName = e.Value });
