@@ -1,8 +1,8 @@
 /*
  * The rasters to merge, in order (GridsToMerge), one of them the primary raster (IsPrimary, at
  * PrimaryGridIndex), which the view may move and remove. The first raster added becomes the primary
- * one, and so does the first left when the primary one is removed; the view keeps PrimaryGridIndex
- * on the primary raster when others move. NativeOwner is the host's window, the owner of the windows
+ * one, and so does the first left when the primary one is removed; PrimaryGridIndex follows the
+ * primary raster when others move or go. NativeOwner is the host's window, the owner of the windows
  * the view opens.
  */
 using System;
@@ -16,8 +16,6 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 {
     public class MultiGridSelectVM : BaseVm
     {
-        private int _primaryGridIndex = -1;
-
         public MultiGridSelectVM()
         {
             GridsToMerge = new ObservableCollection<MergeGridItem>();
@@ -26,14 +24,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         public ObservableCollection<MergeGridItem> GridsToMerge { get; private set; }
 
+        /// <summary>
+        /// The primary raster's index, -1 while there is none. It is read from the rows, as the view
+        /// sets it after some of its moves and removals only (not after the Delete key's): a set is only notified.
+        /// </summary>
         public int PrimaryGridIndex
         {
-            get { return _primaryGridIndex; }
-            set
-            {
-                _primaryGridIndex = value;
-                NotifyPropertyChanged();
-            }
+            get { return GridsToMerge.IndexOf(GridsToMerge.FirstOrDefault(g => g.IsPrimary)); }
+            set { NotifyPropertyChanged(); }
         }
 
         public IntPtr NativeOwner
@@ -49,16 +47,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         /// <summary>Makes the first raster the primary one when none is.</summary>
         public void GridsToMerge_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (GridsToMerge.Count == 0)
-            {
-                PrimaryGridIndex = -1;
-            }
-            else if (!GridsToMerge.Any(g => g.IsPrimary))
+            if (GridsToMerge.Count > 0 && !GridsToMerge.Any(g => g.IsPrimary))
             {
                 GridsToMerge[0].IsPrimary = true;
-                PrimaryGridIndex = 0;
             }
 
+            NotifyPropertyChanged("PrimaryGridIndex");
             NotifyPropertyChanged("GridsToMerge");
         }
     }

@@ -111,5 +111,29 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
             Assert.Equal(new[] { _first }, (string[])RasterProcessing.LastRun.Settings["ID_Merge_GridsToMerge"]);
         }
+
+        [Fact]
+        public void ARowDeletedAboveThePrimaryLeavesTheRowsToDrag()
+        {
+            var vm = new MergeViewModel();
+            var grids = vm.MultiGridSelector.GridsToMerge;
+            vm.InputFileUpload.SelectedValue = _first;
+            vm.InputFileUpload.SelectedValue = _second;
+            grids.Add(new MergeGridItem { GridFileName = "c.asc" });
+
+            // As the view drops a dragged row: the primary one read at PrimaryGridIndex, and its index after the move.
+            Action<int, int> drop = (from, to) =>
+            {
+                var primary = grids[vm.MultiGridSelector.PrimaryGridIndex];
+                grids.Move(from, to);
+                vm.MultiGridSelector.PrimaryGridIndex = grids.IndexOf(primary);
+            };
+            drop(0, 2);
+            grids.Remove(grids[0]); // the Delete key on the first row
+            drop(1, 0);
+            vm.ProcessCommand.Execute(null);
+
+            Assert.Equal(new[] { _first, "c.asc" }, (string[])RasterProcessing.LastRun.Settings["ID_Merge_GridsToMerge"]);
+        }
     }
 }
