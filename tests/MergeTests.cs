@@ -1,6 +1,8 @@
 // The merge job: MergeOptionsFilter over MergeViewModel and its options, a merge run reaching the
 // engine with the rasters in order, and the primary raster that the list keeps.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using TeltaTro.Engine;
@@ -134,6 +136,20 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ProcessCommand.Execute(null);
 
             Assert.Equal(new[] { _first, "c.asc" }, (string[])RasterProcessing.LastRun.Settings["ID_Merge_GridsToMerge"]);
+        }
+
+        [Fact]
+        public void TheNewPrimaryRasterNotifiesItsCheckBox()
+        {
+            var grids = new MultiGridSelectVM();
+            grids.GridsToMerge.Add(new MergeGridItem { GridFileName = "a.asc" });
+            grids.GridsToMerge.Add(new MergeGridItem { GridFileName = "b.asc" });
+            var changes = new List<string>();
+            ((INotifyPropertyChanged)grids.GridsToMerge[1]).PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+
+            grids.GridsToMerge.RemoveAt(0);
+
+            Assert.Equal(new[] { "IsPrimary" }, changes);
         }
     }
 }
