@@ -387,5 +387,37 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal("depth.tif", run.Settings[RasterProcessing.OutputFileKey]);
             Assert.Equal(0, messages);
         }
+
+        [Fact]
+        public void ProcessHandsTheEngineTheClippingAndCoincidentPointsOfTheChosenMethod()
+        {
+            var vm = new GridCreationViewModel();
+            vm.InputFileUpload.SelectedValue = Write(".xyz", Points);
+            vm.IdwMethodOptions.Clipping.SelectedIndex = 1;
+            vm.IdwMethodOptions.CoincidentPointMethods.SelectedIndex = 2;
+            vm.IdwMethodOptions.CoincidentPointRange = 3;
+
+            vm.ProcessCommand.Execute(null);
+
+            var settings = RasterProcessing.LastRun.Settings;
+            Assert.Equal(1, ((KeyValueSelectorVm<string, int>)settings["ID_Gridding_Clipping"]).SelectedValue.Value);
+            Assert.Equal(2, ((KeyValueSelectorVm<string, int>)settings["ID_Gridding_CoincidentPointMethods"]).SelectedValue.Value);
+            Assert.Equal(3.0, settings["ID_Gridding_CoincidentPointRange"]);
+        }
+
+        [Fact]
+        public void ASecondInputFileGivesTheBoundsItsPointsExtentAndCellSize()
+        {
+            var vm = new GridCreationViewModel { ClipDataOption = true };
+            vm.InputFileUpload.SelectedValue = Write(".xyz", Points);
+            vm.InputFileUpload.SelectedValue = Write(".xyz", "100 100 1\n140 100 2\n100 110 3\n140 110 4\n");
+
+            vm.ProcessCommand.Execute(null);
+
+            // 40 by 10 with 4 points: a mean spacing of sqrt(400 / 4).
+            var settings = RasterProcessing.LastRun.Settings;
+            var ids = new[] { "ID_RasterBound_MinX", "ID_RasterBound_MinY", "ID_RasterBound_MaxX", "ID_RasterBound_MaxY", "ID_RasterBound_CellSize", "ID_RasterBound_Columns", "ID_RasterBound_Rows" };
+            Assert.Equal(new object[] { 100.0, 100.0, 140.0, 110.0, 10.0, 4, 1 }, ids.Select(id => settings[id]));
+        }
     }
 }

@@ -1,6 +1,8 @@
 // The merge job: MergeOptionsFilter over MergeViewModel and its options, a merge run reaching the
 // engine with the rasters in order, and the primary raster that the list keeps.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using TeltaTro.Engine;
@@ -98,6 +100,56 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal(0, grids.PrimaryGridIndex);
             grids.GridsToMerge.Clear();
             Assert.Equal(-1, grids.PrimaryGridIndex);
+        }
+
+        [Fact]
+        public void ClearingTheInputAddsNoRasterToMerge()
+        {
+            var vm = new MergeViewModel();
+            vm.InputFileUpload.SelectedValue = _first;
+            vm.InputFileUpload.SelectedValue = null;
+
+            vm.ProcessCommand.Execute(null);
+
+            Assert.Equal(new[] { _first }, (string[])RasterProcessing.LastRun.Settings["ID_Merge_GridsToMerge"]);
+        }
+
+        [Fact]
+        public void ARowDeletedAboveThePrimaryLeavesTheRowsToDrag()
+        {
+            var vm = new MergeViewModel();
+            var grids = vm.MultiGridSelector.GridsToMerge;
+            vm.InputFileUpload.SelectedValue = _first;
+            vm.InputFileUpload.SelectedValue = _second;
+            grids.Add(new MergeGridItem { GridFileName = "c.asc" });
+
+            // As the view drops a dragged row: the primary one read at PrimaryGridIndex, and its index after the move.
+            Action<int, int> drop = (from, to) =>
+            {
+                var primary = grids[vm.MultiGridSelector.PrimaryGridIndex];
+                grids.Move(from, to);
+                vm.MultiGridSelector.PrimaryGridIndex = grids.IndexOf(primary);
+            };
+            drop(0, 2);
+            grids.Remove(grids[0]); // the Delete key on the first row
+            drop(1, 0);
+            vm.ProcessCommand.Execute(null);
+
+            Assert.Equal(new[] { _first, "c.asc" }, (string[])RasterProcessing.LastRun.Settings["ID_Merge_GridsToMerge"]);
+        }
+
+        [Fact]
+        public void TheNewPrimaryRasterNotifiesItsCheckBox()
+        {
+            var grids = new MultiGridSelectVM();
+            grids.GridsToMerge.Add(new MergeGridItem { GridFileName = "a.asc" });
+            grids.GridsToMerge.Add(new MergeGridItem { GridFileName = "b.asc" });
+            var changes = new List<string>();
+            ((INotifyPropertyChanged)grids.GridsToMerge[1]).PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+
+            grids.GridsToMerge.RemoveAt(0);
+
+            Assert.Equal(new[] { "IsPrimary" }, changes);
         }
     }
 }

@@ -19,7 +19,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Controls;
@@ -373,6 +372,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             settings["ID_Gridding_Options"] = OptionsVm;
             settings["ID_Gridding_Grouping"] = GroupSelectionVm == null ? null : GroupSelectionVm.SelectedColumn.SelectedValue;
             settings["ID_Gridding_GroupIntervals"] = GroupSelectionVm == null ? null : GroupSelectionVm.GroupingVm.Intervals.ToList();
+
+            // Every method's options share these ids: the chosen method's, not the last read, go to the run.
+            var options = new GriddingMethodOptionsVm[] { IdwMethodOptions, DataDensityMethodOptions, TriangulationMethodOptions, MinimumCurvatureMethodOptions,
+                StampingMethodOptions, NearestlNeighbourMethodOptions, NaturalNeighbourMethodOptions, DataPointSeparationMethodOptions }[GriddingMethods.SelectedValue.Value];
+            settings["ID_Gridding_CoincidentPointMethods"] = options.CoincidentPointMethods;
+            settings["ID_Gridding_CoincidentPointRange"] = options.CoincidentPointRange;
+            settings["ID_Gridding_Clipping"] = options is GriddingClippedMethodOptionsVm ? ((GriddingClippedMethodOptionsVm)options).Clipping : null;
         }
 
         /// <summary>Gives each field to grid its conditioning: the one it had, else a new one.</summary>
@@ -396,12 +402,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
 
             GeometryMoreOptions.CellSize = Math.Sqrt((extent[2] - extent[0]) * (extent[3] - extent[1]) / points.Count);
-            if (ClipDataBound.CellSize <= 0)
-            {
-                ClipDataBound.CellSize = GeometryMoreOptions.CellSize;
-            }
-
-            ClipDataBound.FillRectangleRegionDetails(0, string.Join(",", extent.Select(v => v.ToString("R", CultureInfo.InvariantCulture))));
+            ClipDataBound.CellSize = GeometryMoreOptions.CellSize;
+            ClipDataBound.MinX = extent[0];
+            ClipDataBound.MinY = extent[1];
+            ClipDataBound.MaxX = extent[2];
+            ClipDataBound.MaxY = extent[3];
         }
     }
 
