@@ -1,5 +1,5 @@
 // The export tool: ExportFilter over ExportViewModel (the table and ASCII options, the null value,
-// the cell origin, the clip region), and what an export hands to the engine.
+// the cell origin, the clip region), and what an export hands to the engine; the ASCII import's run.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,6 +92,30 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
                 Assert.Equal(220.0, run.Settings["ID_Region_MaxY"]);
                 Assert.True(File.Exists(output));
                 Assert.True(invalidations >= 2);
+            }
+            finally
+            {
+                File.Delete(output);
+            }
+        }
+
+        [Fact]
+        public void ImportWritesTheChosenAsciiGridToTheChosenRaster()
+        {
+            var vm = new ImportAsciiViewModel();
+            var output = Path.ChangeExtension(_grid, ".tif");
+            try
+            {
+                vm.InputRaster.SelectedValue = _grid;
+                vm.OutputRaster.SelectedValue = output;
+
+                vm.ProcessCommand.Execute(null);
+
+                var run = RasterProcessing.LastRun;
+                Assert.Equal("ImportAscii", run.Tool);
+                Assert.Equal(_grid, run.Settings[RasterProcessing.InputFileKey]);
+                Assert.Equal(output, run.OutputFile);
+                Assert.True(File.Exists(output));
             }
             finally
             {
