@@ -1,5 +1,6 @@
 // The reproject, resample, combine and align jobs: ReprojectFilter over ReprojectViewmodel with a
-// reprojection run, resampling's cell size, and AlignFilter over AlignRasterViewModel and its options.
+// reprojection run, resampling's cell size, a combine run over the rasters chosen, and AlignFilter
+// over AlignRasterViewModel and its options.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +40,36 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var resample = new ReSampleViewModel();
             resample.InputFileUpload.SelectedValue = _grid;
             Assert.Equal(25.0, resample.CellSize);
+        }
+
+        [Fact]
+        public void CombineRunsOnTheRastersChosenInTheirOrder()
+        {
+            var second = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
+            var output = Path.ChangeExtension(_grid, ".combined.asc");
+            try
+            {
+                var vm = new CombineViewModel();
+                vm.InputRaster.SelectedValue = _grid;
+                vm.InputRaster.SelectedValue = second;
+                vm.OutputRaster.SelectedValue = output;
+
+                vm.ProcessCommand.Execute(null);
+                Assert.Equal("Combine", RasterProcessing.LastRun.Tool);
+                Assert.Equal(new[] { _grid, second }, (string[])RasterProcessing.LastRun.Settings["ID_Combine_Rasters"]);
+                Assert.Equal(_grid, RasterProcessing.LastRun.Settings[RasterProcessing.InputFileKey]);
+                Assert.Equal(output, RasterProcessing.LastRun.OutputFile);
+
+                vm.MultiGridSelector.GridsToMerge.RemoveAt(0);
+                vm.ProcessCommand.Execute(null);
+                Assert.Equal(new[] { second }, (string[])RasterProcessing.LastRun.Settings["ID_Combine_Rasters"]);
+                Assert.Equal(second, RasterProcessing.LastRun.Settings[RasterProcessing.InputFileKey]);
+            }
+            finally
+            {
+                File.Delete(second);
+                File.Delete(output);
+            }
         }
 
         [Fact]

@@ -19,6 +19,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Processing
             InitializeComponent();
             this.LoadResourceDictionary("CombineToolDictionary.xaml");
             _propertyGrid.CustomFilter = new BaseFilter();
+            _propertyGrid.Editors.Add(new CustomTypeEditor { EditorTemplate = FindResource("CombineGridDisplay") as DataTemplate, ElementType = typeof(ViewModels.MultiGridSelectVM), PanelType = ItemDisplayPanelType.Topdown });
             _propertyGrid.GiveFeedback += _propertyGrid_GiveFeedback;
             Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(AttachThumb));
 
