@@ -1,8 +1,15 @@
 /*
  * The warp tool (WarpImageControl): warps the input image onto the map through its control points
- * (ControlPoints, which the view edits in ControlPointsView), writing the output through the engine.
+ * (ControlPoints, which the view edits in ControlPointsView), writing the output through the engine,
+ * which gets the points, in order, under ID_Warp_ControlPoints, each as its image X and Y and map
+ * X and Y.
  */
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
+using System.Windows.Input;
 using TeltaTro.RasterEngine.UI.Controls;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels.WarpImage
@@ -36,10 +43,99 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.WarpImage
         {
             get { return "WarpImage"; }
         }
+
+        protected override void AddSettings(IDictionary<string, object> settings)
+        {
+            settings["ID_Warp_ControlPoints"] = ControlPoints.Points.Select(p => new[] { p.ImageX, p.ImageY, p.MapX, p.MapY }).ToArray();
+        }
     }
 
-    /// <summary>The warp's control points, which the property grid shows in ControlPointsView.</summary>
+    /// <summary>
+    /// The warp's control points, which the property grid shows in ControlPointsView.
+    /// InsertRowCommand inserts a new point after the given one (at the end without one);
+    /// DeleteRowCommand deletes the given points (the grid's selected ones).
+    /// </summary>
     public class ControlPointVM : BaseVm
     {
+        public ControlPointVM()
+        {
+            Points = new ObservableCollection<ControlPoint>();
+            InsertRowCommand = new RelayCommand(p => InsertRow(p as ControlPoint));
+            DeleteRowCommand = new RelayCommand(p => DeleteRows(p as IList));
+        }
+
+        public ObservableCollection<ControlPoint> Points { get; private set; }
+
+        public ICommand InsertRowCommand { get; private set; }
+
+        public ICommand DeleteRowCommand { get; private set; }
+
+        private void InsertRow(ControlPoint after)
+        {
+            var index = Points.IndexOf(after);
+            Points.Insert(index < 0 ? Points.Count : index + 1, new ControlPoint());
+        }
+
+        private void DeleteRows(IList points)
+        {
+            if (points == null)
+            {
+                return;
+            }
+
+            foreach (var point in points.OfType<ControlPoint>().ToList())
+            {
+                Points.Remove(point);
+            }
+        }
+    }
+
+    /// <summary>A control point: where it lies in the image and where on the map.</summary>
+    public class ControlPoint : BaseVm
+    {
+        private double _imageX;
+        private double _imageY;
+        private double _mapX;
+        private double _mapY;
+
+        public double ImageX
+        {
+            get { return _imageX; }
+            set
+            {
+                _imageX = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public double ImageY
+        {
+            get { return _imageY; }
+            set
+            {
+                _imageY = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public double MapX
+        {
+            get { return _mapX; }
+            set
+            {
+                _mapX = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public double MapY
+        {
+            get { return _mapY; }
+            set
+            {
+                _mapY = value;
+                NotifyPropertyChanged();
+            }
+        }
     }
 }
