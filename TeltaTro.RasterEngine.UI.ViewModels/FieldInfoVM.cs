@@ -1,7 +1,8 @@
 /*
  * The raster information of a field (RasterFieldType, of the raster described by RasterInfo): its
  * name, type, compression and bands (Bands), read through the engine; a compression type of "None"
- * hides the compression rows.
+ * hides the compression rows. Checking or clearing ShowClassifiedTable asks the view for the
+ * field's class table, which a classified field has.
  */
 using System.ComponentModel;
 using TeltaTro.RasterEngine.Common;
@@ -13,6 +14,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
     public class FieldInfoVM : BaseVm
     {
         private const string Category = "Category_RasterInfo_Fields";
+        private bool _showClassifiedTable;
 
         public FieldInfoVM(RasterInfo rasterInfo, RasterFieldViewModel field)
         {
@@ -60,6 +62,18 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         [PropertyId("ID_RasterInfo_Bands")]
         [Category(Category)]
         public BandInfoCollection Bands { get; private set; }
+
+        [PropertyId("ID_RasterInfo_ShowClassifiedTable")]
+        [Category(Category)]
+        public bool ShowClassifiedTable
+        {
+            get { return _showClassifiedTable; }
+            set
+            {
+                _showClassifiedTable = value;
+                NotifyPropertyChanged();
+            }
+        }
     }
 
     /// <summary>The fields of a raster, which the property grid shows one by one.</summary>

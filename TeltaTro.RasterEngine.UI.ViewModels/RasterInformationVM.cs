@@ -7,7 +7,9 @@
  * (RefreshRasterInfoData, which it notifies under that name); IsInitializing tells, until then,
  * that the information shown is not yet the chosen raster's. HideInputFileField hides the choice
  * where the raster is fixed (the information popup). Checking the projection's ShowCoordsysEditor
- * is notified as a change of CurrentProjection, which the view re-filters on.
+ * is notified as a change of CurrentProjection, which the view re-filters on. A change of the single
+ * field's ShowClassifiedTable is notified as ShowClassifiedTable, on which the view shows the field's
+ * class table (the fields of a raster with more show their own).
  */
 using System.ComponentModel;
 using System.Linq;
@@ -111,6 +113,17 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             private set
             {
                 _fields = value;
+                if (_fields.Count == 1)
+                {
+                    _fields[0].PropertyChanged += (sender, e) =>
+                    {
+                        if (e.PropertyName == "ShowClassifiedTable")
+                        {
+                            NotifyPropertyChanged("ShowClassifiedTable");
+                        }
+                    };
+                }
+
                 NotifyPropertyChanged();
                 NotifyPropertyChanged("SingleField");
             }

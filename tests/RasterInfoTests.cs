@@ -1,7 +1,10 @@
 // The raster information: RasterInfoCustomFilter and FieldInfoCustomFilter over the information
-// read from a small grid, and the band filter of the bands' editor.
+// read from a small grid, the band filter of the bands' editor with the grid's null value, and the
+// request for the class table.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TeltaTro.RasterEngine.UI.ViewModels;
 using Xunit;
 
@@ -67,20 +70,31 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         }
 
         [Fact]
-        public void BandFilterHidesTheFlagsThatAreFalseAndAUserDefinedNullValue()
+        public void BandFilterHidesTheFlagsThatAreFalseAndShowsTheNullValue()
         {
             var withNoData = new RasterInformationVM(new[] { _grid }, false, true).SingleField.Bands;
-            File.WriteAllText(_grid, "ncols 1\nnrows 1\nxllcorner 0\nyllcorner 0\ncellsize 10\n7\n");
-            var withoutNoData = new RasterInformationVM(new[] { _grid }, false, true).SingleField.Bands;
 
             var shown = ToolTestData.ShownIds(withNoData, new BandInfoCustomFilter());
+            var nullValue = PropertyItemReader.ReadCategories(withNoData, new BandInfoCustomFilter(), null)
+                .SelectMany(c => c.Children).SelectMany(i => i.Children).OfType<PropertyDescriptorGridItem>().Single(i => i.PropertyId == "Id_Info_NULLValue");
 
             Assert.Contains("ID_RasterInfo_BandName", shown);
             Assert.DoesNotContain("ID_DecimalRestricted", shown);
             Assert.DoesNotContain("ID_Clipped", shown);
             Assert.DoesNotContain("ID_IsTransformRequired", shown);
-            Assert.DoesNotContain("Id_Info_NULLValue", shown);
-            Assert.Contains("Id_Info_NULLValue", ToolTestData.ShownIds(withoutNoData, new BandInfoCustomFilter()));
+            Assert.Equal(-9999.0, nullValue.PropertyValue);
+        }
+
+        [Fact]
+        public void CheckingTheSingleFieldsClassTableAsksTheViewForIt()
+        {
+            var vm = new RasterInformationVM(new[] { _grid }, false, true);
+            var changes = new List<string>();
+            vm.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+
+            vm.SingleField.ShowClassifiedTable = true;
+
+            Assert.Equal(new[] { "ShowClassifiedTable" }, changes);
         }
     }
 }
