@@ -1,7 +1,7 @@
 /*
- * The output settings preferences: the compression of multi-resolution rasters that hold
- * continuous values and of those that hold imagery, each a compression type and, for the types that
- * take one, a level.
+ * The output settings preferences, read from the raster preferences and written back by Save: the
+ * compression of multi-resolution rasters that hold continuous values and of those that hold
+ * imagery, each a compression type and, for the types that take one, a level.
  */
 using System;
 using System.Collections.Generic;
@@ -14,13 +14,16 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Preferences
     public class OutputSettingsPreferencesViewModel : BaseVm
     {
         private const string Category = "Category_OutputSettings";
-        private int _compressionLevelContinuous = 6;
-        private int _compressionLevelImagery = 6;
+        private int _compressionLevelContinuous;
+        private int _compressionLevelImagery;
 
         public OutputSettingsPreferencesViewModel()
         {
-            MrrCompressionMethodContinuous = CompressionTypes(RasterCompressionType.Deflate);
-            MrrCompressionMethodImagery = CompressionTypes(RasterCompressionType.PyramidJpegJ2000);
+            var preferences = RasterConfig.GetUserPreferences();
+            MrrCompressionMethodContinuous = CompressionTypes(preferences.MrrCompressionContinuous);
+            _compressionLevelContinuous = preferences.MrrCompressionLevelContinuous;
+            MrrCompressionMethodImagery = CompressionTypes(preferences.MrrCompressionImagery);
+            _compressionLevelImagery = preferences.MrrCompressionLevelImagery;
         }
 
         [PropertyId("ID_CompressionMethodContinuous")]
@@ -53,6 +56,16 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Preferences
                 _compressionLevelImagery = value;
                 NotifyPropertyChanged();
             }
+        }
+
+        public void Save()
+        {
+            var preferences = RasterConfig.GetUserPreferences();
+            preferences.MrrCompressionContinuous = MrrCompressionMethodContinuous.SelectedValue.Key;
+            preferences.MrrCompressionLevelContinuous = CompressionLevelContinuous;
+            preferences.MrrCompressionImagery = MrrCompressionMethodImagery.SelectedValue.Key;
+            preferences.MrrCompressionLevelImagery = CompressionLevelImagery;
+            RasterConfig.SaveUserPreferences(preferences);
         }
 
         private static KeyValueSelectorVm<RasterCompressionType, string> CompressionTypes(RasterCompressionType selected)

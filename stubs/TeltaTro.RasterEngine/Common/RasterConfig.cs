@@ -17,6 +17,16 @@ namespace TeltaTro.RasterEngine.Common
         public bool RestrictDecimals { get; set; }
 
         public int DecimalPlaces { get; set; }
+
+        /// <summary>The compression of multi-resolution rasters of continuous values, and its level.</summary>
+        public RasterCompressionType MrrCompressionContinuous { get; set; }
+
+        public int MrrCompressionLevelContinuous { get; set; }
+
+        /// <summary>The compression of multi-resolution rasters of imagery, and its level.</summary>
+        public RasterCompressionType MrrCompressionImagery { get; set; }
+
+        public int MrrCompressionLevelImagery { get; set; }
     }
 
     public static class RasterConfig
@@ -34,7 +44,11 @@ namespace TeltaTro.RasterEngine.Common
                 GdalFormats = new FormatPreferences(Enumerable.Empty<FormatPreference>())
             },
             SampleFrequency = 100,
-            DecimalPlaces = 2
+            DecimalPlaces = 2,
+            MrrCompressionContinuous = RasterCompressionType.Deflate,
+            MrrCompressionLevelContinuous = 6,
+            MrrCompressionImagery = RasterCompressionType.PyramidJpegJ2000,
+            MrrCompressionLevelImagery = 6
         };
 
         /// <summary>
@@ -63,7 +77,11 @@ namespace TeltaTro.RasterEngine.Common
                 },
                 SampleFrequency = preferences.SampleFrequency,
                 RestrictDecimals = preferences.RestrictDecimals,
-                DecimalPlaces = preferences.DecimalPlaces
+                DecimalPlaces = preferences.DecimalPlaces,
+                MrrCompressionContinuous = preferences.MrrCompressionContinuous,
+                MrrCompressionLevelContinuous = preferences.MrrCompressionLevelContinuous,
+                MrrCompressionImagery = preferences.MrrCompressionImagery,
+                MrrCompressionLevelImagery = preferences.MrrCompressionLevelImagery
             };
         }
 
