@@ -1,5 +1,6 @@
 // The export tool: ExportFilter over ExportViewModel (the table and ASCII options, the null value,
-// the cell origin, the clip region), and what an export hands to the engine; render to file's run.
+// the cell origin, the clip region), and what an export hands to the engine; render to file's and
+// the ASCII import's runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -120,6 +121,30 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             finally
             {
                 File.Delete(image);
+            }
+        }
+
+        [Fact]
+        public void ImportWritesTheChosenAsciiGridToTheChosenRaster()
+        {
+            var vm = new ImportAsciiViewModel();
+            var output = Path.ChangeExtension(_grid, ".tif");
+            try
+            {
+                vm.InputRaster.SelectedValue = _grid;
+                vm.OutputRaster.SelectedValue = output;
+
+                vm.ProcessCommand.Execute(null);
+
+                var run = RasterProcessing.LastRun;
+                Assert.Equal("ImportAscii", run.Tool);
+                Assert.Equal(_grid, run.Settings[RasterProcessing.InputFileKey]);
+                Assert.Equal(output, run.OutputFile);
+                Assert.True(File.Exists(output));
+            }
+            finally
+            {
+                File.Delete(output);
             }
         }
     }
