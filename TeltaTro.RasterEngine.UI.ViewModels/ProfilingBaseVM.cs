@@ -7,7 +7,8 @@
  * reads one per cell unless the count is specified, and is seen from its first point: its points are
  * LineOfSightPoints, visible when no point before them rises above the line of sight, else with the
  * offset that would make them visible. New Options, and ResetXSection, read the profiles again.
- * ShowMarkerOnMap marks the point picked on the chart on the host's map.
+ * ShowMarkerOnMap marks the point picked on the chart on the host's map. SelectedSeries is the
+ * profile shown in the table, the one last added; CloseCommand and HelpCommand go through the host.
  */
 using System;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
+using System.Windows.Input;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.ChartControl;
 using TeltaTro.RasterEngine.UI.Helpers;
@@ -31,14 +33,31 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private CrossSectionOptionsViewModel _options = new CrossSectionOptionsViewModel();
         private bool _lineOfSightApplicable;
         private int _profileCount;
+        private DataSeries _selectedSeries;
 
         public ProfilingBaseVM()
         {
             DataSeriesCollection = new ObservableCollection<DataSeries> { new NullDataSeries { Title = Strings.CrossSection_NoProfile } };
             ShowMarkerOnMap = (vm, point) => MiMapBasicUtility.MapMarker = point.HasValue ? new[] { point.Value.X, point.Value.Y } : null;
+            CloseCommand = new RelayCommand(p => MiMapBasicUtility.CloseActiveUserControl());
+            HelpCommand = new RelayCommand(p => MiMapBasicUtility.ShowHelp("CrossSection"));
         }
 
+        public ICommand CloseCommand { get; private set; }
+
+        public ICommand HelpCommand { get; private set; }
+
         public ObservableCollection<DataSeries> DataSeriesCollection { get; private set; }
+
+        public DataSeries SelectedSeries
+        {
+            get { return _selectedSeries; }
+            set
+            {
+                _selectedSeries = value;
+                NotifyPropertyChanged();
+            }
+        }
 
         public CrossSectionOptionsViewModel Options
         {
@@ -99,6 +118,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             ReadProfile(series, rasterFile, line);
             DataSeriesCollection.Add(series);
             series.IsSelected = true;
+            SelectedSeries = series;
             UpdateSelectedSeriesProfileName();
         }
 

@@ -54,6 +54,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
                 vm.AddProfile(input, new[] { new Point(5, 50), new Point(45, 50) });
                 Assert.Equal(2, vm.DataSeriesCollection.Count);
+                Assert.Same(vm.DataSeriesCollection[1], vm.SelectedSeries);
                 Assert.NotNull(vm.DisplayExceptionMessage);
 
                 vm.ProfilesLocked = true;
