@@ -2,15 +2,18 @@
  * The cell-value panel: the values of the rasters in InputFile at the map locations that the host
  * hands in (CaptureCellValues), one row per location in CapturedValuesDataGrid: X, Y, then one
  * column per raster, empty where the location has no value. A change to the raster list replaces
- * the table with one whose columns follow the list. SaveDataTableToCSV writes the table with a header
- * line, its fields separated by the culture's list separator.
+ * the table with one whose columns follow the list, and a capture raises CapturedValuesDataGrid too.
+ * SaveDataTableToCSV writes the table with a header line, its fields separated by the culture's list
+ * separator. CloseCommand and HelpCommand go through the host.
  */
 using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows.Input;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Helpers;
+using TeltaTro.RasterEngine.UI.OM;
 using TeltaTro.RasterEngine.UI.Resources;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels
@@ -24,7 +27,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             InputFile = new RasterFieldBandSelectVm();
             InputFile.CombinedRasterList.CollectionChanged += (sender, e) => CreateTable();
             CreateTable();
+            CloseCommand = new RelayCommand(p => MiMapBasicUtility.CloseActiveUserControl());
+            HelpCommand = new RelayCommand(p => MiMapBasicUtility.ShowHelp("CellValue"));
         }
+
+        public ICommand CloseCommand { get; private set; }
+
+        public ICommand HelpCommand { get; private set; }
 
         public RasterFieldBandSelectVm InputFile { get; private set; }
 
@@ -56,6 +65,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
 
             CapturedValuesDataGrid.Rows.Add(row);
+            NotifyPropertyChanged("CapturedValuesDataGrid");
         }
 
         /// <summary>Writes the table to the file, asking for one when none is given (none chosen: nothing written).</summary>

@@ -1,5 +1,5 @@
 // Point, line and region inspection: the point filter, and the values read from a grid at the map
-// objects of a vector table open in the host.
+// objects of a vector table open in the host; the cell values captured at map locations.
 using System;
 using System.IO;
 using System.Linq;
@@ -7,6 +7,7 @@ using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.OM;
 using TeltaTro.RasterEngine.UI.Controls.Analysis;
 using TeltaTro.RasterEngine.UI.Helpers;
+using TeltaTro.RasterEngine.UI.ViewModels;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 using Xunit;
 
@@ -113,6 +114,30 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal(24.0, vm.Statistics.Sum);
             Assert.Equal(5.0, vm.Statistics.Minimum);
             Assert.Equal(9.0, vm.Statistics.Median);
+        }
+
+        [Fact]
+        public void ACaptureShowsEachRastersValueThereAndIsSavedAsCsv()
+        {
+            var vm = new CellValueViewModel();
+            vm.InputFile.CombinedRasterList.Add(new RasterViewModel(_grid));
+            var shown = 0;
+            vm.PropertyChanged += (sender, e) => shown += e.PropertyName == "CapturedValuesDataGrid" ? 1 : 0;
+            var csv = ToolTestData.WriteFile(".csv", string.Empty);
+            try
+            {
+                vm.CaptureCellValues(35, 5);
+                vm.CaptureCellValues(15, 15);
+                vm.SaveDataTableToCSV(csv);
+
+                Assert.Equal(2, shown);
+                var separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+                Assert.Equal(new[] { string.Join(separator, "X", "Y", Path.GetFileName(_grid)), string.Join(separator, 35, 5, 12), string.Join(separator, 15, 15, string.Empty) }, File.ReadAllLines(csv));
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
         }
     }
 }
