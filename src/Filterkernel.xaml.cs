@@ -1,7 +1,7 @@
 /*
  * Kernel editor placed in the filter tool's property grid. Whenever its DataContext changes, it
  * finds its FilterkernelVM, either directly or inside the PropertyDescriptorGridItem the grid
- * wraps values in, and keeps it in viewModel.
+ * wraps values in, and keeps it in viewModel, whose weights FilterKernelItems shows.
  */
 using System.Windows.Controls;
 using TeltaTro.RasterEngine.UI.ViewModels;
@@ -28,6 +28,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 this.viewModel = this.DataContext as FilterkernelVM;
             }
+
+            this.FilterKernelItems.DataContext = this.viewModel;
         }
 
         private FilterkernelVM viewModel;

@@ -69,11 +69,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.InputFileUpload.SelectedValue = _grid;
             vm.FilterSubCategory.SelectedValue = vm.FilterSubCategory.ItemSource.OfType<CustomGaussianFilter>().Single();
 
+            vm.GetSelectedFilter().Cells[4].Weight = 3;
             vm.ProcessCommand.Execute(null);
             var weights = (double[])RasterProcessing.LastRun.Settings["Filter_Kernel"];
             Assert.Equal("Filter", RasterProcessing.LastRun.Tool);
             Assert.Equal(9, weights.Length);
-            Assert.Equal(1, weights[4]);
+            Assert.Equal(3, weights[4]);
             Assert.Equal(Math.Exp(-2), weights[1], 10);
 
             vm.UseStdDev = true;
