@@ -17,6 +17,21 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
         {
             InitializeComponent();
             _propertyGrid.Editors.Add(new CustomTypeEditor() { EditorTemplate = this.FindResource("LineInspectionOptionsTemplate") as DataTemplate, ElementType = typeof(LineInspectOptionsVm), PanelType = ItemDisplayPanelType.ExpandableList });
+            this.DataContextChanged += (sender, e) =>
+            {
+                var vm = DataContext as LineInspectViewModel;
+                if (vm != null)
+                {
+                    // Each inspection gives new statistics: read the grid again.
+                    vm.PropertyChanged += (o, args) =>
+                    {
+                        if (args.PropertyName == "InValidate")
+                        {
+                            Dispatcher.Invoke(() => { _propertyGrid.Invalidate(); }, System.Windows.Threading.DispatcherPriority.Normal);
+                        }
+                    };
+                }
+            };
         }
 
         /// <summary>

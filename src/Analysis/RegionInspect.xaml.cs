@@ -14,6 +14,21 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
             InitializeComponent();
             _propertyGrid.Editors.Add(new CustomTypeEditor() { EditorTemplate = this.FindResource("RegionInspectionOptionsTemplate") as System.Windows.DataTemplate, ElementType = typeof(RegionInspectOptionsVM), PanelType = ItemDisplayPanelType.ExpandableList });
             _propertyGrid.SortType = TeltaTro.RasterEngine.UI.Controls.PropertyGrid.PropertySort.Categorized;
+            this.DataContextChanged += (sender, e) =>
+            {
+                var vm = DataContext as RegionInspectViewModel;
+                if (vm != null)
+                {
+                    // Each inspection gives new statistics: read the grid again.
+                    vm.PropertyChanged += (o, args) =>
+                    {
+                        if (args.PropertyName == "InValidate")
+                        {
+                            Dispatcher.Invoke(() => { _propertyGrid.Invalidate(); }, System.Windows.Threading.DispatcherPriority.Normal);
+                        }
+                    };
+                }
+            };
         }
 
         protected override void OnPreviewMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs e)
