@@ -42,9 +42,13 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var level = ToolTestData.WriteGrid("ncols 2\nnrows 1\nxllcorner 0\nyllcorner 0\ncellsize 20\n5 5\n");
             try
             {
-                var vm = new VolumeViewModel { ConstantValue = 5 };
+                var vm = new VolumeViewModel();
+                var shown = 0;
+                vm.VolumeResult.PropertyChanged += (sender, e) => shown += e.PropertyName == "Messages" ? 1 : 0;
                 Assert.Empty(vm.VolumeResult.Messages);
+                vm.ConstantValue = 5;
                 vm.InputFileUpload.SelectedValue = input;
+                Assert.Equal(2, shown);
 
                 // Above 5: 2 + 3 + 4 + 5 + 6 + 7 = 27 and below: 4 + 3 + 2 + 1 = 10, times 10 x 10.
                 Assert.Equal(new[] { "2700", "1000", "1700" }, vm.VolumeResult.Messages.Select(m => m.Value));
@@ -56,6 +60,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
                 vm.SetVolumeUnits = true;
                 vm.VerticalUnits = VolumeVerticalUnit.Feet;
+                Assert.Equal(5, shown);
                 Assert.Equal((2700 * 0.3048).ToString("0.######", CultureInfo.CurrentCulture), vm.VolumeResult.Messages[0].Value);
 
                 vm.SecondaryGrid = input + ".missing";

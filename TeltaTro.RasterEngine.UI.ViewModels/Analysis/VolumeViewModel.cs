@@ -4,7 +4,8 @@
  * above the level, below it and their difference, shown in VolumeResult. A cell holds its cell size
  * squared times its height above or below. With SetVolumeUnits the heights are in VerticalUnits and
  * the cell size in metres, and the volume is given in OutputUnits. CreateFileOutput also writes the
- * engine's output raster.
+ * engine's output raster. A new input, level, secondary raster or unit makes VolumeResult raise
+ * Messages, so that the view reads the volumes again.
  */
 using System;
 using System.Collections.Generic;
@@ -35,6 +36,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         private string _secondaryGrid;
         private bool _setVolumeUnits;
         private bool _createFileOutput;
+        private VolumeVerticalUnit _verticalUnits;
+        private VolumeOutputUnit _outputUnits;
 
         public VolumeViewModel()
         {
@@ -43,6 +46,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             VolumeMethods = new DropDownViewModel(Strings.Volume_Method_ConstantValue, Strings.Volume_Method_SecondaryGrid);
             VolumeResult = new OutputMessageGridWindowVM(CalculateVolume);
             InputFileSelectionChanged += (sender, e) => SinglefieldBandSelector.SelectedRasterVm = new RasterViewModel(e.Value);
+            InputFileSelectionChanged += (sender, e) => VolumeResult.NotifyPropertyChanged("Messages");
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "ConstantValue" || e.PropertyName == "SecondaryGrid" || e.PropertyName == "SetVolumeUnits" || e.PropertyName == "VerticalUnits" || e.PropertyName == "OutputUnits")
+                {
+                    VolumeResult.NotifyPropertyChanged("Messages");
+                }
+            };
         }
 
         [PropertyId("ID_FieldBandSelect")]
@@ -99,11 +110,27 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
 
         [PropertyId("ID_Volume_VerticalUnits")]
         [Category("Category_Volume")]
-        public VolumeVerticalUnit VerticalUnits { get; set; }
+        public VolumeVerticalUnit VerticalUnits
+        {
+            get { return _verticalUnits; }
+            set
+            {
+                _verticalUnits = value;
+                NotifyPropertyChanged();
+            }
+        }
 
         [PropertyId("ID_Volume_OutputUnits")]
         [Category("Category_Volume")]
-        public VolumeOutputUnit OutputUnits { get; set; }
+        public VolumeOutputUnit OutputUnits
+        {
+            get { return _outputUnits; }
+            set
+            {
+                _outputUnits = value;
+                NotifyPropertyChanged();
+            }
+        }
 
         [PropertyId("ID_Volume_Result")]
         [Category("Category_Volume")]
