@@ -47,7 +47,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         {
             var vm = new ViewShedViewmodel();
             var options = vm.ViewShedMultiPointsMoreOptions;
+            var table = new MiTable { Name = "Observers opened after the tool", Objects = new[] { new[] { new[] { 5.0, 5 } } } };
+            MiUtility.Instance.TableList.Add(table);
             vm.ViewShedOrigin.SelectedIndex = 1;
+            MiUtility.Instance.TableList.Remove(table);
+            Assert.Contains(table.Name, options.ViewShedMultiPointsTabFile.ItemSource);
 
             var ids = ToolTestData.ShownIds(vm, new ViewshedOptionsFilter());
 

@@ -4,7 +4,8 @@
  * (ViewShedPointOptions), corrected for the earth's curvature as chosen. The run hands the engine
  * plain values: the chosen texts, the observer's location {x, y} or the observer points, the option
  * values, and the output's field type (SetSinglePointOutType, SetMultiPointsOutType): a class per
- * cell for a classified output, a count of observers that see it, or seen/unseen.
+ * cell for a classified output, a count of observers that see it, or seen/unseen. The host's tables
+ * are read again each time the origin switches to multiple points.
  */
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,6 +34,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             {
                 if (e.PropertyName == "SelectedIndex")
                 {
+                    if (ViewShedOrigin.SelectedIndex == 1)
+                    {
+                        ViewShedMultiPointsMoreOptions.ViewShedMultiPointsTabFile.Refresh();
+                    }
+
                     NotifyPropertyChanged("ViewShedPointOptions");
                 }
             };
