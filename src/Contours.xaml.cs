@@ -45,6 +45,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     ElementType = typeof(ContourOptionsViewModel),
                     PanelType = ItemDisplayPanelType.GridView
                 },
+                new CustomTypeEditor()
+                {
+                    // The classes of a classified grid, in the classify tool's interval table.
+                    EditorTemplate = this.FindResource("ClassifiedContourOptionsEditor") as DataTemplate,
+                    ElementType = typeof(ClassifiedOptionsVm),
+                    PanelType = ItemDisplayPanelType.TabPanel
+                },
             });
 
             this.DataContextChanged += this.Contours_DataContextChanged;

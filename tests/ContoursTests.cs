@@ -1,6 +1,6 @@
 // The contour tool: its filter over the real view model as the grid reads it, the interval list
-// laid over the raster's value range at a spacing or a count, and processing with valid and
-// invalid intervals.
+// laid over the raster's value range at a spacing or a count, processing with valid and invalid
+// intervals, and a classified grid contoured at its classes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,6 +117,28 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ProcessCommand.Execute(null);
             Assert.Same(run, RasterProcessing.LastRun);
             Assert.Equal(MessageBoxUIImage.Error, messages.Single().Image);
+        }
+
+        [Fact]
+        public void AClassifiedGridIsContouredAtItsClasses()
+        {
+            var classified = ToolTestData.WriteGrid("ncols 2\nnrows 2\nxllcorner 0\nyllcorner 0\ncellsize 10\nNODATA_value -9999\n1 2\n5 2\n");
+            File.WriteAllText(Path.ChangeExtension(classified, ".clr"), "1 0 0 255 Water\n2 0 128 0 Forest\n5 255 255 0 Sand\n");
+            try
+            {
+                var vm = new ContoursViewModel();
+                vm.InputFileUpload.SelectedValue = classified;
+
+                Assert.True(vm.IsClassifiedGrid);
+                Assert.Equal(new[] { "Water", "Forest", "Sand" }, vm.ClassifiedContourOptions.IntervalLineList.Select(l => l.NewClassName));
+                vm.ProcessCommand.Execute(null);
+                Assert.Equal(new[] { 1.0, 2, 5 }, (double[])RasterProcessing.LastRun.Settings["ContourLevels"]);
+            }
+            finally
+            {
+                File.Delete(classified);
+                File.Delete(Path.ChangeExtension(classified, ".clr"));
+            }
         }
     }
 }

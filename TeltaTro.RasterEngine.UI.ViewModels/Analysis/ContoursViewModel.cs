@@ -5,16 +5,20 @@
  * (ContourIntervalVM) lays anew at a spacing or a count (ResetIntervalsFromGivenCount) and the user
  * edits row by row. ContourMoreOption also holds the contour type and the options shown under the
  * list (minimum area, sub-regions, region), whose rectangle follows the raster or the map extent
- * as the region choice asks. A classified grid is contoured along its classes
- * (ClassifiedContourOptions) instead. Process hands the options, the contour levels and the region
- * choice to the engine, and reports an interval whose lower limit is not below its upper limit.
+ * as the region choice asks. A classified grid is contoured along its classes instead, read from
+ * its class table into ClassifiedContourOptions. Process hands the options, the contour levels (the
+ * classes' values on a classified grid) and the region choice to the engine, and reports an
+ * interval whose lower limit is not below its upper limit.
  */
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
+using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.Controls;
+using TeltaTro.RasterEngine.UI.Models;
 using TeltaTro.RasterEngine.UI.Resources;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
@@ -127,7 +131,9 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
                 throw new InvalidOperationException(Strings.Contour_Inerval_GreaterValue_validation);
             }
 
-            settings["ContourLevels"] = ContourMoreOption.IntervalItems.Select(i => i.LineValue).ToArray();
+            settings["ContourLevels"] = IsClassifiedGrid
+                ? ClassifiedContourOptions.IntervalLineList.Select(l => (double)l.LowerLimit).ToArray()
+                : ContourMoreOption.IntervalItems.Select(i => i.LineValue).ToArray();
             settings["ID_Contour_RegionArea"] = ContourMoreOption.ContourRegionArea.SelectedValue.Value;
             settings["ID_ContourShowBorderInRegion"] = ContourIntervalVM.ShowBorderInRegion;
         }
@@ -144,7 +150,36 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
                 ResetIntervalsFromGivenCount();
             }
 
+            ClassifiedContourOptions.ClassificationData = IsClassifiedGrid ? ReadClasses(path, field.FieldIndex) : null;
             FillRegionDetails();
+        }
+
+        /// <summary>
+        /// The classes of the field's class table (its first integer and text fields, as the
+        /// classify tool reads them), a line each, over the field's data range.
+        /// </summary>
+        private ClassificationData ReadClasses(string path, int fieldIndex)
+        {
+            var data = new ClassificationData { InputIntervalMin = (decimal)ContourModel.IntervalMinValue, InputIntervalMax = (decimal)ContourModel.IntervalMaxValue };
+            var dataset = RasterDatasetFactory.Open(path, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly });
+            try
+            {
+                var classTable = dataset.ClassTables.First(t => t.FieldIndex == fieldIndex);
+                var fields = classTable.Info.Fields.ToList();
+                var valueField = fields.FindIndex(f => f.FieldType == TableFieldType.Integer);
+                var nameField = fields.FindIndex(f => f.FieldType == TableFieldType.String);
+                foreach (var record in classTable.TableRecords)
+                {
+                    var value = Convert.ToDecimal(record.RecordFields[valueField], CultureInfo.InvariantCulture);
+                    data.IntervalLines.Add(new IntervalLine { LowerLimit = value, UpperLimit = value, NewValue = value, NewClassName = Convert.ToString(record.RecordFields[nameField], CultureInfo.CurrentCulture) });
+                }
+            }
+            finally
+            {
+                dataset.Close(null);
+            }
+
+            return data;
         }
 
         /// <summary>Fills the region's rectangle from the raster (rectangle) or the map that shows it (map extent).</summary>
