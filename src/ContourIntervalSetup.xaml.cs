@@ -135,6 +135,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             _parentVM.ContourModel.MajorIntervalAfterStore = _contourIntervalVM.MajorintervalAfter;
             _parentVM.ContourModel.MajorIntervalStyleStore = (ContourUIStyle)_contourIntervalVM.MajorIntervalStyle.Clone();
             _parentVM.ContourModel.IntervalStyleStore = (ContourUIStyle)_contourIntervalVM.IntervalStyle.Clone();
+            _parentVM.ContourModel.UseClrFromSrcGridStore = _contourIntervalVM.UseColorFromSrcGrid;
 
             if (recalcContours)
             {

@@ -1,12 +1,13 @@
 // The contour tool: its filter over the real view model as the grid reads it, the interval list
 // laid over the raster's value range at a spacing or a count, processing with valid and invalid
-// intervals, and a classified grid contoured at its classes.
+// intervals, a classified grid contoured at its classes, and what the interval setup stores.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TeltaTro.Engine;
 using TeltaTro.RasterEngine.UI.Helpers;
+using TeltaTro.RasterEngine.UI.ViewModels;
 using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 using Xunit;
 
@@ -139,6 +140,24 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
                 File.Delete(classified);
                 File.Delete(Path.ChangeExtension(classified, ".clr"));
             }
+        }
+
+        [Fact]
+        public void TheRunTakesTheMajorIntervalsStylesAndSourceColoursThatTheIntervalSetupStored()
+        {
+            var vm = ContoursOnGrid();
+            // As the interval setup's OK stores them.
+            vm.ContourModel.CreateMajorIntervalStore = true;
+            vm.ContourModel.MajorIntervalAfterStore = 3;
+            vm.ContourModel.UseClrFromSrcGridStore = true;
+
+            vm.ProcessCommand.Execute(null);
+            var settings = RasterProcessing.LastRun.Settings;
+            Assert.Equal(true, settings["ID_Contour_CreateMajorInterval"]);
+            Assert.Equal(3, settings["ID_Contour_MajorIntervalStep"]);
+            Assert.Same(vm.ContourModel.IntervalStyleStore, settings["ID_ContourIntervalStyle"]);
+            Assert.Same(vm.ContourModel.MajorIntervalStyleStore, settings["ID_ContourMajorIntervalStyle"]);
+            Assert.Equal(true, settings["ID_Contour_UseColorFromSrcGrid"]);
         }
     }
 }

@@ -7,7 +7,8 @@
  * list (minimum area, sub-regions, region), whose rectangle follows the raster or the map extent
  * as the region choice asks. A classified grid is contoured along its classes instead, read from
  * its class table into ClassifiedContourOptions. Process hands the options, the contour levels (the
- * classes' values on a classified grid) and the region choice to the engine, and reports an
+ * classes' values on a classified grid), the region choice and what the interval setup stored in
+ * ContourModel (major intervals, styles, colours from the source grid) to the engine, and reports an
  * interval whose lower limit is not below its upper limit.
  */
 using System;
@@ -136,6 +137,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
                 : ContourMoreOption.IntervalItems.Select(i => i.LineValue).ToArray();
             settings["ID_Contour_RegionArea"] = ContourMoreOption.ContourRegionArea.SelectedValue.Value;
             settings["ID_ContourShowBorderInRegion"] = ContourIntervalVM.ShowBorderInRegion;
+            settings["ID_Contour_CreateMajorInterval"] = ContourModel.CreateMajorIntervalStore;
+            settings["ID_Contour_MajorIntervalStep"] = ContourModel.MajorIntervalAfterStore;
+            settings["ID_ContourIntervalStyle"] = ContourModel.IntervalStyleStore;
+            settings["ID_ContourMajorIntervalStyle"] = ContourModel.MajorIntervalStyleStore;
+            settings["ID_Contour_UseColorFromSrcGrid"] = ContourModel.UseClrFromSrcGridStore;
         }
 
         private void SelectRaster(string path)
