@@ -3,12 +3,12 @@
  * variables (Variables), written with the words of RasterCalcSyntaxProvider, whose functions,
  * operators and predefined expressions it offers (FunctionKeywords, OperatorKeywords,
  * ExpressionKeywords). The expression reaches it through ValidateExpression, which keeps it when
- * it is valid and throws a FormatException that says why when it is not; until an expression is
- * kept, HasError holds and ProcessCommand is disabled. A run hands the expression, the inputs'
- * paths, the variables' values and the clip extent (when one is chosen) to the engine; the output
- * takes its grid from the primary input (the first one unless another is marked). Renaming an
- * input or variable raises InputVarNameChanged (old name, new name), so the editor renames it in
- * the expression.
+ * it is valid and throws a FormatException that says why when it is not; an edit (ExpressionEdited)
+ * drops it until it is validated again. Until an expression is kept, HasError holds and
+ * ProcessCommand is disabled. A run hands the expression, the inputs' paths, the variables' values
+ * and the clip extent (when one is chosen) to the engine; the output takes its grid from the
+ * primary input (the first one unless another is marked). Renaming an input or variable raises
+ * InputVarNameChanged (old name, new name), so the editor renames it in the expression.
  */
 using System;
 using System.Collections.Generic;
@@ -143,6 +143,16 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
             _expression = expression;
             RemoveValidationError(ExpressionError);
+        }
+
+        /// <summary>Drops the kept expression when the editor's text is no longer it.</summary>
+        public void ExpressionEdited(string expression)
+        {
+            if (_expression != null && expression != _expression)
+            {
+                _expression = null;
+                AddValidationError(ExpressionError, Strings.Calculator_ExpressionNotValidated);
+            }
         }
 
         internal void OnInputVarNameChanged(string oldName, string newName)

@@ -41,6 +41,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
 
             this.DataContextChanged += ExpressionEditor_DataContextChanged;
+            // Each edit reaches the view model in the form ValidateButton_OnClick hands it over.
+            this.RichSyntaxEditor.TextBox.TextChanged += delegate
+            {
+                var vm = this.DataContext as CalculatorViewModel;
+                if (vm != null)
+                    vm.ExpressionEdited(this.RichSyntaxEditor.TextBox.Text().TrimEnd('\r', '\n'));
+            };
 
             var defaultContextBuilder = new DefaultContextBuilder();
             this.RichSyntaxEditor.IntellisenseContextBuilders.Add('\f', new List<IContextBuilder> { defaultContextBuilder });

@@ -1,7 +1,7 @@
 // The raster calculator: the keyword groups it offers, which its expression editor's context
 // builders answer from (the builders themselves take the WPF editor and do not load here), the
 // rules its expression is checked by, its input and variable rows, and the run that hands the
-// expression and its inputs to the engine.
+// expression last validated and its inputs to the engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,6 +94,24 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             {
                 File.Delete(output);
             }
+        }
+
+        [Fact]
+        public void AnExpressionEditedAfterItsValidationRunsOnlyOnceValidatedAgain()
+        {
+            var vm = new CalculatorViewModel();
+            vm.Inputs.Add(new CalculatorInputGrid(vm, "NIR", _grid));
+            vm.ValidateExpression("NIR + 1");
+
+            // As the expression editor hands over each edit.
+            vm.ExpressionEdited("NIR + 1");
+            Assert.True(vm.ProcessCommand.CanExecute(null));
+            vm.ExpressionEdited("NIR + 2");
+            Assert.False(vm.ProcessCommand.CanExecute(null));
+
+            vm.ValidateExpression("NIR + 2");
+            vm.ProcessCommand.Execute(null);
+            Assert.Equal("NIR + 2", RasterProcessing.LastRun.Settings["Expression"]);
         }
 
         [Fact]
