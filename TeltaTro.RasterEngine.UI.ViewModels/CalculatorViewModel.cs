@@ -7,8 +7,10 @@
  * drops it until it is validated again. Until an expression is kept, HasError holds and
  * ProcessCommand is disabled. A run hands the expression, the inputs' paths, the variables' values
  * and the clip extent (when one is chosen) to the engine; the output takes its grid from the
- * primary input (the first one unless another is marked). Renaming an input or variable raises
- * InputVarNameChanged (old name, new name), so the editor renames it in the expression.
+ * primary input (the first one unless another is marked). The inputs' and variables' names are
+ * tags of the syntax's Input and Variables groups, which the editor offers. Renaming an input or
+ * variable renames its tag and raises InputVarNameChanged (old name, new name), so the editor
+ * renames it in the expression.
  */
 using System;
 using System.Collections.Generic;
@@ -41,6 +43,20 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             ClipExtentOptionsList.SelectedIndex = 0;
             ClipExtentRegionDetails = new RectangleRegionVm();
             AddValidationError(ExpressionError, Strings.Calculator_EmptyExpression);
+            Inputs.CollectionChanged += (sender, e) =>
+            {
+                foreach (var input in (e.NewItems ?? new CalculatorInputGrid[0]).Cast<CalculatorInputGrid>())
+                {
+                    RasterCalcSyntaxProvider.AddVariableTag(RasterCalcKeywordGroup.GroupCategory.Input, input.Alias, input.GridPath);
+                }
+            };
+            Variables.CollectionChanged += (sender, e) =>
+            {
+                foreach (var variable in (e.NewItems ?? new CalculatorVariableItem[0]).Cast<CalculatorVariableItem>())
+                {
+                    RasterCalcSyntaxProvider.AddVariableTag(RasterCalcKeywordGroup.GroupCategory.Variables, variable.Alias, variable.Value);
+                }
+            };
         }
 
         public event EventHandler<KeyValuePair<string, string>> InputVarNameChanged;
@@ -157,6 +173,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         internal void OnInputVarNameChanged(string oldName, string newName)
         {
+            RasterCalcSyntaxProvider.RenameVariableTag(oldName, newName);
             var handler = InputVarNameChanged;
             if (handler != null)
             {

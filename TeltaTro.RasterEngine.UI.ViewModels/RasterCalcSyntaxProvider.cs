@@ -11,7 +11,7 @@
  *     </Group>
  *   </RasterCalculatorSyntax>
  * A tag is known when a group holds it; the inputs and variables that the calculator names are
- * tags of the Input and Variables groups.
+ * tags of the Input and Variables groups, added, renamed and removed with them.
  */
 using System;
 using System.Collections.Generic;
@@ -101,6 +101,31 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public static bool IsKnownTag(string tag)
         {
             return tag != null && _keywordGroups.Any(g => g.KeyWordsInGroup.ContainsKey(tag));
+        }
+
+        /// <summary>Makes an input's or variable's name a tag of the first group of its category, described by its path or value.</summary>
+        public static void AddVariableTag(RasterCalcKeywordGroup.GroupCategory category, string tag, string details)
+        {
+            var group = _keywordGroups.FirstOrDefault(g => g.Category == category);
+            if (group != null && !string.IsNullOrEmpty(tag))
+            {
+                group.KeyWordsInGroup[tag] = new RasterCalcKeyword(tag, tag, 0, details);
+            }
+        }
+
+        /// <summary>Gives an input's or variable's tag its new name, keeping its group and details.</summary>
+        public static void RenameVariableTag(string oldTag, string newTag)
+        {
+            foreach (var group in _keywordGroups.Where(g => oldTag != null && g.KeyWordsInGroup.ContainsKey(oldTag)
+                && (g.Category == RasterCalcKeywordGroup.GroupCategory.Input || g.Category == RasterCalcKeywordGroup.GroupCategory.Variables)))
+            {
+                var details = group.KeyWordsInGroup[oldTag].Details;
+                group.KeyWordsInGroup.Remove(oldTag);
+                if (!string.IsNullOrEmpty(newTag))
+                {
+                    group.KeyWordsInGroup[newTag] = new RasterCalcKeyword(newTag, newTag, 0, details);
+                }
+            }
         }
 
         /// <summary>Forgets an input's or variable's name.</summary>

@@ -1,7 +1,7 @@
 // The raster calculator: the keyword groups it offers, which its expression editor's context
 // builders answer from (the builders themselves take the WPF editor and do not load here), the
-// rules its expression is checked by, its input and variable rows, and the run that hands the
-// expression last validated and its inputs to the engine.
+// user's inputs and variables among them, the rules its expression is checked by, its input and
+// variable rows, and the run that hands the expression last validated and its inputs to the engine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,6 +112,24 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.ValidateExpression("NIR + 2");
             vm.ProcessCommand.Execute(null);
             Assert.Equal("NIR + 2", RasterProcessing.LastRun.Settings["Expression"]);
+        }
+
+        [Fact]
+        public void TheUsersInputsAndVariablesAreOfferedUnderTheirCurrentNames()
+        {
+            var vm = new CalculatorViewModel();
+            Func<RasterCalcKeywordGroup.GroupCategory, IEnumerable<string>> offered = category =>
+                RasterCalcSyntaxProvider.KeywordGroups.Single(g => g.Category == category).KeyWordsInGroup.Keys;
+            var variable = new CalculatorVariableItem(vm, "Variable?", null);
+            var input = new CalculatorInputGrid(vm, "NIR", _grid);
+
+            vm.Variables.Add(variable);
+            vm.Inputs.Add(input);
+            variable.Alias = "Gain";
+
+            Assert.Equal(new[] { "Gain" }, offered(RasterCalcKeywordGroup.GroupCategory.Variables));
+            Assert.Equal(new[] { "NIR" }, offered(RasterCalcKeywordGroup.GroupCategory.Input));
+            Assert.Equal(_grid, RasterCalcSyntaxProvider.KeywordGroups.Single(g => g.Category == RasterCalcKeywordGroup.GroupCategory.Input).KeyWordsInGroup["NIR"].Details);
         }
 
         [Fact]
