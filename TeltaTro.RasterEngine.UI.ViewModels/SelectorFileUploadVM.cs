@@ -4,7 +4,7 @@
  * owner's request, which raises RequestFileBrowser or RequestFileSaveAs; the control answers by
  * writing the chosen path and driver into it, and these become SelectedValue and DriverId. A
  * cancelled request, or one that comes back without a path, keeps the old ones. EditableText is
- * the path as a text, set in place of a choice (none when empty).
+ * the path as a text, set in place of a choice (none when empty) and notified with SelectedValue.
  */
 using System;
 using System.IO;
@@ -45,6 +45,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public override void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {
             base.NotifyPropertyChanged(propertyName);
+            if (propertyName == "SelectedValue")
+            {
+                base.NotifyPropertyChanged("EditableText");
+            }
+
             var extension = string.IsNullOrEmpty(SelectedValue) ? null : Path.GetExtension(SelectedValue).ToLowerInvariant();
             if (propertyName == "SelectedValue" && extension != _outputFileExtension)
             {

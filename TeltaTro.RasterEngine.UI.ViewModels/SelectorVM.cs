@@ -2,7 +2,7 @@
  * A choice among ItemSource: the chosen item is SelectedValue, at SelectedIndex in ItemSource (-1
  * when it is not there); either one sets the other, and an index outside ItemSource selects the
  * default value. IsMultiSelectionMode lets the view show the choice as a multi-selection list
- * instead of a single one.
+ * instead of a single one, whose chosen items are SelectedItems (replaced by the view, never null).
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,6 +14,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private T _selectedValue;
         private int _selectedIndex = -1;
         private bool _isMultiSelectionMode;
+        private ObservableCollection<T> _selectedItems = new ObservableCollection<T>();
 
         public SelectorVM()
         {
@@ -58,6 +59,16 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             set
             {
                 _isMultiSelectionMode = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        public ObservableCollection<T> SelectedItems
+        {
+            get { return _selectedItems; }
+            set
+            {
+                _selectedItems = value ?? new ObservableCollection<T>();
                 NotifyPropertyChanged();
             }
         }

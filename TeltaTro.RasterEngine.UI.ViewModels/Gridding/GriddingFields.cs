@@ -23,18 +23,6 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Gridding
 
     public class GriddingOutputFieldsSelectorVm : SelectorVM<string>
     {
-        private ObservableCollection<string> _selectedItems = new ObservableCollection<string>();
-
-        public ObservableCollection<string> SelectedItems
-        {
-            get { return _selectedItems; }
-            set
-            {
-                _selectedItems = value ?? new ObservableCollection<string>();
-                NotifyPropertyChanged();
-            }
-        }
-
         /// <summary>Offers the fields, the first of them chosen.</summary>
         public void SetFields(IEnumerable<string> fields)
         {
