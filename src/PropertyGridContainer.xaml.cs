@@ -5,11 +5,15 @@
  * DataContext is a view model and compression settings are supported, a change to the output
  * extension or to compression-level support sets AutoClosedOperation true and back to false; the
  * compression-level change also refreshes the grid in between. Description text is written into
- * TextBlocks found at a fixed position in the grid's visual tree.
+ * TextBlocks found at a fixed position in the grid's visual tree. The grid gets the shared editors
+ * of Themes/PropertyGridEditors.xaml (files, field and band selectors, string selectors, output
+ * settings); once the tool has added its own, they go after them in each property grid of the
+ * view, since a grid takes the first editor that fits.
  */
 using TeltaTro.RasterEngine.UI.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -35,6 +39,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private bool _isCompressionSettingSupported = true;
 
+        private readonly List<CustomTypeEditor> _sharedEditors;
+
         public PropertyGridContainer()
         {
             _propertyGrid = new PropertyGrid();
@@ -52,11 +58,31 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
 
             _propertyGrid.SetBinding(PropertyGrid.HasErrorProperty, new System.Windows.Data.Binding("HasError") { Mode = System.Windows.Data.BindingMode.TwoWay });
+
+            this.LoadResourceDictionary("PropertyGridEditors.xaml");
+            _sharedEditors = new List<CustomTypeEditor>
+            {
+                // Before SelectorVM<string>, which SelectorFileUploadVM derives from.
+                new CustomTypeEditor { EditorTemplate = FindResource("FileUploadEditor") as DataTemplate, ElementType = typeof(SelectorFileUploadVM) },
+                new CustomTypeEditor { EditorTemplate = FindResource("SingleFieldBandSelectorEditor") as DataTemplate, ElementType = typeof(SingleFieldBandSelectorVm) },
+                new CustomTypeEditor { EditorTemplate = FindResource("MultiFieldBandSelectorEditor") as DataTemplate, ElementType = typeof(MultiFieldBandSelectorVm) },
+                new CustomTypeEditor { EditorTemplate = FindResource("FieldBandInfoEditor") as DataTemplate, ElementType = typeof(FieldBandInfoListSingleSelectVm) },
+                new CustomTypeEditor { EditorTemplate = FindResource("RasterFieldBandSelectorEditor") as DataTemplate, ElementType = typeof(RasterFieldBandSelectVm) },
+                new CustomTypeEditor { EditorTemplate = FindResource("SelectorVmEditor") as DataTemplate, ElementType = typeof(SelectorVM<string>) },
+                new CustomTypeEditor { EditorTemplate = FindResource("OutputSettingEditor") as DataTemplate, ElementType = typeof(OutputSetting), PanelType = ItemDisplayPanelType.Dock }
+            };
+            _propertyGrid.Editors.AddRange(_sharedEditors);
         }
         protected override void UserControlDataContextChanged(string processname = "")
         {
             // The base always receives an empty process name, whatever was passed in.
             base.UserControlDataContextChanged("");
+
+            foreach (var grid in FindPropertyGrids(Content as DependencyObject))
+            {
+                grid.Editors.RemoveAll(_sharedEditors.Contains);
+                grid.Editors.AddRange(_sharedEditors);
+            }
 
             var vm = DataContext as ViewModelBase;
             if (vm != null)
@@ -100,6 +126,19 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
 
         }
+        /// <summary>The property grids of the view under the element, not those inside a grid.</summary>
+        private static IEnumerable<PropertyGrid> FindPropertyGrids(DependencyObject element)
+        {
+            var grid = element as PropertyGrid;
+            if (grid != null)
+            {
+                return new[] { grid };
+            }
+
+            return element == null ? Enumerable.Empty<PropertyGrid>()
+                : LogicalTreeHelper.GetChildren(element).OfType<DependencyObject>().SelectMany(FindPropertyGrids);
+        }
+
         protected override void FindDescriptionTextBlock(string desc)
         {
             try
