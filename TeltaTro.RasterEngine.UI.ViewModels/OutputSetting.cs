@@ -2,7 +2,9 @@
  * The settings of a tool's output raster beside its path: the path's extension, which decides
  * whether the output can be compressed (RasterConfiguration's AllowedExtensionForCompressionSetting),
  * and the compression, whose level applies only to the types that take one. OpenAdvSettingPanel
- * asks the view for the advanced output settings (OutputSettingAdvPanel).
+ * asks the view for the advanced output settings (OutputSettingAdvPanel). A tool that shows the
+ * output settings hands the run the compression chosen in CompressionOptions as its
+ * RasterCompressionType (CompressionType), and the level.
  */
 using System;
 using System.Collections.Generic;
@@ -70,8 +72,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         /// <summary>The compression types by name, each with its RasterCompressionType as int.</summary>
-        [PropertyId("ID_CompressionType")]
         public SelectorVM<KeyValuePair<string, int>> CompressionOptions { get; private set; }
+
+        [PropertyId("ID_CompressionType")]
+        public RasterCompressionType CompressionType
+        {
+            get { return (RasterCompressionType)CompressionOptions.SelectedValue.Value; }
+        }
 
         [PropertyId("ID_CompressionLevel")]
         public int CompressionLevel

@@ -1,5 +1,6 @@
 // The tool frame: a tool view model's run on the engine stand-in, the file requests that
-// BaseControl answers, and the advanced output settings' filter.
+// BaseControl answers, what the property grid's shared editors choose, and the advanced output
+// settings' filter.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,6 +10,7 @@ using TeltaTro.Engine;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.ViewModels;
+using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 using Xunit;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Tests
@@ -145,6 +147,42 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.Equal("/data/Slope.TIF", vm.OutputFileUpload.SelectedValue);
             Assert.Equal("GTIFF", vm.OutputFileUpload.DriverId);
             Assert.Equal(".tif", vm.OutputSettings.Extension);
+        }
+
+        [Fact]
+        public void TheRunGetsTheFilesFieldBandAndCompressionChosenInTheSharedEditors()
+        {
+            var input = ToolTestData.WriteGrid(ToolTestData.SmallGrid);
+            var output = Path.ChangeExtension(input, ".out.tif");
+            try
+            {
+                var vm = new SlopeAspectViewModel();
+                // As BaseControl answers the open and save requests.
+                vm.RequestFileBrowser += (s, e) => ((FileUIEventArgs)e).RequestedPath = input;
+                vm.RequestFileSaveAs += (s, e) => ((FileUIEventArgs)e).RequestedPath = output;
+
+                // The file editors' "..." buttons, SingleFieldBandSelector's "all fields and bands"
+                // and the output settings' compression type and level.
+                vm.RecentInputFileUpload.BrowseCommand.Execute(null);
+                vm.SinglefieldBandSelector.IsAllFieldBandSelected = true;
+                vm.RecentOutputFileUpload.BrowseCommand.Execute(null);
+                var compression = vm.OutputSettings.Compression;
+                compression.CompressionOptions.SelectedValue = compression.CompressionOptions.ItemSource.First(o => o.Key == "PyramidJpegJ2000");
+                compression.CompressionLevel = 9;
+                vm.ProcessCommand.Execute(null);
+
+                var run = RasterProcessing.LastRun;
+                Assert.Equal(input, run.Settings[RasterProcessing.InputFileKey]);
+                Assert.Equal(output, run.Settings[RasterProcessing.OutputFileKey]);
+                Assert.True(((SingleFieldBandSelectorVm)run.Settings["ID_FieldBandSelect"]).IsAllFieldBandSelected);
+                Assert.Equal(RasterCompressionType.PyramidJpegJ2000, run.Settings["ID_CompressionType"]);
+                Assert.Equal(9, run.Settings["ID_CompressionLevel"]);
+            }
+            finally
+            {
+                File.Delete(input);
+                File.Delete(output);
+            }
         }
 
         [Fact]

@@ -69,6 +69,20 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         [Category(Category)]
         public AlignRasterMoreOptions MoreOptions { get; private set; }
 
+        [PropertyId("ID_OutputFile")]
+        [Category(Category)]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
+        [PropertyId("ID_OutputSettings")]
+        [Category(Category)]
+        public OutputSetting RasterOutputSettings
+        {
+            get { return OutputSettings; }
+        }
+
         protected override string ToolName
         {
             get { return "Align"; }

@@ -114,6 +114,20 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             get { return _selectedRaster; }
         }
 
+        [PropertyId("ID_OutputFile")]
+        [Category("Category_Output")]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
+        [PropertyId("ID_OutputSettings")]
+        [Category("Category_Output")]
+        public OutputSetting RasterOutputSettings
+        {
+            get { return OutputSettings; }
+        }
+
         protected override string ToolName
         {
             get { return "Classify"; }

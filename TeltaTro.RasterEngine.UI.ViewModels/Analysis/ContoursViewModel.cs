@@ -104,6 +104,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         [Category(Category)]
         public ClassifiedOptionsVm ClassifiedContourOptions { get; private set; }
 
+        [PropertyId("ID_OutputTable")]
+        [Category(Category)]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
         protected override string ToolName
         {
             get { return "Contours"; }

@@ -180,6 +180,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             get { return OutputFileUpload; }
         }
 
+        [PropertyId("ID_OutputSettings")]
+        [Category(Category)]
+        public OutputSetting RasterOutputSettings
+        {
+            get { return OutputSettings; }
+        }
+
         public Raster.ExtendedFieldType SelectedFieldType
         {
             get

@@ -82,6 +82,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             }
         }
 
+        [PropertyId("ID_OutputTable")]
+        [Category(Category)]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
         protected override string ToolName
         {
             get { return "Polygonise"; }

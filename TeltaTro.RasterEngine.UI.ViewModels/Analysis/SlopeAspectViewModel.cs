@@ -95,6 +95,13 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             get { return OutputFileUpload; }
         }
 
+        [PropertyId("ID_OutputSettings")]
+        [Category(Category)]
+        public OutputSetting RasterOutputSettings
+        {
+            get { return OutputSettings; }
+        }
+
         protected override string ToolName
         {
             get { return "SlopeAspect"; }

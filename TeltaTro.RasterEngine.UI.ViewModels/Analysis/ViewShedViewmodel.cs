@@ -67,6 +67,20 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
 
         public MultiPointsMoreOptions ViewShedMultiPointsMoreOptions { get; private set; }
 
+        [PropertyId("ID_OutputFile")]
+        [Category("Category_ViewShed")]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
+        [PropertyId("ID_OutputSettings")]
+        [Category("Category_ViewShed")]
+        public OutputSetting RasterOutputSettings
+        {
+            get { return OutputSettings; }
+        }
+
         protected override string ToolName
         {
             get { return "ViewShed"; }

@@ -73,6 +73,15 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
             get { return _inputRaster != null && _inputRaster.FieldList.Count > 0; }
         }
 
+        [PropertyId("ID_OutputFile")]
+        [Category(Category)]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
+        [PropertyId("ID_OutputSettings")]
+        [Category(Category)]
         public OutputSetting RasterOutputSelector
         {
             get { return OutputSettings; }

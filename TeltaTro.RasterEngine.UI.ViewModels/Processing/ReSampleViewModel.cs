@@ -45,6 +45,20 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Processing
             }
         }
 
+        [PropertyId("ID_OutputFile")]
+        [Category(Category)]
+        public SelectorFileUploadVM RecentOutputFileUpload
+        {
+            get { return OutputFileUpload; }
+        }
+
+        [PropertyId("ID_OutputSettings")]
+        [Category(Category)]
+        public OutputSetting RasterOutputSettings
+        {
+            get { return OutputSettings; }
+        }
+
         protected override string ToolName
         {
             get { return "Resample"; }
