@@ -3,11 +3,13 @@
  * middle value of a bin, Y its count), read through HistogramPointsManager from the band that each
  * channel shows (red the first band, green the second, blue the third, or the last band the field
  * has). MaxFrequency is the largest count; FrequencyLimit, the top of the chart's count axis,
- * starts there. ResetColorHistogram, which the chart sets, clears the chart before a new drawing.
+ * starts there and ResetFrequencyLimitCommand sets it back there. ResetColorHistogram, which the
+ * chart sets, clears the chart before a new drawing.
  */
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Input;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.ChartControl;
 using TeltaTro.RasterEngine.UI.Helpers;
@@ -26,6 +28,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         {
             ColorVm = colorVm;
             DataSeriesCollection = new ObservableCollection<DataSeries>();
+            ResetFrequencyLimitCommand = new RelayCommand(p => FrequencyLimit = MaxFrequency);
         }
 
         public RGBColorVm ColorVm { get; private set; }
@@ -33,6 +36,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public ObservableCollection<DataSeries> DataSeriesCollection { get; private set; }
 
         public Action ResetColorHistogram { get; set; }
+
+        public ICommand ResetFrequencyLimitCommand { get; private set; }
 
         public double MaxFrequency
         {
