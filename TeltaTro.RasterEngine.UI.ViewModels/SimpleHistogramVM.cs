@@ -30,6 +30,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private int _statsStddevNegOneX;
         private int _statsStddevPosOneX;
         private int _statsStddevPosTwoX;
+        private bool _isColorPickerOpen;
 
         public SimpleHistogramVM(ColorTableViewModel colorTableViewModel)
         {
@@ -147,6 +148,17 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         /// <summary>The break whose colour the colour picker edits.</summary>
         public BreakTableDisplayFields ColorPickerBreak { get; private set; }
+
+        /// <summary>Whether the colour picker of ColorPickerBreak is open.</summary>
+        public bool IsColorPickerOpen
+        {
+            get { return _isColorPickerOpen; }
+            set
+            {
+                _isColorPickerOpen = value;
+                NotifyPropertyChanged();
+            }
+        }
 
         public int StatsMeanX
         {
@@ -456,11 +468,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
-        /// <summary>Records the break whose colour the user is to pick.</summary>
+        /// <summary>Opens the colour picker for the break whose colour the user is to pick.</summary>
         public void ShowColorPicker(object breakItem)
         {
             ColorPickerBreak = breakItem as BreakTableDisplayFields;
             NotifyPropertyChanged("ColorPickerBreak");
+            IsColorPickerOpen = ColorPickerBreak != null;
         }
 
         private string ColorAt(double fraction)
