@@ -1,12 +1,14 @@
 /*
- * The ribbon's colour popups for a raster: its colour tables and its colour stretches. Hovering an
- * entry previews it (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values);
- * a click selects a stretch (SelectColorStretchCommand); leaving the list goes back to what was
- * selected (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what
- * is selected. ColorToolCommand opens the colour tool for the raster: a colour table tool, or a
+ * The ribbon's colour popups for a raster: its colour tables (ColorTables: the active one and those
+ * the host adds) and its colour stretches. Hovering an entry previews it
+ * (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values); a click selects
+ * a stretch (SelectColorStretchCommand); leaving the list goes back to what was selected
+ * (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what is
+ * selected. ColorToolCommand opens the colour tool for the raster: a colour table tool, or a
  * red-green-blue one for a raster shown in three bands, registered with the ColorMediator.
  */
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows.Input;
 using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.Models;
@@ -33,6 +35,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             RenderStyle = renderStyle;
             ActiveColorTable = activeColorTable;
             ShownColorTable = activeColorTable;
+            ColorTables = new ObservableCollection<ColorLookup>();
+            if (activeColorTable != null)
+            {
+                ColorTables.Add(activeColorTable);
+            }
+
             ColorStretchInfoList = ColorStretchInfo.GetColorStretches();
             SelectedColorStretch = ColorStretchInfoList[0];
             ColorChangeCommand = new RelayCommand(p =>
@@ -53,6 +61,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public RenderStyleType RenderStyle { get; private set; }
 
         public IList<ColorStretchInfo> ColorStretchInfoList { get; private set; }
+
+        public ObservableCollection<ColorLookup> ColorTables { get; private set; }
 
         /// <summary>The colour table that the raster is drawn with.</summary>
         public ColorLookup ActiveColorTable { get; private set; }
