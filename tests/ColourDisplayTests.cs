@@ -143,7 +143,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
                 Assert.Equal(new[] { "a", "b" }, vm.Templates.Select(t => t.TemplateName));
 
                 vm.RenderSelectedTemplate.Execute("a");
-                vm.StoreOriginalColorTransform();
                 vm.PreRenderSelectedTemplate.Execute("b");
                 Assert.Equal("b", vm.AppliedTemplate);
                 vm.ResetToOriginalColorSettings();

@@ -1,9 +1,10 @@
 /*
  * The display settings templates of the ribbon's popup: the template files (*.xml) of a folder.
  * Hovering a template previews it (PreRenderSelectedTemplate, which PreRenderingInvoked marks);
- * clicking renders it (RenderSelectedTemplate), which StoreOriginalColorTransform then keeps as
- * the raster's display; ResetToOriginalColorSettings ends a preview. RefreshTemplatesCommand reads
- * the folder again. The applied template is recorded in AppliedTemplate.
+ * clicking renders it (RenderSelectedTemplate) and keeps it as the raster's display
+ * (StoreOriginalColorTransform); ResetToOriginalColorSettings ends a preview.
+ * RefreshTemplatesCommand reads the folder again. The applied template is recorded in
+ * AppliedTemplate.
  */
 using System.Collections.ObjectModel;
 using System.IO;
@@ -29,7 +30,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Rendering
             Templates = new ObservableCollection<TemplateDetail>();
             RefreshTemplatesCommand = new RelayCommand(p => RefreshTemplates());
             PreRenderSelectedTemplate = new RelayCommand(p => AppliedTemplate = (string)p, p => Templates.Count > 0);
-            RenderSelectedTemplate = new RelayCommand(p => AppliedTemplate = (string)p);
+            RenderSelectedTemplate = new RelayCommand(p =>
+            {
+                AppliedTemplate = (string)p;
+                StoreOriginalColorTransform();
+            });
             RefreshTemplates();
         }
 
