@@ -4,8 +4,9 @@
  * (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values); a click selects
  * a stretch (SelectColorStretchCommand); leaving the list goes back to what was selected
  * (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what is
- * selected. ColorToolCommand opens the colour tool for the raster: a colour table tool, or a
- * red-green-blue one for a raster shown in three bands, registered with the ColorMediator.
+ * selected. ColorToolCommand opens the colour tool for the raster, with the selected stretch as
+ * its transform: a colour table tool, or a red-green-blue one for a raster shown in three bands,
+ * registered with the ColorMediator.
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -133,12 +134,15 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             ColorVMBase tool;
             if (RenderStyle == RenderStyleType.ThreeBandRgb)
             {
-                tool = new RGBColorVm(RasterFile);
+                var rgb = new RGBColorVm(RasterFile);
+                rgb.AllChannelTransformSettings.RGBDataTransforms.SelectedIndex = (int)SelectedColorStretch.DataTransformType;
+                tool = rgb;
             }
             else
             {
                 var colorTable = new ColorTableViewModel(RasterFile);
                 colorTable.ColorLookupTable = ActiveColorTable ?? colorTable.ColorLookupTable;
+                colorTable.DataTransformVm.SelectedIndex = (int)SelectedColorStretch.DataTransformType;
                 tool = colorTable;
             }
 

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using TeltaTro.Engine;
 using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Models;
@@ -127,6 +128,21 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var tool = Assert.IsType<ColorTableViewModel>(ColorMediator.Instance.AdvancedColorViewModel);
             Assert.Same(active, tool.ColorLookupTable);
             ColorMediator.Instance.UnRegisterAdvancedColorViewModel();
+        }
+
+        [Fact]
+        public void AStretchChosenInThePopupIsTheTransformOfTheToolThatAdvancedMakesAndOfItsRun()
+        {
+            var vm = new ColorViewModel(_grid, RenderStyleType.SingleBandColor, null);
+            vm.SelectColorStretchCommand.Execute(vm.ColorStretchInfoList[2]);
+            vm.ColorToolCommand.Execute(null);
+            var tool = ColorMediator.Instance.AdvancedColorViewModel;
+            ColorMediator.Instance.UnRegisterAdvancedColorViewModel();
+
+            tool.ProcessCommand.Execute(null);
+            Assert.Equal("Color", RasterProcessing.LastRun.Tool);
+            var transform = (KeyValueSelectorVm<string, int>)RasterProcessing.LastRun.Settings["ID_ColorToolDataTransform"];
+            Assert.Equal((int)DataTransform.Logarithmic, transform.SelectedValue.Value);
         }
 
         [Fact]
