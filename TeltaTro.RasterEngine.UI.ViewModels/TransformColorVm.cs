@@ -4,13 +4,13 @@
  * which the values are clipped (BandpassLimits), given as values, percentages or percentiles
  * (BreakCutOffType), the clipped cells shown transparent when IsLimitTransparent. A new cut-off type
  * converts the cut-offs into its units over the histogram. A user-defined transform has no band pass.
+ * The cut-offs are reset to the range of the transform's own histogram (HistogramBinPoints).
  */
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.Controls;
-using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Resources;
 
 namespace TeltaTro.RasterEngine.UI.ViewModels
@@ -71,6 +71,9 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         [Category("Category_TransformSettings")]
         public BandpassCutOff BandpassLimits { get; private set; }
 
+        /// <summary>The bins of the histogram of the band (or bands) that the transform stretches.</summary>
+        public List<HistogramBinPoint> HistogramBinPoints { get; set; }
+
         /// <summary>The transforms a band can take, the linear one selected.</summary>
         public static KeyValueSelectorVm<string, int> CreateDataTransforms()
         {
@@ -98,14 +101,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         /// <summary>Sets the cut-offs to the whole range of the histogram, in the units of the cut-off type.</summary>
         public void ResetLimits()
         {
-            var bins = HistogramPointsManager.HistogramBinPoints;
+            var bins = HistogramBinPoints;
             if (bins == null || bins.Count == 0)
             {
                 return;
             }
 
-            BandpassLimits.Min = _cutOffType == BreakType.Values ? bins[0].Bottomvalue : 0;
-            BandpassLimits.Max = _cutOffType == BreakType.Values ? bins.Last().TopValue : 100;
+            BandpassLimits.Min = _cutOffType == BreakType.Values ? bins.Min(b => b.Bottomvalue) : 0;
+            BandpassLimits.Max = _cutOffType == BreakType.Values ? bins.Max(b => b.TopValue) : 100;
             BandpassLimits.LowerValue = BandpassLimits.Min;
             BandpassLimits.UpperValue = BandpassLimits.Max;
         }

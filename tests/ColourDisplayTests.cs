@@ -59,6 +59,35 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         }
 
         [Fact]
+        public void EachChannelsTransformAndRangeReachTheRunAsItsOwn()
+        {
+            var vm = new RGBColorVm(_grid);
+            var red = vm.IndividualTransformSettings.RedChannelSettings;
+            red.RGBDataTransforms.SelectedIndex = (int)DataTransform.Logarithmic;
+            red.IsBandPassApplied = true;
+            var other = ToolTestData.WriteGrid();
+            try
+            {
+                // Another raster's histograms (1 to 12), drawn since, are not red's range when a
+                // new cut-off type resets it.
+                new RGBColorVm(other);
+                red.BreakCutOffType.SelectedIndex = 1;
+                red.BreakCutOffType.SelectedIndex = 0;
+                vm.ProcessCommand.Execute(null);
+            }
+            finally
+            {
+                File.Delete(other);
+            }
+
+            var settings = RasterProcessing.LastRun.Settings;
+            Assert.Equal((int)DataTransform.Logarithmic, ((KeyValueSelectorVm<string, int>)settings["ID_RedChannelSettings.ID_RGB_DataTransform"]).SelectedValue.Value);
+            Assert.Equal(true, settings["ID_RedChannelSettings.ID_RGB_IsBandPassApplied"]);
+            var limits = (BandpassCutOff)settings["ID_RedChannelSettings.ID_RGB_BandpassLimits"];
+            Assert.Equal(new[] { 1.0, 6 }, new[] { limits.Min, limits.Max });
+        }
+
+        [Fact]
         public void ANewCutOffTypeConvertsTheCutOffsOverTheHistogram()
         {
             var transform = new RGBColorVm(_grid).AllChannelTransformSettings;
