@@ -1,12 +1,15 @@
 /*
- * The ribbon's colour popups for a raster: its colour tables and its colour stretches. Hovering an
- * entry previews it (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values);
- * a click selects a stretch (SelectColorStretchCommand); leaving the list goes back to what was
- * selected (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what
- * is selected. ColorToolCommand opens the colour tool for the raster: a colour table tool, or a
- * red-green-blue one for a raster shown in three bands, registered with the ColorMediator.
+ * The ribbon's colour popups for a raster: its colour tables (ColorTables: the active one and those
+ * the host adds) and its colour stretches. Hovering an entry previews it
+ * (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values); a click selects
+ * a stretch (SelectColorStretchCommand); leaving the list goes back to what was selected
+ * (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what is
+ * selected. ColorToolCommand opens the colour tool for the raster, with the selected stretch as
+ * its transform: a colour table tool, or a red-green-blue one for a raster shown in three bands,
+ * registered with the ColorMediator.
  */
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows.Input;
 using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.Models;
@@ -33,6 +36,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             RenderStyle = renderStyle;
             ActiveColorTable = activeColorTable;
             ShownColorTable = activeColorTable;
+            ColorTables = new ObservableCollection<ColorLookup>();
+            if (activeColorTable != null)
+            {
+                ColorTables.Add(activeColorTable);
+            }
+
             ColorStretchInfoList = ColorStretchInfo.GetColorStretches();
             SelectedColorStretch = ColorStretchInfoList[0];
             ColorChangeCommand = new RelayCommand(p =>
@@ -53,6 +62,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public RenderStyleType RenderStyle { get; private set; }
 
         public IList<ColorStretchInfo> ColorStretchInfoList { get; private set; }
+
+        public ObservableCollection<ColorLookup> ColorTables { get; private set; }
 
         /// <summary>The colour table that the raster is drawn with.</summary>
         public ColorLookup ActiveColorTable { get; private set; }
@@ -123,12 +134,15 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             ColorVMBase tool;
             if (RenderStyle == RenderStyleType.ThreeBandRgb)
             {
-                tool = new RGBColorVm(RasterFile);
+                var rgb = new RGBColorVm(RasterFile);
+                rgb.AllChannelTransformSettings.RGBDataTransforms.SelectedIndex = (int)SelectedColorStretch.DataTransformType;
+                tool = rgb;
             }
             else
             {
                 var colorTable = new ColorTableViewModel(RasterFile);
                 colorTable.ColorLookupTable = ActiveColorTable ?? colorTable.ColorLookupTable;
+                colorTable.DataTransformVm.SelectedIndex = (int)SelectedColorStretch.DataTransformType;
                 tool = colorTable;
             }
 

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using TeltaTro.Engine;
 using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.Helpers;
 using TeltaTro.RasterEngine.UI.Models;
@@ -55,6 +56,35 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             var limits = vm.IndividualTransformSettings.GreenChannelSettings.BandpassLimits;
             Assert.Equal(new[] { 1.0, 6, 1, 6 }, new[] { limits.Min, limits.Max, limits.LowerValue, limits.UpperValue });
             Assert.Single(vm.RGBDisplayModes.ItemSource);
+        }
+
+        [Fact]
+        public void EachChannelsTransformAndRangeReachTheRunAsItsOwn()
+        {
+            var vm = new RGBColorVm(_grid);
+            var red = vm.IndividualTransformSettings.RedChannelSettings;
+            red.RGBDataTransforms.SelectedIndex = (int)DataTransform.Logarithmic;
+            red.IsBandPassApplied = true;
+            var other = ToolTestData.WriteGrid();
+            try
+            {
+                // Another raster's histograms (1 to 12), drawn since, are not red's range when a
+                // new cut-off type resets it.
+                new RGBColorVm(other);
+                red.BreakCutOffType.SelectedIndex = 1;
+                red.BreakCutOffType.SelectedIndex = 0;
+                vm.ProcessCommand.Execute(null);
+            }
+            finally
+            {
+                File.Delete(other);
+            }
+
+            var settings = RasterProcessing.LastRun.Settings;
+            Assert.Equal((int)DataTransform.Logarithmic, ((KeyValueSelectorVm<string, int>)settings["ID_RedChannelSettings.ID_RGB_DataTransform"]).SelectedValue.Value);
+            Assert.Equal(true, settings["ID_RedChannelSettings.ID_RGB_IsBandPassApplied"]);
+            var limits = (BandpassCutOff)settings["ID_RedChannelSettings.ID_RGB_BandpassLimits"];
+            Assert.Equal(new[] { 1.0, 6 }, new[] { limits.Min, limits.Max });
         }
 
         [Fact]
@@ -130,6 +160,21 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         }
 
         [Fact]
+        public void AStretchChosenInThePopupIsTheTransformOfTheToolThatAdvancedMakesAndOfItsRun()
+        {
+            var vm = new ColorViewModel(_grid, RenderStyleType.SingleBandColor, null);
+            vm.SelectColorStretchCommand.Execute(vm.ColorStretchInfoList[2]);
+            vm.ColorToolCommand.Execute(null);
+            var tool = ColorMediator.Instance.AdvancedColorViewModel;
+            ColorMediator.Instance.UnRegisterAdvancedColorViewModel();
+
+            tool.ProcessCommand.Execute(null);
+            Assert.Equal("Color", RasterProcessing.LastRun.Tool);
+            var transform = (KeyValueSelectorVm<string, int>)RasterProcessing.LastRun.Settings["ID_ColorToolDataTransform"];
+            Assert.Equal((int)DataTransform.Logarithmic, transform.SelectedValue.Value);
+        }
+
+        [Fact]
         public void DisplaySettingsPreviewATemplateAndGoBackToTheRenderedOne()
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -143,7 +188,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
                 Assert.Equal(new[] { "a", "b" }, vm.Templates.Select(t => t.TemplateName));
 
                 vm.RenderSelectedTemplate.Execute("a");
-                vm.StoreOriginalColorTransform();
                 vm.PreRenderSelectedTemplate.Execute("b");
                 Assert.Equal("b", vm.AppliedTemplate);
                 vm.ResetToOriginalColorSettings();
