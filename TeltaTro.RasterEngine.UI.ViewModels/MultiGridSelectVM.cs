@@ -26,7 +26,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         /// <summary>
         /// The primary raster's index, -1 while there is none. It is read from the rows, as the view
-        /// sets it after some of its moves and removals only (not after the Delete key's): a set is only notified.
+        /// sets it after some of its moves and removals only (not after the Delete key's): a set is
+        /// only notified.
         /// </summary>
         public int PrimaryGridIndex
         {

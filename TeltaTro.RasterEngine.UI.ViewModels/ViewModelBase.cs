@@ -3,11 +3,11 @@
  * BaseControl) binds to. Conventions for a tool's view model:
  * - ToolName names the tool to the engine; HelpTopicId (ToolName unless overridden) is its help topic.
  * - ProcessCommand makes one call, RasterProcessing.Run(ToolName, settings) (a tool that runs on
- *   several inputs overrides Process to make one for each, as Convert does for a batch). The settings
- *   hold the value of every [PropertyId] property under its id, read as the property grid reads them (an
- *   object-valued property that has such properties of its own gives theirs instead), the input and
- *   output paths under RasterProcessing.InputFileKey and OutputFileKey, and what AddSettings adds or
- *   changes. An exception from the run is shown through RequestMessageDisplay. ProcessCommand is
+ *   several inputs overrides Process to make one for each, as Convert does for a batch). The
+ *   settings hold the value of every [PropertyId] property under its id, read as the property grid
+ *   reads them (an object-valued property that has such properties of its own gives theirs
+ *   instead), the input and output paths under RasterProcessing.InputFileKey and OutputFileKey, and
+ *   what AddSettings adds or changes. An exception from the run is shown through RequestMessageDisplay. ProcessCommand is
  *   disabled while HasError.
  * - Files: InputFileUpload and OutputFileUpload hold the paths (InputFile and OutputFile, which a tool
  *   that picks them otherwise overrides). Their BrowseCommand raises RequestFileBrowser and

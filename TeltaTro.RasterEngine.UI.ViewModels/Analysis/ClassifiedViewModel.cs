@@ -207,7 +207,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         /// The classes of the class table (its first integer, text and colour fields), or else one
         /// for each value, in shades of grey from black to white.
         /// </summary>
-        private static IEnumerable<DragableItemVM> Classes(ClassTable classTable, IList<double> values)
+        internal static IEnumerable<DragableItemVM> Classes(ClassTable classTable, IList<double> values)
         {
             if (classTable == null)
             {

@@ -14,7 +14,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
@@ -168,8 +167,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
         }
 
         /// <summary>
-        /// The classes of the field's class table (its first integer and text fields, as the
-        /// classify tool reads them), a line each, over the field's data range.
+        /// The classes of the field's class table, as the classify tool reads them, a line each,
+        /// over the field's data range.
         /// </summary>
         private ClassificationData ReadClasses(string path, int fieldIndex)
         {
@@ -177,14 +176,10 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             var dataset = RasterDatasetFactory.Open(path, new RasterOpenArgs { AccessMode = RasterAccessMode.ReadOnly });
             try
             {
-                var classTable = dataset.ClassTables.First(t => t.FieldIndex == fieldIndex);
-                var fields = classTable.Info.Fields.ToList();
-                var valueField = fields.FindIndex(f => f.FieldType == TableFieldType.Integer);
-                var nameField = fields.FindIndex(f => f.FieldType == TableFieldType.String);
-                foreach (var record in classTable.TableRecords)
+                foreach (var item in ClassifiedViewModel.Classes(dataset.ClassTables.First(t => t.FieldIndex == fieldIndex), null))
                 {
-                    var value = Convert.ToDecimal(record.RecordFields[valueField], CultureInfo.InvariantCulture);
-                    data.IntervalLines.Add(new IntervalLine { LowerLimit = value, UpperLimit = value, NewValue = value, NewClassName = Convert.ToString(record.RecordFields[nameField], CultureInfo.CurrentCulture) });
+                    var value = (decimal)item.ClassValue;
+                    data.IntervalLines.Add(new IntervalLine { LowerLimit = value, UpperLimit = value, NewValue = value, NewClassName = item.ItemName });
                 }
             }
             finally

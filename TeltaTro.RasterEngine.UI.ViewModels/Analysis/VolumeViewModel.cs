@@ -45,8 +45,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Analysis
             SinglefieldBandSelectorSecondaryGrid = new SingleFieldBandSelectorVm();
             VolumeMethods = new DropDownViewModel(Strings.Volume_Method_ConstantValue, Strings.Volume_Method_SecondaryGrid);
             VolumeResult = new OutputMessageGridWindowVM(CalculateVolume);
-            InputFileSelectionChanged += (sender, e) => SinglefieldBandSelector.SelectedRasterVm = new RasterViewModel(e.Value);
-            InputFileSelectionChanged += (sender, e) => VolumeResult.NotifyPropertyChanged("Messages");
+            InputFileSelectionChanged += (sender, e) =>
+            {
+                SinglefieldBandSelector.SelectedRasterVm = new RasterViewModel(e.Value);
+                VolumeResult.NotifyPropertyChanged("Messages");
+            };
             PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == "ConstantValue" || e.PropertyName == "SecondaryGrid" || e.PropertyName == "SetVolumeUnits" || e.PropertyName == "VerticalUnits" || e.PropertyName == "OutputUnits")

@@ -91,51 +91,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.WarpImage
     }
 
     /// <summary>A control point: where it lies in the image and where on the map.</summary>
-    public class ControlPoint : BaseVm
+    public class ControlPoint
     {
-        private double _imageX;
-        private double _imageY;
-        private double _mapX;
-        private double _mapY;
+        public double ImageX { get; set; }
 
-        public double ImageX
-        {
-            get { return _imageX; }
-            set
-            {
-                _imageX = value;
-                NotifyPropertyChanged();
-            }
-        }
+        public double ImageY { get; set; }
 
-        public double ImageY
-        {
-            get { return _imageY; }
-            set
-            {
-                _imageY = value;
-                NotifyPropertyChanged();
-            }
-        }
+        public double MapX { get; set; }
 
-        public double MapX
-        {
-            get { return _mapX; }
-            set
-            {
-                _mapX = value;
-                NotifyPropertyChanged();
-            }
-        }
-
-        public double MapY
-        {
-            get { return _mapY; }
-            set
-            {
-                _mapY = value;
-                NotifyPropertyChanged();
-            }
-        }
+        public double MapY { get; set; }
     }
 }
