@@ -174,6 +174,18 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         internal void OnInputVarNameChanged(string oldName, string newName)
         {
             RasterCalcSyntaxProvider.RenameVariableTag(oldName, newName);
+            // New rows share one name, which the rename took from the groups: each row bearing
+            // the old or the new name has its name in its group again.
+            foreach (var input in Inputs.Where(i => i.Alias == oldName || i.Alias == newName))
+            {
+                RasterCalcSyntaxProvider.AddVariableTag(RasterCalcKeywordGroup.GroupCategory.Input, input.Alias, input.GridPath);
+            }
+
+            foreach (var variable in Variables.Where(v => v.Alias == oldName || v.Alias == newName))
+            {
+                RasterCalcSyntaxProvider.AddVariableTag(RasterCalcKeywordGroup.GroupCategory.Variables, variable.Alias, variable.Value);
+            }
+
             var handler = InputVarNameChanged;
             if (handler != null)
             {

@@ -35,16 +35,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
       try
       {
         var grid = PropertyGrid.FindTopmostPropertyGridInVisualTree(Parent);
-        // ToggleApplyButton checks for null itself, so it runs before the null test below.
-        ToggleApplyButton(grid);
         // The casts assume the grid's parent's parent's parent is a RasterContainer; any other
         // layout throws InvalidCastException, which the catch block logs, so no tab is added.
         if (grid != null)
         {
-          ((RasterContainer)((FrameworkElement)((FrameworkElement)grid.Parent).Parent).Parent).FooterVisibility = Visibility.Collapsed;
           var viewModel = ((FrameworkElement)grid).DataContext as ClassifiedViewModel;
           if (viewModel != null)
           {
+            ToggleApplyButton(grid);
+            ((RasterContainer)((FrameworkElement)((FrameworkElement)grid.Parent).Parent).Parent).FooterVisibility = Visibility.Collapsed;
             var uc = new ClassifiedIntervalSetup
             {
               VerticalAlignment = VerticalAlignment.Top,

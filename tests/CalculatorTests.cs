@@ -133,6 +133,39 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         }
 
         [Fact]
+        public void NewInputsSharingOneNameAreEachOfferedUnderTheNameTheyAreRenamedTo()
+        {
+            var vm = new CalculatorViewModel();
+            var rows = new List<CalculatorInputGrid>();
+            for (var i = 0; i < 3; i++)
+            {
+                // As Calculator's AddNewInputGridRow makes each new row.
+                var row = new CalculatorInputGrid(vm);
+                row.BeginEdit();
+                row.Alias = "Input?";
+                row.EndEdit();
+                vm.Inputs.Add(row);
+                rows.Add(row);
+            }
+
+            Action<int, string> rename = (index, name) =>
+            {
+                // As the input grid edits a row's name.
+                rows[index].BeginEdit();
+                rows[index].Alias = name;
+                rows[index].EndEdit();
+            };
+            Func<IEnumerable<string>> offered = () =>
+                RasterCalcSyntaxProvider.KeywordGroups.Single(g => g.Category == RasterCalcKeywordGroup.GroupCategory.Input).KeyWordsInGroup.Keys.OrderBy(k => k);
+
+            rename(0, "Nir");
+            rename(1, "Swir");
+            Assert.Equal(new[] { "Input?", "Nir", "Swir" }, offered());
+            rename(2, "Green");
+            Assert.Equal(new[] { "Green", "Nir", "Swir" }, offered());
+        }
+
+        [Fact]
         public void AnExpressionIsKeptOnlyWhenEachWordIsKnownAndItsBracketsMatch()
         {
             var vm = new CalculatorViewModel();
