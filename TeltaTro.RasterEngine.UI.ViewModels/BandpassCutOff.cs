@@ -1,10 +1,11 @@
 /*
  * The lower and upper cut-off of a band pass, in the units of its cut-off type (values, or a
  * percentage for the standard deviation and min-max types), between Min and Max. ValueConverter
- * turns a value from the units of one break type into another's; by default it converts over the
- * histogram of HistogramPointsManager.
+ * turns a value from the units of one break type into another's, over the histogram the cut-off is
+ * given (its owner's), by default over the last one HistogramPointsManager computed.
  */
 using System;
+using System.Collections.Generic;
 using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.Helpers;
 
@@ -18,8 +19,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         private double _max;
 
         public BandpassCutOff()
+            : this(() => HistogramPointsManager.HistogramBinPoints)
         {
-            ValueConverter = HistogramPointsManager.ConvertValue;
+        }
+
+        /// <summary>A cut-off whose values convert over the bins that the function gives.</summary>
+        public BandpassCutOff(Func<List<HistogramBinPoint>> histogram)
+        {
+            ValueConverter = (value, from, to) => HistogramPointsManager.ConvertValue(value, from, to, histogram());
         }
 
         public BreakType BandPassCutOffType { get; set; }

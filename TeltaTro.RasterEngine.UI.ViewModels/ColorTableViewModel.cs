@@ -4,7 +4,8 @@
  * cut-offs in the units of the break cut-off type, and, for a user-defined transform, the breaks
  * (HistogramVm), spread evenly over the cut-offs when the transform is chosen or their number
  * (Intervals) is set. A new cut-off type converts the cut-offs and breaks into its units; a new
- * field band reads its histogram and resets the cut-offs to its whole range.
+ * field band reads its histogram and resets the cut-offs to its whole range. The run takes the
+ * colour table and the breaks' colours (BreakColors, in the order of Breaks) besides the grid's.
  */
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -177,6 +178,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         protected override void AddSettings(IDictionary<string, object> settings)
         {
             settings["ColorTable"] = ColorLookupTable;
+            settings["BreakColors"] = HistogramVm.UserDefinedBreakIntervals.Select(b => b.Color).ToArray();
         }
 
         private void DataTransformChanged()

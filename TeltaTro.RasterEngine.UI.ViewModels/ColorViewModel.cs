@@ -2,7 +2,8 @@
  * The ribbon's colour popups for a raster: its colour tables (ColorTables: the active one and those
  * the host adds) and its colour stretches. Hovering an entry previews it
  * (OnRequestColorLookupTableChange, OnSelectColorStretchType: the Shown... values); a click selects
- * a stretch (SelectColorStretchCommand); leaving the list goes back to what was selected
+ * a table (SelectColorTableCommand, the active one) or a stretch (SelectColorStretchCommand);
+ * leaving the list goes back to what was selected
  * (ResetToOriginalColorInfo). A popup opening or closing (ColorChangeCommand) shows what is
  * selected. ColorToolCommand opens the colour tool for the raster, with the selected stretch as
  * its transform: a colour table tool, or a red-green-blue one for a raster shown in three bands,
@@ -48,6 +49,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             {
                 ShownColorTable = ActiveColorTable;
                 ResetToOriginalColorInfo();
+            });
+            SelectColorTableCommand = new RelayCommand(p =>
+            {
+                ActiveColorTable = (ColorLookup)p;
+                ShownColorTable = ActiveColorTable;
             });
             SelectColorStretchCommand = new RelayCommand(p =>
             {
@@ -101,6 +107,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         }
 
         public ICommand ColorChangeCommand { get; private set; }
+
+        public ICommand SelectColorTableCommand { get; private set; }
 
         public ICommand SelectColorStretchCommand { get; private set; }
 

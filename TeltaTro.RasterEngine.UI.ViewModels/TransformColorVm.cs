@@ -3,8 +3,8 @@
  * colours (RGBDataTransforms, a DataTransform), and its band pass: the cut-offs below and above
  * which the values are clipped (BandpassLimits), given as values, percentages or percentiles
  * (BreakCutOffType), the clipped cells shown transparent when IsLimitTransparent. A new cut-off type
- * converts the cut-offs into its units over the histogram. A user-defined transform has no band pass.
- * The cut-offs are reset to the range of the transform's own histogram (HistogramBinPoints).
+ * converts the cut-offs into its units over the transform's own histogram (HistogramBinPoints), to
+ * whose range they are reset. A user-defined transform has no band pass.
  */
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -25,7 +25,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         {
             RGBDataTransforms = CreateDataTransforms();
             BreakCutOffType = CreateCutOffTypes(BreakType.Values);
-            BandpassLimits = new BandpassCutOff { BandPassCutOffType = _cutOffType };
+            BandpassLimits = new BandpassCutOff(() => HistogramBinPoints) { BandPassCutOffType = _cutOffType };
             BreakCutOffType.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == "SelectedValue")

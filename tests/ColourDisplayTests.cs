@@ -88,6 +88,32 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
         }
 
         [Fact]
+        public void AChannelsCutOffsConvertOverItsOwnHistogramWhateverWasReadSinceAndReachTheRun()
+        {
+            var vm = new RGBColorVm(_grid);
+            var red = vm.IndividualTransformSettings.RedChannelSettings;
+            red.IsBandPassApplied = true;
+            red.BandpassLimits.LowerValue = 3.5;
+            var other = ToolTestData.WriteGrid();
+            try
+            {
+                // Another raster's histograms (1 to 12), read since, are not red's (1 to 6).
+                new RGBColorVm(other);
+                red.BreakCutOffType.SelectedIndex = 1;
+                vm.ProcessCommand.Execute(null);
+                var limits = (BandpassCutOff)RasterProcessing.LastRun.Settings["ID_RedChannelSettings.ID_RGB_BandpassLimits"];
+                Assert.Equal(new[] { 50.0, 100 }, new[] { limits.LowerValue, limits.UpperValue });
+
+                red.BreakCutOffType.SelectedIndex = 0;
+                Assert.Equal(new[] { 3.5, 6 }, new[] { limits.LowerValue, limits.UpperValue });
+            }
+            finally
+            {
+                File.Delete(other);
+            }
+        }
+
+        [Fact]
         public void ANewCutOffTypeConvertsTheCutOffsOverTheHistogram()
         {
             var transform = new RGBColorVm(_grid).AllChannelTransformSettings;
@@ -121,6 +147,20 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             vm.UserDefinedBreakCutOffType.SelectedIndex = 1;
             Assert.Equal(new[] { 20.0, 40, 60, 70, 80, 100 }, vm.Breaks.Select(b => Math.Round(b, 9)));
             Assert.Equal(0, vm.BandpassCutOffLowerLimit);
+        }
+
+        [Fact]
+        public void ABreakColourPickedReachesTheColorRun()
+        {
+            var vm = new ColorTableViewModel(_grid);
+            vm.DataTransformVm.SelectedIndex = (int)DataTransform.UserDefined;
+            vm.HistogramVm.ShowColorPicker(vm.HistogramVm.UserDefinedBreakIntervals[1]);
+            vm.HistogramVm.ColorPickerBreak.Color = "#FFFF0000";
+
+            vm.ProcessCommand.Execute(null);
+            var colors = (string[])RasterProcessing.LastRun.Settings["BreakColors"];
+            Assert.Equal("#FFFF0000", colors[1]);
+            Assert.Equal(5, colors.Length);
         }
 
         [Fact]

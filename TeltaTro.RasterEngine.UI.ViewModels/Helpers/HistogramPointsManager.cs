@@ -5,7 +5,8 @@
  * it (CumDCount), its place in the value range as a percentage (BottomPercentage to TopPercentage,
  * Percentage its middle) and the share of cells up to and including it (Percentile).
  * The histogram is drawn across ChartWidth pixels, the smallest value at 0: GetXCoordinate gives
- * the pixel of a value, percentage or percentile, GetBinPoint the bin under a pixel.
+ * the pixel of a value, percentage or percentile, GetBinPoint the bin under a pixel. ConvertValue
+ * converts between break types over the last histogram computed, or over the bins it is given.
  */
 using System;
 using System.Collections.Generic;
@@ -23,19 +24,19 @@ namespace TeltaTro.RasterEngine.UI.Helpers
         /// <summary>The width in pixels that the histogram is drawn across.</summary>
         public static double ChartWidth { get; set; }
 
-        private static double Min
+        private static double Min(List<HistogramBinPoint> bins)
         {
-            get { return HistogramBinPoints[0].Bottomvalue; }
+            return bins.Min(b => b.Bottomvalue);
         }
 
-        private static double Max
+        private static double Max(List<HistogramBinPoint> bins)
         {
-            get { return HistogramBinPoints[HistogramBinPoints.Count - 1].TopValue; }
+            return bins.Max(b => b.TopValue);
         }
 
-        private static bool HasBins
+        private static bool HasBins(List<HistogramBinPoint> bins)
         {
-            get { return HistogramBinPoints != null && HistogramBinPoints.Count > 0; }
+            return bins != null && bins.Count > 0;
         }
 
         /// <summary>
@@ -68,38 +69,40 @@ namespace TeltaTro.RasterEngine.UI.Helpers
         /// <summary>The bin under the pixel, or null outside the histogram.</summary>
         public static HistogramBinPoint GetBinPoint(double x)
         {
-            if (!HasBins || ChartWidth <= 0 || x < 0 || x > ChartWidth)
+            var bins = HistogramBinPoints;
+            if (!HasBins(bins) || ChartWidth <= 0 || x < 0 || x > ChartWidth)
             {
                 return null;
             }
 
-            return GetBinPointForValue(Min + (x / ChartWidth * (Max - Min)));
+            return GetBinPointForValue(Min(bins) + (x / ChartWidth * (Max(bins) - Min(bins))));
         }
 
         public static HistogramBinPoint GetBinPointForValue(double value)
         {
-            return Find(b => b.Bottomvalue, b => b.TopValue, value);
+            return Find(HistogramBinPoints, b => b.Bottomvalue, b => b.TopValue, value);
         }
 
         public static HistogramBinPoint GetBinPointForPercentage(double percentage)
         {
-            return Find(b => b.BottomPercentage, b => b.TopPercentage, percentage);
+            return Find(HistogramBinPoints, b => b.BottomPercentage, b => b.TopPercentage, percentage);
         }
 
         public static HistogramBinPoint GetBinPointForPercentile(double percentile)
         {
-            return Find(BottomPercentile, b => b.Percentile, percentile);
+            return Find(HistogramBinPoints, b => BottomPercentile(HistogramBinPoints, b), b => b.Percentile, percentile);
         }
 
         /// <summary>The pixel of a value given in the units of the break type.</summary>
         public static double GetXCoordinate(double value, BreakType breakType)
         {
-            if (!HasBins || Max <= Min)
+            var bins = HistogramBinPoints;
+            if (!HasBins(bins) || Max(bins) <= Min(bins))
             {
                 return 0;
             }
 
-            return (ToValue(value, breakType) - Min) / (Max - Min) * ChartWidth;
+            return (ToValue(bins, value, breakType) - Min(bins)) / (Max(bins) - Min(bins)) * ChartWidth;
         }
 
         /// <summary>
@@ -109,20 +112,26 @@ namespace TeltaTro.RasterEngine.UI.Helpers
         /// </summary>
         public static double ConvertValue(double value, BreakType from, BreakType to)
         {
-            return HasBins ? FromValue(ToValue(value, from), to) : value;
+            return ConvertValue(value, from, to, HistogramBinPoints);
         }
 
-        private static double ToValue(double value, BreakType breakType)
+        /// <summary>Converts a value between the units of two break types over the given histogram's bins.</summary>
+        public static double ConvertValue(double value, BreakType from, BreakType to, List<HistogramBinPoint> bins)
+        {
+            return HasBins(bins) ? FromValue(bins, ToValue(bins, value, from), to) : value;
+        }
+
+        private static double ToValue(List<HistogramBinPoint> bins, double value, BreakType breakType)
         {
             switch (breakType)
             {
                 case BreakType.Percentage:
                 case BreakType.MinMax:
-                    return Min + (value / 100 * (Max - Min));
+                    return Min(bins) + (value / 100 * (Max(bins) - Min(bins)));
                 case BreakType.Percentile:
                     var percentile = Math.Max(0, Math.Min(100, value));
-                    var bin = GetBinPointForPercentile(percentile);
-                    var bottom = BottomPercentile(bin);
+                    var bin = Find(bins, b => BottomPercentile(bins, b), b => b.Percentile, percentile);
+                    var bottom = BottomPercentile(bins, bin);
                     var share = bin.Percentile > bottom ? (percentile - bottom) / (bin.Percentile - bottom) : 0;
                     return bin.Bottomvalue + (share * (bin.TopValue - bin.Bottomvalue));
                 default:
@@ -130,17 +139,17 @@ namespace TeltaTro.RasterEngine.UI.Helpers
             }
         }
 
-        private static double FromValue(double value, BreakType breakType)
+        private static double FromValue(List<HistogramBinPoint> bins, double value, BreakType breakType)
         {
             switch (breakType)
             {
                 case BreakType.Percentage:
                 case BreakType.MinMax:
-                    return Max > Min ? (value - Min) / (Max - Min) * 100 : 0;
+                    return Max(bins) > Min(bins) ? (value - Min(bins)) / (Max(bins) - Min(bins)) * 100 : 0;
                 case BreakType.Percentile:
-                    var inRange = Math.Max(Min, Math.Min(Max, value));
-                    var bin = GetBinPointForValue(inRange);
-                    var bottom = BottomPercentile(bin);
+                    var inRange = Math.Max(Min(bins), Math.Min(Max(bins), value));
+                    var bin = Find(bins, b => b.Bottomvalue, b => b.TopValue, inRange);
+                    var bottom = BottomPercentile(bins, bin);
                     var share = bin.TopValue > bin.Bottomvalue ? (inRange - bin.Bottomvalue) / (bin.TopValue - bin.Bottomvalue) : 1;
                     return bottom + (share * (bin.Percentile - bottom));
                 default:
@@ -149,20 +158,20 @@ namespace TeltaTro.RasterEngine.UI.Helpers
         }
 
         /// <summary>The bin whose range holds the value, its top excluded but for the last bin.</summary>
-        private static HistogramBinPoint Find(Func<HistogramBinPoint, double> bottom, Func<HistogramBinPoint, double> top, double value)
+        private static HistogramBinPoint Find(List<HistogramBinPoint> bins, Func<HistogramBinPoint, double> bottom, Func<HistogramBinPoint, double> top, double value)
         {
-            if (!HasBins)
+            if (!HasBins(bins))
             {
                 return null;
             }
 
-            return HistogramBinPoints.FirstOrDefault(b => value >= bottom(b) && value < top(b))
-                ?? HistogramBinPoints.LastOrDefault(b => value == top(b));
+            return bins.FirstOrDefault(b => value >= bottom(b) && value < top(b))
+                ?? bins.LastOrDefault(b => value == top(b));
         }
 
-        private static double BottomPercentile(HistogramBinPoint bin)
+        private static double BottomPercentile(List<HistogramBinPoint> bins, HistogramBinPoint bin)
         {
-            var total = HistogramBinPoints[HistogramBinPoints.Count - 1].CumDCount;
+            var total = bins[bins.Count - 1].CumDCount;
             return (bin.CumDCount - bin.DCount) / total * 100;
         }
 
