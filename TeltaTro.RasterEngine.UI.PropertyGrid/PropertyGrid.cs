@@ -4,11 +4,12 @@
  * template of the first CustomTypeEditor whose ElementType takes its value, laid out by its
  * PanelType (GridView shows the value's own shown properties under the template); else a check
  * box for bool, a combo box for an enum or for a value that offers a choice (a selector: its
- * ItemSource and SelectedValue; key-value pairs by the Strings texts of their keys), an expander
- * over its children when its value has shown properties, and a text box otherwise. Invalidate()
- * reads and builds everything again, keeping which items were expanded. HasError is true while an
- * editor holds a validation error or an item is marked HasError. Tabs added by AddTab show in
- * place of the properties (or above them), the last one added on top.
+ * ItemSource and SelectedValue; key-value pairs by the Strings texts of their keys, or by their
+ * values where the keys are numbers), an expander over its children when its value has shown
+ * properties, and a text box otherwise. Invalidate() reads and builds everything again, keeping
+ * which items were expanded. HasError is true while an editor holds a validation error or an item
+ * is marked HasError. Tabs added by AddTab show in place of the properties (or above them), the
+ * last one added on top.
  */
 using System;
 using System.Collections;
@@ -322,14 +323,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
             else if (IsChoice(item.PropertyValue))
             {
                 // A choice among the value's ItemSource (a selector view model), key-value pairs by their
-                // key, shown by the Strings text of a key that names one.
+                // key, shown by the Strings text of a key that names one, or by their value's text where
+                // the key is a number.
                 var choices = TypeDescriptor.GetProperties(item.PropertyValue)["ItemSource"].PropertyType;
                 var itemType = choices.IsGenericType ? choices.GetGenericArguments()[0] : typeof(object);
                 editor = new ComboBox();
                 if (itemType.IsGenericType && itemType.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
                 {
                     var key = new FrameworkElementFactory(typeof(TextBlock));
-                    key.SetBinding(TextBlock.TextProperty, new Binding("Key") { Converter = new KeyToTextConverter() });
+                    key.SetBinding(TextBlock.TextProperty, itemType.GetGenericArguments()[0].IsPrimitive ? new Binding("Value") : new Binding("Key") { Converter = new KeyToTextConverter() });
                     ((ComboBox)editor).ItemTemplate = new DataTemplate { VisualTree = key };
                 }
 

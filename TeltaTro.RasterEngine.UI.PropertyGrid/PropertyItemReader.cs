@@ -47,7 +47,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         /// <summary>
         /// The instance's properties that carry a PropertyIdAttribute, each with the filter's
-        /// verdict applied: hidden ones are left out, read-only ones marked.
+        /// verdict applied: hidden ones are left out, read-only ones marked. A plain value (a value
+        /// type or a string) without a setter is read-only too; an object without one is not, as it
+        /// is edited through its own members.
         /// </summary>
         private static IEnumerable<PropertyDescriptorGridItem> ReadItems(object instance, IDataFilter filter, PropertyGridItem parentItem)
         {
@@ -60,7 +62,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 }
 
                 var item = new PropertyDescriptorGridItem(instance, descriptor, id.Id, parentItem);
-                var args = new DataFilterEventArgs { IsReadOnly = descriptor.IsReadOnly };
+                var readOnly = descriptor.IsReadOnly && (descriptor.PropertyType.IsValueType || descriptor.PropertyType == typeof(string));
+                var args = new DataFilterEventArgs { IsReadOnly = readOnly };
                 if (filter != null)
                 {
                     filter.Filter(instance, item, args);
@@ -71,7 +74,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     continue;
                 }
 
-                item.IsReadOnly = args.IsReadOnly || descriptor.IsReadOnly;
+                item.IsReadOnly = args.IsReadOnly || readOnly;
                 var value = item.PropertyValue;
                 if (value != null)
                 {

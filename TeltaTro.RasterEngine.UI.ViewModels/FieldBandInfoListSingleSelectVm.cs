@@ -1,8 +1,8 @@
 /*
  * One band of one field, chosen from a popup list of the selected raster's fields and their bands.
- * Selecting a raster (SelectedRasterVm) fills FieldList and chooses the first field's first band;
- * the view writes the chosen field's name and index and the band's index. IsVisible is true when
- * the raster offers a choice.
+ * Selecting a raster (SelectedRasterVm) fills FieldList and chooses the first band of the raster's
+ * chosen field (its FieldIndex); the view writes the chosen field's name and index and the band's
+ * index. IsVisible is true when the raster offers a choice.
  */
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -34,14 +34,14 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
                     FieldList.Add(new FieldBandInfo(field));
                 }
 
-                var first = FieldList.FirstOrDefault();
-                if (first != null && first.BandInfos.Count > 0)
+                var chosen = FieldList.ElementAtOrDefault(value == null ? 0 : value.FieldIndex);
+                if (chosen != null && chosen.BandInfos.Count > 0)
                 {
-                    first.SelectedItemIndex = 0;
+                    chosen.SelectedItemIndex = 0;
                 }
 
-                SelectedField = first == null ? null : first.FieldName;
-                SelectedFieldIndex = 0;
+                SelectedField = chosen == null ? null : chosen.FieldName;
+                SelectedFieldIndex = chosen == null ? 0 : (uint)chosen.FieldIndex;
                 SelectedBandIndex = 0;
                 NotifyPropertyChanged();
                 NotifyPropertyChanged("IsVisible");

@@ -45,8 +45,8 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             get { return SelectedRaster == null ? null : SelectedRaster.FieldList.ElementAtOrDefault(SelectedRaster.FieldIndex); }
             set
             {
-                SelectedRaster = value.Parent;
                 value.Parent.FieldIndex = value.FieldIndex;
+                SelectedRaster = value.Parent;
                 NotifyPropertyChanged();
             }
         }

@@ -1,8 +1,8 @@
 /*
  * A file path, chosen among the recent paths (ItemSource) or through BrowseCommand. BrowseCommand
- * hands a FileUIEventArgs (its parameter, or a new one) with the current path and driver to the
- * owner's request, which raises RequestFileBrowser or RequestFileSaveAs; the control answers by
- * writing the chosen path and driver into it, and these become SelectedValue and DriverId. A
+ * hands a FileUIEventArgs (its parameter, or a new one) with the current path, driver and Filters
+ * to the owner's request, which raises RequestFileBrowser or RequestFileSaveAs; the control answers
+ * by writing the chosen path and driver into it, and these become SelectedValue and DriverId. A
  * cancelled request, or one that comes back without a path, keeps the old ones. EditableText is
  * the path as a text, set in place of a choice (none when empty) and notified with SelectedValue.
  */
@@ -29,6 +29,9 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
 
         /// <summary>The raster driver of the path, as the save dialog chose it.</summary>
         public string DriverId { get; set; }
+
+        /// <summary>The file dialog filters that BrowseCommand asks with; none for the control's own.</summary>
+        public string Filters { get; set; }
 
         /// <summary>The extension of the path in lower case, with its dot; null without a path.</summary>
         public string OutputFileExtension
@@ -68,6 +71,11 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             if (string.IsNullOrEmpty(args.DriverID))
             {
                 args.DriverID = DriverId;
+            }
+
+            if (string.IsNullOrEmpty(args.Filters))
+            {
+                args.Filters = Filters;
             }
 
             _requestFile(args);

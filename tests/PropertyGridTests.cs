@@ -1,8 +1,10 @@
 // The property grid's model: items read from an object as the grid reads them, filtered by a
-// BaseFilter-derived CustomFilter.
+// BaseFilter-derived CustomFilter, and which of a tool's rows can be edited.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using TeltaTro.RasterEngine.UI.Controls.Processing;
+using TeltaTro.RasterEngine.UI.ViewModels.Processing;
 using Xunit;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Tests
@@ -88,6 +90,18 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.All(region.Children.Cast<PropertyDescriptorGridItem>(), i => Assert.Same(region, i.ParentItem));
             Assert.Equal(new[] { true, true }, region.Children.Select(i => i.IsReadOnly));
             Assert.False(region.IsReadOnly);
+        }
+
+        [Fact]
+        public void AToolsEditorObjectsWithoutASetterAreEditableRows()
+        {
+            var vm = new ClipViewModel();
+            vm.ClipRegionTypesVm.SelectedValue = vm.ClipRegionTypesVm.ItemSource.Single(t => t.Key == "Clip_Rect");
+
+            var rows = PropertyItemReader.ReadCategories(vm, new ClipFilter(), null).SelectMany(c => c.Children).Cast<PropertyDescriptorGridItem>().ToList();
+
+            Assert.Equal(new[] { "ID_Clip_RegionType", "ID_ClipRectangleRegion", "ID_OutputFile", "ID_OutputSettings" }, rows.Select(i => i.PropertyId));
+            Assert.All(rows, i => Assert.False(i.IsReadOnly));
         }
     }
 }

@@ -1,6 +1,7 @@
 /*
  * The gridding tool: creates a raster from point files. The points come from one file
- * (RecentInputFileUpload) or from groups of files (MultiInputFileUpload; IsMultiFileInputGridding
+ * (RecentInputFileUpload, browsed for with the point-file filters of MultiInputFileUpload's file
+ * types) or from groups of files (MultiInputFileUpload; IsMultiFileInputGridding
  * while it holds a group, the first group's first file then standing as the one file), placed in
  * the projection of ProjectionSettings. A new file offers its fields to grid (GriddingSelectedFields)
  * and to group the points by (GriddingGroupSelection, ResetGroupingItems; the groups are
@@ -56,6 +57,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         public GridCreationViewModel()
         {
             _multiInputFileUpload = new MultiFileGriddingInputVm(RequestFile);
+            InputFileUpload.Filters = _multiInputFileUpload.FileFilters;
             GriddingSelectedFields = new SelectedFields();
             GriddingGroupSelection = new SelectedGroups();
             ProjectionSettings = new GriddingProjectionSettings();

@@ -35,6 +35,12 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Gridding
 
         public ObservableCollection<FileTypeToExtension> FileTypeToExtensionCollection { get; private set; }
 
+        /// <summary>The file dialog filters of all the file types offered.</summary>
+        public string FileFilters
+        {
+            get { return string.Join("|", FileTypeToExtensionCollection.Select(t => t.Filter)); }
+        }
+
         public IView MultiFileGriddingInputView { get; set; }
 
         public ICommand AddFilesCommand { get; private set; }
@@ -57,7 +63,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels.Gridding
             var args = new FileUIEventArgs
             {
                 Multiselect = true,
-                Filters = types[0] == null ? string.Join("|", FileTypeToExtensionCollection.Select(t => t.Filter)) : string.Join("|", types.Select(t => t.Filter))
+                Filters = types[0] == null ? FileFilters : string.Join("|", types.Select(t => t.Filter))
             };
             _requestFiles(args);
             foreach (var type in FileTypeToExtensionCollection)
