@@ -88,13 +88,21 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
             }
         }
 
-        /// <summary>The index chosen in this raster's list in a raster, field and band list; -1 for none.</summary>
+        /// <summary>
+        /// The index chosen in this raster's field list in a raster, field and band list, which
+        /// becomes FieldIndex; -1 for none.
+        /// </summary>
         public int SelectedRasterFieldBandIndex
         {
             get { return _selectedRasterFieldBandIndex; }
             set
             {
                 _selectedRasterFieldBandIndex = value;
+                if (value >= 0)
+                {
+                    FieldIndex = value;
+                }
+
                 NotifyPropertyChanged();
             }
         }

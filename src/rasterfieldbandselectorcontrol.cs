@@ -38,7 +38,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 				}
 				else
 				{
-					index = raster.SelectedRasterFieldBandIndex;
+					index = raster.FieldIndex;
 				}
 			}
 
