@@ -136,7 +136,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private object ResetNewItemTemplate(object arg)
         {
             DataGridRow dataGridRow = GetRow(InputPanel, InputPanel.Items.Count - 1);
-            if (dataGridRow.Template != _newRowControlTemplate)
+            if (dataGridRow != null && dataGridRow.Template != _newRowControlTemplate)
             {
                 dataGridRow.Template = _newRowControlTemplate;
                 dataGridRow.UpdateLayout();
@@ -159,6 +159,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     var calcInputGrid = e.Row.Item as CalculatorInputGrid;
                     if (calcInputGrid != null)
                     {
+                        calcInputGrid.RequestFileBrowser -= viewModel_RequestFileBrowser;
                         calcInputGrid.RequestFileBrowser += viewModel_RequestFileBrowser;
                     }
                 }
@@ -190,6 +191,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// </summary>
         private void InputPanel_OnUnloadingRow(object sender, DataGridRowEventArgs e)
         {
+            var calcInputGrid = e.Row.Item as CalculatorInputGrid;
+            if (calcInputGrid != null)
+            {
+                calcInputGrid.RequestFileBrowser -= viewModel_RequestFileBrowser;
+            }
             if (e.Row.Item == CollectionView.NewItemPlaceholder)
             {
                 if (e.Row.Template != _defaultRowControlTemplate)

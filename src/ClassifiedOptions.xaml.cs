@@ -195,7 +195,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
     {
       try
       {
-        bool resetCellError = false;
+        bool resetCellError = true;
         decimal Value;
         var dg = (DataGrid)sender;
         var grid = PropertyGrid.FindTopmostPropertyGridInVisualTree(Parent);
@@ -257,7 +257,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
               lowerLimitIsValid = false;
             }
 
-            if (nextLine != null && (Value >= line.NewValue) && resetCellError)
+            if ((Value >= line.UpperLimit) && resetCellError)
             {
               line.LowerLimitIsValid = false;
               lowerLimitIsValid = false;
@@ -269,7 +269,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
               line.LowerLimitIsValid = true;
               // Links the boundary: editing row 2's lower limit to 10 sets row 1's UpperLimit to
               // 10, so the two intervals meet.
-              if (previousLine != null && Value != previousLine.NewValue)
+              if (previousLine != null && Value != previousLine.UpperLimit)
               {
                 previousLine.UpperLimit = Value;
               }
@@ -301,17 +301,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
           if (Decimal.TryParse(((TextBox)e.EditingElement).Text, out Value))
           {
             bool upperLimitIsValid = true;
-            if (previousLine != null && (Value <= previousLine.NewValue) && resetCellError)
+            if (previousLine != null && (Value <= line.LowerLimit) && resetCellError)
             {
               line.UpperLimitIsValid = false;
               upperLimitIsValid = false;
             }
-            if (previousLine == null && lineIndex == 0 && (Value <= line.UpperLimit) && resetCellError)
+            if (previousLine == null && lineIndex == 0 && (Value <= line.LowerLimit) && resetCellError)
             {
               line.UpperLimitIsValid = false;
               upperLimitIsValid = false;
             }
-            if (nextLine != null && (Value > nextLine.NewValue) && resetCellError)
+            if (nextLine != null && (Value > nextLine.UpperLimit) && resetCellError)
             {
               line.UpperLimitIsValid = false;
               upperLimitIsValid = false;
@@ -327,7 +327,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
               line.UpperLimitIsValid = true;
               // Mirror of the lower limit branch: an upper limit of 20 on row 1 becomes row 2's
               // LowerLimit.
-              if (nextLine != null && Value != nextLine.UpperLimit)
+              if (nextLine != null && Value != nextLine.LowerLimit)
               {
                 nextLine.LowerLimit = Value;
               }

@@ -16,6 +16,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
     using System.Windows.Input;
     using System.Windows.Media;
     using TeltaTro.RasterEngine.OM;
+    using TeltaTro.RasterEngine.UI.Helpers;
     using TeltaTro.RasterEngine.UI.ViewModels;
     using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 
@@ -64,8 +65,16 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">Depndent property changed arguments</param>
         private void Contours_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Any other data context, including null, leaves the grid and the existing
-            // subscriptions as they were.
+            // The old view model and its sub-objects stop refreshing this control. Any other data
+            // context, including null, leaves the grid as it was.
+            ContoursViewModel oldVm = e.OldValue as ContoursViewModel;
+            if (oldVm != null)
+            {
+                oldVm.PropertyChanged -= this.vm_PropertyChanged;
+                oldVm.ContourMoreOption.PropertyChanged -= this.vm_PropertyChanged;
+                ((NotifyPropertyBase)oldVm.ContourMoreOption.ContourRegionArea).PropertyChanged -= this.ContourRegionArea_PropertyChanged;
+            }
+
             ContoursViewModel vm = this.DataContext as ContoursViewModel;
 
             if (vm != null)
@@ -129,8 +138,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         }, System.Windows.Threading.DispatcherPriority.Normal);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogUtil.WriteLog(ex);
             }
         }
 

@@ -18,6 +18,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
     /// </summary>
     public partial class ExpressionEditor : System.Windows.Controls.UserControl
     {
+        private Color _inputColor = Colors.Black;
+        private Color _variablesColor = Colors.Black;
+        // The rows as they stood after the last change; a reset (Clear) names no old rows.
+        private List<CalculatorInputGrid> _inputItems = new List<CalculatorInputGrid>();
+        private List<CalculatorVariableItem> _variableItems = new List<CalculatorVariableItem>();
+
         #region Methods
 
         public ExpressionEditor()
@@ -66,125 +72,133 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void ExpressionEditor_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            CalculatorViewModel oldVm = e.OldValue as CalculatorViewModel;
+            if (oldVm != null)
+            {
+                oldVm.InputVarNameChanged -= viewModel_InputVarNameChanged;
+                oldVm.Inputs.CollectionChanged -= Inputs_CollectionChanged;
+                oldVm.Variables.CollectionChanged -= Variables_CollectionChanged;
+            }
+
             if (!(this.DataContext is CalculatorViewModel))
                 return;
 
             CalculatorViewModel vm = this.DataContext as CalculatorViewModel;
 
+            vm.InputVarNameChanged -= viewModel_InputVarNameChanged;
             vm.InputVarNameChanged += viewModel_InputVarNameChanged;
 
-            Color inputColor = Colors.Black;
-            Color variablesColor = Colors.Black;
+            _inputColor = Colors.Black;
+            _variablesColor = Colors.Black;
             foreach (var group in RasterCalcSyntaxProvider.KeywordGroups)
             {
                 if (group.Category == RasterCalcKeywordGroup.GroupCategory.Input)
-                    inputColor = group.Color;
+                    _inputColor = group.Color;
                 if (group.Category == RasterCalcKeywordGroup.GroupCategory.Variables)
-                    variablesColor = group.Color;
+                    _variablesColor = group.Color;
             }
 
             // populate from viewmodel as well
-            vm.Inputs.CollectionChanged += delegate (object o, NotifyCollectionChangedEventArgs args)
-            {
-                switch (args.Action)
-                {
-                    case NotifyCollectionChangedAction.Add:
-                        if (args.NewItems != null)
-                        {
-                            foreach (CalculatorInputGrid item in args.NewItems)
-                            {
-                                item.PropertyChanged += newItem_PropertyChanged;
-                                this.RichSyntaxEditor.AddSyntaxWord(item.Alias, inputColor, item.GridPath);
-                            }
-                        }
-                        break;
-                    case NotifyCollectionChangedAction.Remove:
-                        if (args.OldItems != null)
-                        {
-                            foreach (CalculatorInputGrid item in args.OldItems)
-                            {
-                                item.PropertyChanged -= newItem_PropertyChanged;
+            _inputItems = vm.Inputs.ToList();
+            vm.Inputs.CollectionChanged -= Inputs_CollectionChanged;
+            vm.Inputs.CollectionChanged += Inputs_CollectionChanged;
+            _variableItems = vm.Variables.ToList();
+            vm.Variables.CollectionChanged -= Variables_CollectionChanged;
+            vm.Variables.CollectionChanged += Variables_CollectionChanged;
+        }
 
-                                // PrimaryGridIndex fix for Radio Group Binding 
-                                if (vm.Inputs.Contains(vm.PrimaryInputGridItem))
-                                {
-                                    vm.PrimaryGridIndex = vm.Inputs.IndexOf(vm.PrimaryInputGridItem);
-                                }
-                                else
-                                {
-                                    vm.PrimaryGridIndex = -1; // this will clear all the radio buttons.
-                                }
-                                this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
-                            }
-                        }
-                        break;
-                    case NotifyCollectionChangedAction.Reset:
-                        if (args.OldItems != null)
-                        {
-                            foreach (CalculatorInputGrid item in args.OldItems)
-                            {
-                                item.PropertyChanged -= newItem_PropertyChanged;
-                                this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
-                            }
-                        }
-                        if (args.NewItems != null)
-                        {
-                            foreach (CalculatorInputGrid item in args.NewItems)
-                            {
-                                item.PropertyChanged += newItem_PropertyChanged;
-                                this.RichSyntaxEditor.AddSyntaxWord(item.Alias, inputColor, item.GridPath);
-                            }
-                        }
-                        break;
-                }
-                RichSyntaxEditor.InvalidateSyntax();
-            };
-
-            vm.Variables.CollectionChanged += delegate (object o, NotifyCollectionChangedEventArgs args)
+        private void Inputs_CollectionChanged(object o, NotifyCollectionChangedEventArgs args)
+        {
+            CalculatorViewModel vm = this.DataContext as CalculatorViewModel;
+            switch (args.Action)
             {
-                switch (args.Action)
-                {
-                    case NotifyCollectionChangedAction.Add:
-                        if (args.NewItems != null)
+                case NotifyCollectionChangedAction.Add:
+                    if (args.NewItems != null)
+                    {
+                        foreach (CalculatorInputGrid item in args.NewItems)
                         {
-                            foreach (CalculatorVariableItem item in args.NewItems)
-                            {
-                                item.PropertyChanged += Variables_PropertyChanged;
-                                this.RichSyntaxEditor.AddSyntaxWord(item.Alias, variablesColor, item.Value);
-                            }
+                            item.PropertyChanged += newItem_PropertyChanged;
+                            this.RichSyntaxEditor.AddSyntaxWord(item.Alias, _inputColor, item.GridPath);
                         }
-                        break;
-                    case NotifyCollectionChangedAction.Remove:
-                        if (args.OldItems != null)
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Remove:
+                    if (args.OldItems != null)
+                    {
+                        foreach (CalculatorInputGrid item in args.OldItems)
                         {
-                            foreach (CalculatorVariableItem item in args.OldItems)
+                            item.PropertyChanged -= newItem_PropertyChanged;
+
+                            // PrimaryGridIndex fix for Radio Group Binding 
+                            if (vm.Inputs.Contains(vm.PrimaryInputGridItem))
                             {
-                                item.PropertyChanged -= Variables_PropertyChanged;
-                                this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
+                                vm.PrimaryGridIndex = vm.Inputs.IndexOf(vm.PrimaryInputGridItem);
                             }
+                            else
+                            {
+                                vm.PrimaryGridIndex = -1; // this will clear all the radio buttons.
+                            }
+                            this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
                         }
-                        break;
-                    case NotifyCollectionChangedAction.Reset:
-                        if (args.OldItems != null)
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    foreach (CalculatorInputGrid item in _inputItems)
+                    {
+                        item.PropertyChanged -= newItem_PropertyChanged;
+                        this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
+                    }
+                    foreach (CalculatorInputGrid item in vm.Inputs)
+                    {
+                        item.PropertyChanged += newItem_PropertyChanged;
+                        this.RichSyntaxEditor.AddSyntaxWord(item.Alias, _inputColor, item.GridPath);
+                    }
+                    break;
+            }
+            RichSyntaxEditor.InvalidateSyntax();
+            _inputItems = vm.Inputs.ToList();
+        }
+
+        private void Variables_CollectionChanged(object o, NotifyCollectionChangedEventArgs args)
+        {
+            CalculatorViewModel vm = this.DataContext as CalculatorViewModel;
+            switch (args.Action)
+            {
+                case NotifyCollectionChangedAction.Add:
+                    if (args.NewItems != null)
+                    {
+                        foreach (CalculatorVariableItem item in args.NewItems)
                         {
-                            foreach (CalculatorVariableItem item in args.OldItems)
-                            {
-                                item.PropertyChanged -= Variables_PropertyChanged;
-                                this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
-                            }
+                            item.PropertyChanged += Variables_PropertyChanged;
+                            this.RichSyntaxEditor.AddSyntaxWord(item.Alias, _variablesColor, item.Value);
                         }
-                        if (args.NewItems != null)
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Remove:
+                    if (args.OldItems != null)
+                    {
+                        foreach (CalculatorVariableItem item in args.OldItems)
                         {
-                            foreach (CalculatorVariableItem item in args.NewItems)
-                            {
-                                item.PropertyChanged += Variables_PropertyChanged;
-                                this.RichSyntaxEditor.AddSyntaxWord(item.Alias, variablesColor, item.Value);
-                            }
+                            item.PropertyChanged -= Variables_PropertyChanged;
+                            this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
                         }
-                        break;
-                }
-                RichSyntaxEditor.InvalidateSyntax();
-            };
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    foreach (CalculatorVariableItem item in _variableItems)
+                    {
+                        item.PropertyChanged -= Variables_PropertyChanged;
+                        this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
+                    }
+                    foreach (CalculatorVariableItem item in vm.Variables)
+                    {
+                        item.PropertyChanged += Variables_PropertyChanged;
+                        this.RichSyntaxEditor.AddSyntaxWord(item.Alias, _variablesColor, item.Value);
+                    }
+                    break;
+            }
+            RichSyntaxEditor.InvalidateSyntax();
+            _variableItems = vm.Variables.ToList();
         }
 
         private void viewModel_InputVarNameChanged(object sender, KeyValuePair<string, string> e)

@@ -52,7 +52,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void Delete_OnClick(object sender, RoutedEventArgs e)
         {
-            var selectedLines = IntervalGrid.SelectedItems;
+            // The rows chosen before the first removal; each removal moves the grid's selection.
+            var selectedLines = IntervalGrid.SelectedItems.Cast<object>().ToList();
             int index = 0;
             var vm = this.DataContext as ContourOptionsViewModel;
             ContourIntervalItem deleteLineDetails=null;
@@ -62,7 +63,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var listSize = selectedLines.Count;
                 for (var i = 0; i < listSize; i++)
                 {
-                    index = IntervalGrid.Items.IndexOf(selectedLines[0]);
+                    index = IntervalGrid.Items.IndexOf(selectedLines[i]);
                     previousrowDetails = null;
                     if (index >= 0)
                     {
@@ -446,7 +447,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private object ResetNewItemTemplate(object arg)
         {
             var newRow = GetRow(IntervalGrid, IntervalGrid.Items.Count - 1);
-            if (newRow.Template != _newRowControlTemplate)
+            if (newRow != null && newRow.Template != _newRowControlTemplate)
             {
                 SetNewRowControlTemplate(newRow);
             }
@@ -548,7 +549,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                             Validation.MarkInvalid(bindingExpression, errorMessageFromValue);
                             isDataSourceUpdatedRequired = false;
                         }
-                        if (nextRowDetails != null && value >= ContourIntervalItem.RangeValueHigh)
+                        if (value >= ContourIntervalItem.RangeValueHigh)
                         {
                             ContourIntervalItem.LowerLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageToValue);

@@ -219,10 +219,16 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
         private void Classified_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldVm = e.OldValue as BaseVm;
+            if (oldVm != null)
+            {
+                oldVm.PropertyChanged -= ViewModel_PropertyChanged;
+            }
             var baseVm = DataContext as BaseVm;
             Vm = DataContext as ClassifiedViewModel;
             if (baseVm != null)
             {
+                baseVm.PropertyChanged -= ViewModel_PropertyChanged;
                 baseVm.PropertyChanged += ViewModel_PropertyChanged;
                 _propertyGrid.SelectedObject = baseVm;
             }
@@ -332,25 +338,28 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                 if ((_elementTreeSource != null) && (_elementTreeSource.Name == "ElementDestination"))
                 {
                     FindTreeSubItem(e.MouseDevice.DirectlyOver);
-                    _elementTreeSource.InputBindings.Add(new KeyBinding(ApplicationCommands.SelectAll, new KeyGesture(Key.A, ModifierKeys.Control)));
-                    _elementTreeSource.CommandBindings.Add(new CommandBinding(ApplicationCommands.SelectAll, (_sender, _e) =>
+                    if (!_elementTreeSource.InputBindings.OfType<KeyBinding>().Any(binding => ApplicationCommands.SelectAll.Equals(binding.Command)))
                     {
-                        if (_elementTreeSource.Items != null)
+                        _elementTreeSource.InputBindings.Add(new KeyBinding(ApplicationCommands.SelectAll, new KeyGesture(Key.A, ModifierKeys.Control)));
+                        _elementTreeSource.CommandBindings.Add(new CommandBinding(ApplicationCommands.SelectAll, (_sender, _e) =>
                         {
-                            foreach (var item in _elementTreeSource.Items)
+                            if (_elementTreeSource.Items != null)
                             {
-                                var treeItem = _elementTreeSource.ItemContainerGenerator.ContainerFromItem(item) as TreeViewItem;
-                                if (treeItem != null) treeItem.Background = SystemColors.HighlightBrush;
-                                var grpItem = item as DragableGroupItemVM;
-                                if (!_selectedTreeElementList.Contains(grpItem))
+                                foreach (var item in _elementTreeSource.Items)
                                 {
-                                    _selectedTreeElementList.Add(grpItem);
+                                    var treeItem = _elementTreeSource.ItemContainerGenerator.ContainerFromItem(item) as TreeViewItem;
+                                    if (treeItem != null) treeItem.Background = SystemColors.HighlightBrush;
+                                    var grpItem = item as DragableGroupItemVM;
+                                    if (!_selectedTreeElementList.Contains(grpItem))
+                                    {
+                                        _selectedTreeElementList.Add(grpItem);
+                                    }
+
                                 }
 
                             }
-
-                        }
-                    }));
+                        }));
+                    }
                     if (_currentTreeViewItem == null)
                         return;
                     if (!(_currentTreeViewItem.DataContext is DragableGroupItemVM))
@@ -1090,7 +1099,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
         {
             FindChildElement(_propertyGrid, "ReClassifiedOptions_Thumb");
             if (_thumb != null)
+            {
+                _thumb.DragDelta -= Thumb_DragDelta;
                 _thumb.DragDelta += Thumb_DragDelta;
+            }
         }
 
         private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)

@@ -26,10 +26,15 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
 		void Polygonise_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
+			PolygoniseViewModel oldVm = e.OldValue as PolygoniseViewModel;
+			if (oldVm != null)
+				oldVm.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(vm_PropertyChanged);
+
 			PolygoniseViewModel vm = DataContext as PolygoniseViewModel;
 			if (vm != null)
 			{
 				_propertyGrid.CustomFilter = new PolygoniseFilter();
+				vm.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(vm_PropertyChanged);
 				vm.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(vm_PropertyChanged);
 
 				_propertyGrid.SelectedObject = vm;

@@ -55,12 +55,15 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 
 			CalculatorViewModel vm = (editor as FrameworkElement).DataContext as CalculatorViewModel;
 			CalculatorInputGrid selectedInput = null;
-			foreach (var item in vm.Inputs)
+			if (vm != null)
 			{
-				if (item.Alias.Equals(iContext.ContextualWord))
+				foreach (var item in vm.Inputs)
 				{
-					selectedInput = item;
-					break;
+					if (item.Alias.Equals(iContext.ContextualWord))
+					{
+						selectedInput = item;
+						break;
+					}
 				}
 			}
 
