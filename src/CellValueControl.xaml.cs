@@ -32,14 +32,22 @@ namespace TeltaTro.RasterEngine.UI.Controls
         }
 
         /// <summary>
-        /// The control subscribes to each new view model so the grid can follow table replacements.
-        /// A DataContext that is not a CellValueViewModel is ignored.
+        /// The control subscribes to each new view model so the grid can follow table replacements,
+        /// and unsubscribes from the previous one. A DataContext that is not a CellValueViewModel is
+        /// ignored.
         /// </summary>
         private void CellValueControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldCellValueViewModel = e.OldValue as CellValueViewModel;
+            if (oldCellValueViewModel != null)
+            {
+                oldCellValueViewModel.PropertyChanged -= vm_PropertyChanged;
+            }
+
             var cellValueViewModel = DataContext as CellValueViewModel;
             if (cellValueViewModel != null)
             {
+                cellValueViewModel.PropertyChanged -= vm_PropertyChanged;
                 cellValueViewModel.PropertyChanged += vm_PropertyChanged;
             }
         }
@@ -68,16 +76,16 @@ namespace TeltaTro.RasterEngine.UI.Controls
         // Function to remove selected items in Grid 
         private void RemoveSelectedGridItems()
         {
-            // The count is read before the loop because SelectedItems shrinks as rows go. Each
-            // pass removes the table row at the grid's current SelectedIndex, so two selected rows
-            // give two passes, and an empty selection skips the loop.
-            var selectedItemsCount = CaptureDataPanel.SelectedItems.Count;
+            // The selected table rows are taken before the loop because SelectedItems shrinks as
+            // rows go. Each selected row is removed itself, since the grid's indexes follow its
+            // sorted view rather than the table; an empty selection skips the loop.
+            var selectedRows = CaptureDataPanel.SelectedItems.OfType<DataRowView>().Select(x => x.Row).ToList();
             var cellValueViewModel = CaptureDataPanel.DataContext as CellValueViewModel;
             if (cellValueViewModel != null)
             {
-                for (var i = 0; i < selectedItemsCount; i++)
+                foreach (var row in selectedRows)
                 {
-                    cellValueViewModel.CapturedValuesDataGrid.Rows.RemoveAt(CaptureDataPanel.SelectedIndex);
+                    cellValueViewModel.CapturedValuesDataGrid.Rows.Remove(row);
                 }
             }
         }
@@ -122,9 +130,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void Thumb_OnDragDelta(object sender, DragDeltaEventArgs e)
         {
             // The new height is the current rendered height plus the drag offset, so dragging down
-            // 20 px on a 150 px viewer sets 170. This fixes the height rather than letting it size
-            // to content.
-            CellValueScrollViewer.Height = CellValueScrollViewer.ActualHeight + e.VerticalChange;
+            // 20 px on a 150 px viewer sets 170, and dragging up past the top sets 0. This fixes the
+            // height rather than letting it size to content.
+            CellValueScrollViewer.Height = Math.Max(0, CellValueScrollViewer.ActualHeight + e.VerticalChange);
         }
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -44,7 +44,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     columnNameList.Add(colNum, curs.DataType.ToString());
                 }
 
-                if (curs.DataType == RasterBandDataType.Red || curs.DataType == RasterBandDataType.Green || curs.DataType == RasterBandDataType.Blue || curs.DataType == RasterBandDataType.RedGreenBlue || curs.DataType == RasterBandDataType.RedGreenBlue)
+                if (curs.DataType == RasterBandDataType.Red || curs.DataType == RasterBandDataType.Green || curs.DataType == RasterBandDataType.Blue || curs.DataType == RasterBandDataType.RedGreenBlue || curs.DataType == RasterBandDataType.RedGreenBlueAlpha)
                 {
                     if (!columnNameList.ContainsKey(colNum))
                     {
@@ -123,6 +123,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 wholeRecord.Rows.Add(dRow);
             }
             wholeRecord.AcceptChanges();
+            rasterDataset.Close(null);
             dgGrc.ItemsSource = wholeRecord.DefaultView;
         }
         private void MoveThumb_OnDragDelta(object sender, DragDeltaEventArgs e)

@@ -68,6 +68,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void clrHistogram_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             _isBindingInitiated = true;
+            // The previous view model no longer reaches this control.
+            var oldColorVm = e.OldValue as ColorHistogramVm;
+            if (oldColorVm != null)
+            {
+                oldColorVm.ResetColorHistogram = null;
+                oldColorVm.PropertyChanged -= colorVm_PropertyChanged;
+            }
+
             var colorVm = DataContext as ColorHistogramVm;
 
             if (colorVm != null)
@@ -482,6 +490,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
+            // Until the DataContext resolves the paths, the values are DependencyProperty.UnsetValue
+            // and the thumb keeps its default position.
+            if (!(values[0] is double) || !(values[1] is SelectorVM<KeyValuePair<string, int>>))
+                return DependencyProperty.UnsetValue;
             // values[1] must be a SelectorVM of KeyValuePair<string, int>; the int of its selected
             // pair is read as a BreakType.
             CutOffType = ((BreakType)((SelectorVM<KeyValuePair<string, int>>)values[1]).SelectedValue.Value);

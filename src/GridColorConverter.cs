@@ -25,7 +25,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                
             }
-            return Color.FromRgb(255, 0, 0);
+            return new SolidColorBrush(Color.FromRgb(255, 0, 0));
         }
 
         public Object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

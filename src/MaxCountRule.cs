@@ -22,6 +22,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             uint binCount = 0;
+            // Cleared first, so a failed validation does not keep an earlier success.
+            IsValid = false;
             try
             {
                 if (((string)value).Length > 0)

@@ -33,6 +33,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             double dblValue = 0;
+            // Cleared first, so a failed validation does not keep an earlier success.
+            IsValid = false;
             try
             {
                 if (EnableValidate)

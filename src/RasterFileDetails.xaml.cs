@@ -115,8 +115,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 _gridViewSelectionMode = value;
                 NotifyPropertyChanged("GridViewSelectionMode");
-                if (_gridViewSelectionMode == DataGridSelectionMode.Extended)
-                    _checkBoxColumnVisibility = Visibility.Visible;
+                _checkBoxColumnVisibility = _gridViewSelectionMode == DataGridSelectionMode.Extended ? Visibility.Visible : Visibility.Collapsed;
                 // DataGrid columns are not in the visual tree, so the checkbox column's Visibility
                 // is bound through dummyElementForCheckBoxColumn; this notification is what
                 // updates it.
@@ -196,14 +195,26 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     // Column index 1 is the Name column, since index 0 is the checkbox column.
                     var row = dgFileDetails.ItemContainerGenerator.ContainerFromItem(dgFileDetails.SelectedItem) as DataGridRow;
                     DataGridRow nextRow = dgFileDetails.ItemContainerGenerator.ContainerFromIndex(dgFileDetails.SelectedIndex + 1) as DataGridRow;
+                    if (nextRow == null)
+                    {
+                        // A row scrolled out of view has no container until it is brought into view.
+                        dgFileDetails.ScrollIntoView(dgFileDetails.Items[dgFileDetails.SelectedIndex + 1]);
+                        dgFileDetails.UpdateLayout();
+                        nextRow = dgFileDetails.ItemContainerGenerator.ContainerFromIndex(dgFileDetails.SelectedIndex + 1) as DataGridRow;
+                    }
+                    // With no row selected there is no current cell to commit.
                     var rowCell = dgFileDetails.GetCell(row, 1);
-                    dgFileDetails.CurrentCell = new DataGridCellInfo(rowCell);
+                    if (rowCell != null)
+                        dgFileDetails.CurrentCell = new DataGridCellInfo(rowCell);
                     // Commits the current row's edit before moving the current cell and opening
                     // the editor on the next row; only then does the selection move.
                     dgFileDetails.CommitEdit();
                     var cell = dgFileDetails.GetCell(nextRow, 1);
-                    dgFileDetails.CurrentCell = new DataGridCellInfo(cell);
-                    dgFileDetails.BeginEdit();
+                    if (cell != null)
+                    {
+                        dgFileDetails.CurrentCell = new DataGridCellInfo(cell);
+                        dgFileDetails.BeginEdit();
+                    }
                     dgFileDetails.SelectedIndex = dgFileDetails.SelectedIndex + 1;
                     // Marked handled so the grid's own arrow navigation does not move the
                     // selection a second time.
@@ -213,12 +224,22 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 {
                     var row = dgFileDetails.ItemContainerGenerator.ContainerFromItem(dgFileDetails.SelectedItem) as DataGridRow;
                     DataGridRow previousRow = dgFileDetails.ItemContainerGenerator.ContainerFromIndex(dgFileDetails.SelectedIndex - 1) as DataGridRow;
+                    if (previousRow == null)
+                    {
+                        dgFileDetails.ScrollIntoView(dgFileDetails.Items[dgFileDetails.SelectedIndex - 1]);
+                        dgFileDetails.UpdateLayout();
+                        previousRow = dgFileDetails.ItemContainerGenerator.ContainerFromIndex(dgFileDetails.SelectedIndex - 1) as DataGridRow;
+                    }
                     var rowCell = dgFileDetails.GetCell(row, 1);
-                    dgFileDetails.CurrentCell = new DataGridCellInfo(rowCell);
+                    if (rowCell != null)
+                        dgFileDetails.CurrentCell = new DataGridCellInfo(rowCell);
                     dgFileDetails.CommitEdit();
                     var cell = dgFileDetails.GetCell(previousRow, 1);
-                    dgFileDetails.CurrentCell = new DataGridCellInfo(cell);
-                    dgFileDetails.BeginEdit();
+                    if (cell != null)
+                    {
+                        dgFileDetails.CurrentCell = new DataGridCellInfo(cell);
+                        dgFileDetails.BeginEdit();
+                    }
                     dgFileDetails.SelectedIndex = dgFileDetails.SelectedIndex - 1;
                     e.Handled = true;
                 }
@@ -291,8 +312,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
         #region RasterFileDetails_DataContextChanged
         private void RasterFileDetails_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Only the new DataContext is handled here; handlers already attached to a previous
-            // view model are not removed by this method.
+            // The handlers are removed from a previous view model before the new one is handled.
+            var oldViewModel = e.OldValue as CommonDialogViewModel;
+            if (oldViewModel != null)
+            {
+                oldViewModel.RequestMessageDisplay -= BaseControl.viewModel_RequestMessageDisplay;
+                oldViewModel.RequestFileSaveAs -= BaseControl.viewModel_RequestFileSaveAs;
+                oldViewModel.RequestDialogueClose -= viewModel_RequestDialogueClose;
+            }
+
             var viewModel = DataContext as CommonDialogViewModel;
             if (viewModel != null)
             {

@@ -56,11 +56,19 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         protected override void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            RasterInformationVM oldRasterInformation = e.OldValue as RasterInformationVM;
+            if (oldRasterInformation != null)
+            {
+                oldRasterInformation.RecentInputFileUpload.PropertyChanged -= RecentInputFileUpload_PropertyChanged;
+                oldRasterInformation.PropertyChanged -= this.vm_PropertyChanged;
+            }
+
             RasterInformationVM rasterInformation = this.DataContext as RasterInformationVM;
             if (rasterInformation != null)
             {
                 rasterInformation.RecentInputFileUpload.PropertyChanged -= RecentInputFileUpload_PropertyChanged;
                 rasterInformation.RecentInputFileUpload.PropertyChanged += RecentInputFileUpload_PropertyChanged;
+                rasterInformation.PropertyChanged -= this.vm_PropertyChanged;
                 rasterInformation.PropertyChanged += this.vm_PropertyChanged;
                 this._propertyGrid.SelectedObject = rasterInformation;
             }
@@ -114,8 +122,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         Width = 700,
                         Height = 450,
                         Owner = Window.GetWindow(this),
-                        Left = (SystemParameters.PrimaryScreenWidth - 500) / 2,
-                        Top = (SystemParameters.PrimaryScreenHeight - 350) / 2
+                        Left = (SystemParameters.PrimaryScreenWidth - 700) / 2,
+                        Top = (SystemParameters.PrimaryScreenHeight - 450) / 2
                     };
                     _infoWindow.Closing += infoWindow_Closing;
                     _infoWindow.MouseLeftButtonDown += _infoWindow_MouseLeftButtonDown;

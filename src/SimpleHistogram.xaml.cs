@@ -65,6 +65,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void DataContextChangedHandler(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // detach from the previous view model; RefreshHistogramDrawing attaches to the new one
+            var oldViewModel = e.OldValue as SimpleHistogramVM;
+            if (oldViewModel != null)
+            {
+                oldViewModel.EnableDisableValidators -= ConfigureValidators;
+                oldViewModel.UserDefinedBreakIntervals.CollectionChanged -= UserDefinedBreakIntervals_CollectionChanged;
+                oldViewModel.PropertyChanged -= viewModel_PropertyChanged;
+            }
             RefreshHistogramDrawing();
         }
 
@@ -446,6 +454,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void OnLowerCutoffLimitDragDeltaUserDef(object sender, DragDeltaEventArgs e)
         {
+            var previousPosition = _lowerCutOffPosition;
             _lowerCutOffPosition += e.HorizontalChange;
             if (_lowerCutOffPosition > chartAreaCanvas.ActualWidth)
             {
@@ -462,13 +471,18 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     HistogramPointsManager.GetXCoordinate(viewModel.ColorTableViewModel.BandpassCutOffUpperLimit,
                         (BreakType) viewModel.ColorTableViewModel.UserDefinedBreakCutOffType.SelectedValue.Value);
                 if ((_lowerCutOffPosition + 3) >= cutoffUpper)
+                {
+                    // the thumb stays put, so its stored position must too
+                    _lowerCutOffPosition = previousPosition;
                     return;
+                }
             }
             Canvas.SetLeft(thumbMinLimit, _lowerCutOffPosition);
         }
 
         private void OnUpperCutoffLimitDragDeltaUserDef(object sender, DragDeltaEventArgs e)
         {
+            var previousPosition = _upperCutOffPosition;
             _upperCutOffPosition += e.HorizontalChange;
             if (_upperCutOffPosition > chartAreaCanvas.ActualWidth)
             {
@@ -485,7 +499,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     HistogramPointsManager.GetXCoordinate(viewModel.ColorTableViewModel.BandpassCutOffLowerLimit,
                         (BreakType) viewModel.ColorTableViewModel.UserDefinedBreakCutOffType.SelectedValue.Value);
                 if ((_upperCutOffPosition - 3) <= cutoffLower)
+                {
+                    _upperCutOffPosition = previousPosition;
                     return;
+                }
             }
             Canvas.SetLeft(thumbMaxLimit, _upperCutOffPosition);
         }

@@ -22,9 +22,16 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
         }
         void PointInspect_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldVm = e.OldValue as ViewModels.BaseVm;
+            if (oldVm != null)
+            {
+                oldVm.PropertyChanged -= ViewModel_PropertyChanged;
+            }
+
             var vm = DataContext as ViewModels.BaseVm;
             if (vm != null)
             {
+                vm.PropertyChanged -= ViewModel_PropertyChanged;
                 vm.PropertyChanged += ViewModel_PropertyChanged;
                 _propertyGrid.SelectedObject = vm;
             }
