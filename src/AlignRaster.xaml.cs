@@ -15,10 +15,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
 		}
 		void  AlignRaster_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
+			AlignRasterViewModel oldVm = e.OldValue as AlignRasterViewModel;
+			if (oldVm != null)
+				oldVm.PropertyChanged -= vm_PropertyChanged;
 			AlignRasterViewModel vm = this.DataContext as AlignRasterViewModel;
 			if (vm != null)
 			{
 				_propertyGrid.CustomFilter = new AlignFilter();
+				vm.PropertyChanged -= vm_PropertyChanged;
 				vm.PropertyChanged += vm_PropertyChanged;
 				_propertyGrid.SelectedObject = vm;
 			}

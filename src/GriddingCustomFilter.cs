@@ -118,7 +118,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 {
                     string[] extensions =
                         RasterConfiguration.AppSettings["AllowedExtensionForCompressionSetting"].Split(',');
-                    if (!string.IsNullOrEmpty(outputSetting.Extension))
+                    if (!string.IsNullOrEmpty(outputSetting.Extension) && extensions.Contains(outputSetting.Extension.ToLower()))
                     {
                         if (outputSetting.Compression.CompressionOptions.SelectedValue.Key.ToUpper().Equals("ZIP") |
                             outputSetting.Compression.CompressionOptions.SelectedValue.Key.ToUpper().Equals("LZMA") |
@@ -293,8 +293,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     }
                     else if (item.PropertyId.Equals("ID_Gridding_TriangulationMethodOptions"))
                     {
-                        if (griddingVm.GriddingMethods.SelectedValue.Value != (byte)GriddingMethod.Triangulation
-                            || !griddingVm.DefineMaxSideLength)
+                        if (griddingVm.GriddingMethods.SelectedValue.Value != (byte)GriddingMethod.Triangulation)
                         {
                             args.IsHidden = true;
                         }

@@ -27,6 +27,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         void GriddingOptions_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldModel = e.OldValue as GriddingOptionsVm;
+            if (oldModel != null)
+            {
+                oldModel.PropertyChanged -= this.ViewModel_PropertyChanged;
+                oldModel.ClipRegionTypesVm.PropertyChanged -= this.ViewModel_PropertyChanged;
+            }
+
             this.Init();
         }
 
@@ -41,7 +48,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (model != null)
             {
                 this.propertyGrid.CustomFilter = new GriddingOptionsFilter();
+                model.PropertyChanged -= this.ViewModel_PropertyChanged;
                 model.PropertyChanged += this.ViewModel_PropertyChanged;
+                model.ClipRegionTypesVm.PropertyChanged -= this.ViewModel_PropertyChanged;
                 model.ClipRegionTypesVm.PropertyChanged += this.ViewModel_PropertyChanged;
 
                 if (model.InValidRange.OptionsModel.InValidValueLines.Count != 0)

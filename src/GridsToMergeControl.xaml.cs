@@ -137,17 +137,26 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var mergeVm = (MultiGridSelectVM)draggableGrid.DataContext;
 
                 mergeVm.GridsToMerge.CollectionChanged -= mergeVm.GridsToMerge_CollectionChanged;
-                var tabCurrent = mergeVm.GridsToMerge[mergeVm.PrimaryGridIndex];
-                var tabDraged = mergeVm.GridsToMerge[rowIndex];
-                mergeVm.GridsToMerge.RemoveAt(rowIndex);
-                mergeVm.GridsToMerge.Insert(currentRowIndex, tabDraged);
-                if (tabCurrent != null)
+                try
                 {
-                    mergeVm.PrimaryGridIndex = mergeVm.GridsToMerge.IndexOf(tabCurrent);
+                    var tabCurrent = mergeVm.GridsToMerge[mergeVm.PrimaryGridIndex];
+                    var tabDraged = mergeVm.GridsToMerge[rowIndex];
+                    mergeVm.GridsToMerge.RemoveAt(rowIndex);
+                    mergeVm.GridsToMerge.Insert(currentRowIndex, tabDraged);
+                    if (tabCurrent != null)
+                    {
+                        mergeVm.PrimaryGridIndex = mergeVm.GridsToMerge.IndexOf(tabCurrent);
+                    }
                 }
-                mergeVm.GridsToMerge.CollectionChanged += mergeVm.GridsToMerge_CollectionChanged;
+                finally
+                {
+                    mergeVm.GridsToMerge.CollectionChanged += mergeVm.GridsToMerge_CollectionChanged;
+                }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, TeltaTro.RasterEngine.UI.Resources.Strings.ResourceManager.GetString("TeltaTro_Raster_Title"), MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void RemoveCollectionChangedEvent(ObservableCollection<MergeGridItem> c)

@@ -78,15 +78,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             // The PNG is written to memory and read back by GDI+. A Bitmap built from a stream
             // needs that stream kept open, so the copy made by new Bitmap(bitmap) is what is
-            // returned, because the stream closes when the using block ends.
+            // returned, because the stream and the stream's Bitmap are released when the using
+            // blocks end.
             using (var outStream = new MemoryStream())
             {
                 BitmapEncoder enc = new PngBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(outStream);
-                Bitmap bitmap = new Bitmap(outStream);
-
-                return new Bitmap(bitmap);
+                using (Bitmap bitmap = new Bitmap(outStream))
+                {
+                    return new Bitmap(bitmap);
+                }
             }
         }
 
@@ -127,12 +129,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// Paints opaque pixels of image in place, column by column, and never touches pixels with
         /// alpha below 255. Opaque black pixels take the new colour until the first opaque
         /// non-black pixel is found. At that point the scan jumps back to the start of the first
-        /// column. From then on, black pixels are written back unchanged and every other opaque
-        /// pixel takes the new colour.
+        /// column. From then on, black pixels get their original black back from a copy taken
+        /// before the scan, and every other opaque pixel takes the new colour.
         /// </summary>
         public static void Recolor(Bitmap image, System.Drawing.Color color)
         {
-            Bitmap backupBmp = image;
+            Bitmap backupBmp = new Bitmap(image);
             System.Drawing.Color pixelColor;
             bool setColor = false;
 
@@ -140,7 +142,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 for (int j = 0; j < image.Size.Height; j++)
                 {
-                    pixelColor = image.GetPixel(i, j);
+                    pixelColor = backupBmp.GetPixel(i, j);
 
                     if (pixelColor.A == 255)
                     {
@@ -162,13 +164,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                             {
                                 setColor = true;
                                 i = 0;
-                                j = 0;
-                                image = backupBmp;
+                                j = -1;
                             }
                         }
                     }
                 }
             }
+            backupBmp.Dispose();
         }        
     }    
 }

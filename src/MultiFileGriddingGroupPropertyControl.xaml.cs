@@ -61,6 +61,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void MultiFileGridInputHeader_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            ViewModels.Gridding.MultiFileInputGroup oldViewmodel = e.OldValue as ViewModels.Gridding.MultiFileInputGroup;
+            if (oldViewmodel != null)
+            {
+                oldViewmodel.PropertyChanged -= vm_PropertyChanged;
+            }
+
             ViewModels.Gridding.MultiFileInputGroup viewmodel = this.DataContext as ViewModels.Gridding.MultiFileInputGroup;
             if (viewmodel == null)
             {
@@ -109,6 +115,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             PropertyGrid pg = PropertyGrid.FindTopmostPropertyGridInVisualTree((DependencyObject)e.Source);
             pg.RemoveTab(1);
+            ((RasterContainer)(((FrameworkElement)(((FrameworkElement)pg.Parent).Parent)).Parent)).FooterVisibility = Visibility.Visible;
         }
 
         private void Cancel_OnClick(object sender, RoutedEventArgs e)

@@ -283,9 +283,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void X2Changed()
         {
             // Unlike the other coordinates, X2 also raises PropertyChanged from its change
-            // callback, so listeners hear about it even when X2 is set through a binding.
+            // callback, so listeners hear about it even when X2 is set through a binding; the
+            // name is given, as the caller here is this method, not X2.
             Invalidate();
-            PropertyChanged.RaiseEvent(this);
+            PropertyChanged.RaiseEvent(this, nameof(X2));
         }
 
         public double X2

@@ -62,7 +62,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             PathGeometry geometry = new PathGeometry() { Figures = { figureMain } };
             double xcurr = X1 + xunit;
             double ycurr = Y1 + yunit;
-            while (true)
+            // A zero-length line has no direction to step along, so it gets no ticks.
+            while (h > 0)
             {
                 // Only axes with a nonzero step are tested, so horizontal and vertical lines stop
                 // on their moving coordinate alone.

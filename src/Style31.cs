@@ -57,7 +57,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             // next position, 120, ends the loop.
             double xcurr = X1 + xamp;
             double ycurr = Y1 + yamp;
-            while (true)
+            // A zero-length line has no direction to step along, so it gets no ticks.
+            while (h > 0)
             {
                 if ((xunit > 0 && xcurr >= X2) ||
                      (yunit > 0 && ycurr >= Y2) ||

@@ -38,7 +38,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             PathGeometry geometry = new PathGeometry() { Figures = { figureMain } };
             double xcurr = X1 + xunit;
             double ycurr = Y1 + yunit;
-            while (true)
+            // A zero-length line has no direction to step along, so it gets no ticks.
+            while (h > 0)
             {
                 if ((xunit > 0 && xcurr >= X2) ||
                      (yunit > 0 && ycurr >= Y2) ||
@@ -50,13 +51,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
 
                 PathFigure figureOut1 = new PathFigure(new Point(xcurr - perp.X, ycurr - perp.Y), new List<PathSegment>() { new LineSegment(new Point(xcurr + perp.X, ycurr + perp.Y), true) }, false);
-                // The second tick moves each coordinate by a fixed 2 units: plus where that axis's
-                // step is positive, minus otherwise. No end test runs between the two ticks, so
-                // the second one can land past the end point. Example: on (0,0)-(20,20) each step
-                // is about 3.54 per axis, giving ticks near (3.54,3.54) and (5.54,5.54), then
-                // (9.07,9.07) and (11.07,11.07), then (14.6,14.6) and (16.6,16.6).
-                xcurr = ((xunit > 0) ? (xcurr + 2) : (xcurr - 2));
-                ycurr = ((yunit > 0) ? (ycurr + 2) : (ycurr - 2));
+                // The second tick lies a fixed 2 units further along the line, so an axis the
+                // line does not move along keeps its coordinate. No end test runs between the two
+                // ticks, so the second one can land past the end point. Example: on (0,0)-(20,0)
+                // each step is 5, giving ticks at x 5 and 7, then 12 and 14, then 19 and 21.
+                xcurr += 2 * xunit / wavelength;
+                ycurr += 2 * yunit / wavelength;
                 PathFigure figureOut2 = new PathFigure(new Point(xcurr - perp.X, ycurr - perp.Y), new List<PathSegment>() { new LineSegment(new Point(xcurr + perp.X, ycurr + perp.Y), true) }, false);
                 geometry.Figures.Add(figureOut1);
                 geometry.Figures.Add(figureOut2);

@@ -82,7 +82,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
 
             vm.GriddingMethods.SelectedIndex = (int)GriddingMethod.Triangulation;
             vm.DefineMaxSideLength = false;
-            Assert.Equal(new[] { side }, Shown(vm, side, triangulation, "ID_GriddingTri_MaxSideLength"));
+            Assert.Equal(Sorted(side, triangulation), Shown(vm, side, triangulation, "ID_GriddingTri_MaxSideLength"));
         }
 
         [Fact]

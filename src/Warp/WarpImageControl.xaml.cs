@@ -33,9 +33,16 @@ namespace TeltaTro.RasterEngine.UI.Controls.Warp
 
         private void WarpImage_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            BaseVm oldVm = e.OldValue as BaseVm;
+            if (oldVm != null)
+            {
+                oldVm.PropertyChanged -= ViewModel_PropertyChanged;
+            }
+
             BaseVm vm = this.DataContext as BaseVm;
             if (vm != null)
             {
+                vm.PropertyChanged -= ViewModel_PropertyChanged;
                 vm.PropertyChanged += ViewModel_PropertyChanged;
                 this._propertyGrid.SelectedObject = vm;
             }
