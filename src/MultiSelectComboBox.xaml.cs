@@ -6,6 +6,7 @@
  * PropertyChanged event, which triggers a resync.
  */
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -163,26 +164,44 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             MultiSelectComboBox control = (MultiSelectComboBox)d;
             control.SyncToComboItemSource();
+            var oldItems = e.OldValue as ObservableCollection<string>;
+            if (oldItems != null)
+            {
+                oldItems.CollectionChanged -= control.ItemsSource_CollectionChanged;
+            }
             if (control.ItemsSource!=null)
             {
-                // Each assigned collection gets a handler that raises "ItemSource", and the resync
-                // then reads whatever ItemsSource is current.
-                control.ItemsSource.CollectionChanged +=
-                    (x, y) => {control.NotifyPropertyChanged("ItemSource");};
+                // The assigned collection gets a handler that raises "ItemSource", which the old
+                // one loses, and the resync then reads whatever ItemsSource is current.
+                control.ItemsSource.CollectionChanged += control.ItemsSource_CollectionChanged;
             }
             
+        }
+
+        private void ItemsSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            NotifyPropertyChanged("ItemSource");
         }
 
         private static void OnSelectedItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             MultiSelectComboBox control = (MultiSelectComboBox)d;
             control.SyncToComboSelectedItems();
+            var oldSelected = e.OldValue as ObservableCollection<string>;
+            if (oldSelected != null)
+            {
+                oldSelected.CollectionChanged -= control.SelectedItems_CollectionChanged;
+            }
             if (control.SelectedItems != null)
             {
                 // Edits to the collection raise "SelectedItems", which reapplies it to the rows.
-                control.SelectedItems.CollectionChanged +=
-                    (x, y) => { control.NotifyPropertyChanged("SelectedItems");};
+                control.SelectedItems.CollectionChanged += control.SelectedItems_CollectionChanged;
             }
+        }
+
+        private void SelectedItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            NotifyPropertyChanged("SelectedItems");
         }
 
         public void SyncToComboItemSource()
@@ -235,6 +254,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void SynctoSelectedItem()
         {
+            if (MultiSelectComboItemsSource == null)
+            {
+                return;
+            }
             ObservableCollection<string> temp = new ObservableCollection<string>();
             // Rows titled with the row-0 text are left out, even when that title came from the
             // source.
@@ -272,7 +295,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     }
                     // Ctrl alone is required, so Ctrl+Shift+A does nothing. The new checks reach
                     // SelectedItems only when the drop-down closes.
-                    if (Keyboard.Modifiers == ModifierKeys.Control && e.Key == Key.A)
+                    if (Keyboard.Modifiers == ModifierKeys.Control && e.Key == Key.A && this.MultiSelectComboItemsSource != null)
                     {
                         foreach (Node node in this.MultiSelectComboItemsSource)
                         {

@@ -1,8 +1,8 @@
 /*
  * Shows a list of rasters as a combo box of check boxes, with a "select all" dummy entry kept at
  * index 0, and mirrors the checked rasters into SelectedItems. Assigning ItemsSource or
- * SelectedItems reruns SetComboItemSource, which makes CmbItemSource the same collection as
- * ItemsSource and puts the dummy at its head. A check box click updates the dummy or the other
+ * SelectedItems reruns SetComboItemSource, which makes CmbItemSource a copy of ItemsSource and
+ * puts the dummy at its head, so the caller's collection never holds the dummy. A check box click updates the dummy or the other
  * items, then raises a CLR PropertyChanged for SelectedItems, which the control handles itself to
  * add or remove rasters in place. Closing the drop-down replaces SelectedItems with a new
  * collection of the checked rasters.
@@ -89,8 +89,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
         #region Fields
 
         /// <summary>
-        /// After SetComboItemSource runs, this is the same instance as ItemsSource, so inserting
-        /// the dummy here also inserts it into the caller's collection.
+        /// After SetComboItemSource runs, this is a copy of ItemsSource, so the dummy inserted
+        /// here stays out of the caller's collection.
         /// </summary>
         private ObservableCollection<RasterViewModel> _cmbItemSource;
         #endregion
@@ -165,8 +165,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 selectAll.IsValid = false;
                 selectAll.IsDummy = true;
 
-                // by default set the CmbItemSource collection to ItemsSource
-                CmbItemSource = ItemsSource;
+                // copy ItemsSource into CmbItemSource, so the dummy stays out of the caller's collection
+                CmbItemSource = new ObservableCollection<RasterViewModel>(ItemsSource);
                 // The dummy is recognized only by its localized display name, so a raster with
                 // that same name counts as the dummy.
                 bool containsAll =
@@ -184,8 +184,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                     CmbItemSource.Remove(selectAll);
                 }
 
-                // The ComboBox receives the shared observable collection, so rasters added to
-                // ItemsSource later appear without another call.
+                // The ComboBox receives the copy, so rasters added to ItemsSource later appear
+                // when the drop-down next opens.
                 cmb.ItemsSource = CmbItemSource;
             }
 
@@ -254,8 +254,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 return;
             }
             // Only adds or removes entries, so SelectedItems keeps its identity and
-            // OnSelectedItemsChanged is not raised again. Because ItemsSource holds the dummy, a
-            // checked dummy is added too.
+            // OnSelectedItemsChanged is not raised again. ItemsSource never holds the dummy, so
+            // only rasters are added.
             foreach (RasterViewModel rvm in ItemsSource)
             {
                 if (SelectedItems != null)
@@ -284,7 +284,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
         /// </summary>
         private void SynctoSelectedItem()
         {
-            if (CmbItemSource == null)
+            if (ItemsSource == null)
             {
                 return;
             }
@@ -330,9 +330,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
             // Modifiers must equal Control exactly, so Ctrl+Shift+A does nothing. Every item, the
             // dummy included, is checked, but SelectedItems does not change until the drop-down
             // closes.
-            if (Keyboard.Modifiers == ModifierKeys.Control && e.Key == Key.A)
+            if (Keyboard.Modifiers == ModifierKeys.Control && e.Key == Key.A && ItemsSource != null)
             {
-                foreach (RasterViewModel r in ItemsSource)
+                foreach (RasterViewModel r in CmbItemSource)
                 {
                     r.IsSelected = true;
                 }

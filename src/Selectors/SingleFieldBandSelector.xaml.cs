@@ -57,9 +57,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
             if (radiocheckbox.Name == "rb_SelectAll")
             {
-                EnableDisableBands(obj);
                 obj.AllSingleEnabled = "All";
                 obj.SelectedFieldBand = TeltaTro.RasterEngine.UI.Resources.Strings.FieldBand_AllFieldsAllBands;
+                EnableDisableBands(obj);
             }
 
             if (radiocheckbox.Name != "rbField")
