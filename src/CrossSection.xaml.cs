@@ -50,6 +50,7 @@ namespace TeltaTro.RasterEngine.UI.Controls {
 
             if (CrossSectionChart != null)
             {
+                CrossSectionChart.PropertyChanged -= OnCrossSectionChartPropertyChanged;
                 CrossSectionChart.PropertyChanged +=
                     new PropertyChangedEventHandler(OnCrossSectionChartPropertyChanged);
             }

@@ -31,11 +31,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         void FilterTool_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldViewModel = e.OldValue as FilterViewModel;
+            if (oldViewModel != null)
+                oldViewModel.PropertyChanged -= vm_PropertyChanged;
             // Any other DataContext type leaves the grid's current object in place.
             var viewModel = this.DataContext as FilterViewModel;
             if (viewModel != null)
             {
                 this._propertyGrid.SelectedObject = viewModel;
+                viewModel.PropertyChanged -= vm_PropertyChanged;
                 viewModel.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(vm_PropertyChanged);
             }
         }

@@ -24,18 +24,26 @@ namespace TeltaTro.RasterEngine.UI.Controls
         void HillShade_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             base.UserControlDataContextChanged("HillShade");
+            HillShadeVm oldVm = e.OldValue as HillShadeVm;
+            if (oldVm != null)
+            {
+                oldVm.PropertyChanged -= Vm_PropertyChanged;
+            }
             HillShadeVm vm = this.DataContext as HillShadeVm;
             if (vm != null)
             {
                 this._propertyGrid.SelectedObject = vm;
-                vm.PropertyChanged += (x, y) =>
-                {
-                    //refresh the Sun shadow & Highlight settings properties.
-                    if (y.PropertyName.Equals("IsSunShadowEnabled") || y.PropertyName.Equals("IsHighlightEnabled"))
-                    {
-                        _propertyGrid.Invalidate();
-                    }
-                };
+                vm.PropertyChanged -= Vm_PropertyChanged;
+                vm.PropertyChanged += Vm_PropertyChanged;
+            }
+        }
+
+        private void Vm_PropertyChanged(object x, System.ComponentModel.PropertyChangedEventArgs y)
+        {
+            //refresh the Sun shadow & Highlight settings properties.
+            if (y.PropertyName.Equals("IsSunShadowEnabled") || y.PropertyName.Equals("IsHighlightEnabled"))
+            {
+                _propertyGrid.Invalidate();
             }
         }
     }

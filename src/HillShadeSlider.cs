@@ -124,12 +124,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
         {
-            isPressed = false;
             int NewValue = (int)Value;
-            if (oldVal != NewValue)
+            if (isPressed && oldVal != NewValue)
             {
                 OnFinalSliderValueOnMouseRelease(oldVal, NewValue);
             }
+            isPressed = false;
             Cursor = Cursors.Arrow;
             ReleaseMouseCapture();
             base.OnPreviewMouseLeftButtonUp(e);
@@ -161,16 +161,16 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 return;
             }
 
-            var pathFigure = new PathFigure { StartPoint = new Point(0, Width) };
+            var pathFigure = new PathFigure { StartPoint = new Point(0, Height) };
             var lineSegment = new LineSegment { Point = new Point(0, 0) };
             pathFigure.Segments.Add(lineSegment);
             var arcSegment = new ArcSegment
                                  {
-                                     Size = new Size(Height, Width),
+                                     Size = new Size(Width, Height),
                                      RotationAngle = 0,
                                      IsLargeArc = false,
                                      SweepDirection = SweepDirection.Clockwise,
-                                     Point = new Point(Height, Width)
+                                     Point = new Point(Width, Height)
                                  };
             pathFigure.Segments.Add(arcSegment);
             pathFigure.IsClosed = true;

@@ -85,8 +85,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <summary>
         /// With Width = Height = 100 the figure starts at (0,100), runs up to (0,0), arcs clockwise
         /// with radius 100 to (100,100) and closes back to the start. The result is a quarter
-        /// circle centred on the bottom-left corner. Size takes Height as the x radius and Width as
-        /// the y radius, so unequal sides give an elliptical arc.
+        /// circle centred on the bottom-left corner. Size takes Width as the x radius and Height as
+        /// the y radius, so unequal sides give an elliptical arc that fills the control.
         /// </summary>
         private void SetPathData()
         {
@@ -94,7 +94,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             var reverseFigure = new PathFigure();
 
             //locate the start point of the Path.
-            reverseFigure.StartPoint = new Point(0, this.Width);
+            reverseFigure.StartPoint = new Point(0, this.Height);
 
             //Create a line segment to the origin
             var line = new LineSegment { Point = new Point(0, 0) };
@@ -104,11 +104,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
             //Create an arc segment from the origin to the final point
             var arc1 = new ArcSegment
             {
-                Size = new Size(this.Height, this.Width),
+                Size = new Size(this.Width, this.Height),
                 RotationAngle = 0,
                 IsLargeArc = false,
                 SweepDirection = SweepDirection.Clockwise,
-                Point = new Point(this.Height, this.Width)
+                Point = new Point(this.Width, this.Height)
             };
 
             // IsLargeArc false together with the clockwise sweep selects the short arc bulging

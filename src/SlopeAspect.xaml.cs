@@ -26,12 +26,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         void SlopeAspect_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldVm = e.OldValue as BaseVm;
+            if (oldVm != null)
+            {
+                oldVm.PropertyChanged -= vm_PropertyChanged;
+            }
             var vm = DataContext as BaseVm;
             if (vm != null)
             {
                 _propertyGrid.CustomFilter = new SlopeAspectFilter();
-                // Each data-context change to a BaseVm adds another handler; none is removed
-                // anywhere in this class.
+                // The handler leaves the old view model, and is added to the new one only once.
+                vm.PropertyChanged -= vm_PropertyChanged;
                 vm.PropertyChanged += vm_PropertyChanged;
                 _propertyGrid.SelectedObject = vm;
             }

@@ -24,9 +24,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void TemporalRender_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldVm = e.OldValue as TemporalRenderViewModel;
+            if (oldVm != null) oldVm.PropertyChanged -= Vm_PropertyChanged;
             var vm = DataContext as TemporalRenderViewModel;
             if (vm == null) return;
             _propertyGrid.SelectedObject = vm;
+            vm.PropertyChanged -= Vm_PropertyChanged;
             vm.PropertyChanged += Vm_PropertyChanged;
 
         }

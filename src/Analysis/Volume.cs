@@ -21,12 +21,21 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
 		void Volume_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
+			VolumeViewModel oldVm = e.OldValue as VolumeViewModel;
+			if (oldVm != null)
+			{
+				oldVm.PropertyChanged -= vm_PropertyChanged;
+				oldVm.VolumeMethods.PropertyChanged -= VolumeMethods_PropertyChanged;
+			}
 			VolumeViewModel vm = DataContext as VolumeViewModel;
 			if (vm != null)
 			{
 				_propertyGrid.CustomFilter = new VolumeFilter();
-				_propertyGrid.Editors.Add(new CustomTypeEditor() { EditorTemplate = FindResource("OutputMessageGridWindowVMTemplate") as DataTemplate, ElementType = typeof(OutputMessageGridWindowVM), PanelType = ItemDisplayPanelType.FlyOut });
+				if (!_propertyGrid.Editors.Exists(x => x.ElementType == typeof(OutputMessageGridWindowVM)))
+					_propertyGrid.Editors.Add(new CustomTypeEditor() { EditorTemplate = FindResource("OutputMessageGridWindowVMTemplate") as DataTemplate, ElementType = typeof(OutputMessageGridWindowVM), PanelType = ItemDisplayPanelType.FlyOut });
+				vm.PropertyChanged -= vm_PropertyChanged;
 				vm.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(vm_PropertyChanged);
+				vm.VolumeMethods.PropertyChanged -= VolumeMethods_PropertyChanged;
 				vm.VolumeMethods.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(VolumeMethods_PropertyChanged);
 
 				_propertyGrid.SelectedObject = vm;
