@@ -1,10 +1,11 @@
 /*
  * The raster information of a band: its name, whether its values are decimal restricted, clipped or
  * transformed (shown as the Strings TRUE and FALSE texts, a FALSE row being hidden), and its null
- * value, read through the engine: the no-data value of a raster that has one, whose null type is
- * then a value (the band filter hides the value of a user defined null type).
+ * value, read through the engine: a raster with a no-data value has a user defined null type, the
+ * only one whose value the band filter shows.
  */
 using System.ComponentModel;
+using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.Controls;
 using TeltaTro.RasterEngine.UI.Resources;
@@ -55,7 +56,7 @@ namespace TeltaTro.RasterEngine.UI.ViewModels
         [Category(Category)]
         public string NullValueType
         {
-            get { return _rasterInfo.NoDataValue.HasValue ? Strings.RasterInfo_NullType_Value : Strings.RasterInfo_NullType_None; }
+            get { return _rasterInfo.NoDataValue.HasValue ? NullType.USER_DEFINED.ToString() : Strings.RasterInfo_NullType_None; }
         }
 
         [PropertyId("Id_Info_NULLValue")]

@@ -133,7 +133,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 if (currentItem != null)
                 {
                     var parentItem = currentItem.ParentItem as PropertyDescriptorGridItem;
-                    if (parentItem != null && ((BandInfoVM)parentItem.PropertyValue).NullValueType.Equals(Common.NullType.USER_DEFINED.ToString()))
+                    if (parentItem != null && !((BandInfoVM)parentItem.PropertyValue).NullValueType.Equals(Common.NullType.USER_DEFINED.ToString()))
                     {
                         args.IsHidden = true;
                     }

@@ -67,6 +67,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e"></param>
         protected virtual void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldVm = e.OldValue as ViewModelBase;
+            if (oldVm != null) oldVm.InputFileSelectionChanged -= vm_InputFileSelectionChanged;
             UserControlDataContextChanged();
         }
 
@@ -378,10 +380,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
             while (pr != null && pr.ToString() != "System.Windows.Controls.DockPanel" && numoftries > 0)
             {           
                 pr = VisualTreeHelper.GetParent(pr);
-                if (pr != null)
-                {
-                    FindDockPanel(pr);
-                }
                 numoftries -= 1;
             }
             

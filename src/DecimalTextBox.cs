@@ -11,7 +11,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// Defines the actual text and the format which should be displayed in the text box
         /// </summary>
         public static string ActualTextDisplayFormat = "{0:0.###}";
-        public static string TextDisplayFormat = "{0:0.##}";
+        public string TextDisplayFormat = "{0:0.##}";
 
         /// <summary>
         /// The actual Text Dependency Property
@@ -45,7 +45,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private static void OnActualTextChanged(DependencyObject reference, DependencyPropertyChangedEventArgs e)
         {
-            var box = reference as TextBox;
+            var box = reference as DecimalTextBox;
             if (null == box) return;
 
             box.Text = e.NewValue as string;
@@ -56,14 +56,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 return;
             }
-            var precision = TextDisplayFormat.Length - 6 > 0 ? TextDisplayFormat.Length - 6 : 0;
+            var precision = box.TextDisplayFormat.Length - 6 > 0 ? box.TextDisplayFormat.Length - 6 : 0;
             result = NumberExtension.RoundedDoubleNumber(val, precision).ToString(CultureInfo.CurrentCulture);
             box.Text = result;
         }
 
         private static void OnActualTextFormatChanged(DependencyObject reference, DependencyPropertyChangedEventArgs e)
         {
-            TextDisplayFormat = e.NewValue as string;
+            // A null format counts as the empty one, the property's default.
+            ((DecimalTextBox)reference).TextDisplayFormat = e.NewValue as string ?? string.Empty;
         }
 
         private static bool OnActualTextValidateCallback(object value)

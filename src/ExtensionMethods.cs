@@ -38,7 +38,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             Rectangle temp;
             GetWindowRect(hWnd, out temp);
-            return temp;
+            // The native call fills the four fields with left, top, right and bottom.
+            return Rectangle.FromLTRB(temp.X, temp.Y, temp.Width, temp.Height);
         }
 
         /// <summary>

@@ -2,10 +2,10 @@
  * Edits a FieldInfoCollection in a nested property grid and, whenever any item reports a property
  * change, opens a borderless popup holding a classification table for that item's raster file and
  * field. Setting the DataContext binds the collection to the grid and subscribes to every
- * FieldInfoVM, so a change flows through Vm_PropertyChanged into ShowBasicInfo. The popup window
- * sits in a static field and is shared by all editors: it is built on first use, gets a new table
- * on later calls, and is dropped when it closes. Two static helpers swap which button row is
- * visible beside a grid.
+ * FieldInfoVM (the previous collection's items are unsubscribed), so a change flows through
+ * Vm_PropertyChanged into ShowBasicInfo. The popup window sits in a static field and is shared by
+ * all editors: it is built on first use, gets a new table on later calls, and is dropped when it
+ * closes. Two static helpers swap which button row is visible beside a grid.
  */
 using System;
 using System.ComponentModel;
@@ -39,17 +39,32 @@ namespace TeltaTro.RasterEngine.UI.Controls
         }
 
         /// <summary>
-        /// The DataContext must be a FieldInfoCollection whose items are FieldInfoVM, because both
-        /// casts throw otherwise. Only the items present at this moment get a handler; items added
-        /// to the collection later do not.
+        /// The DataContext must be null or a FieldInfoCollection whose items are FieldInfoVM, because
+        /// both casts throw otherwise. The items of the previous collection lose their handler. Only
+        /// the items present at this moment get a handler, once; items added to the collection later
+        /// do not.
         /// </summary>
         private void AdvancedCollectionTypeEditor_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            FieldInfoCollection oldCollection = e.OldValue as FieldInfoCollection;
+            if (oldCollection != null)
+            {
+                foreach (object col in oldCollection)
+                {
+                    ((FieldInfoVM)col).PropertyChanged -= Vm_PropertyChanged;
+                }
+            }
+
             FieldInfoCollection collection = (FieldInfoCollection)this.DataContext;
             advancedCollectionGrid.SelectedObject = this.DataContext;
+            if (collection == null)
+            {
+                return;
+            }
 
             foreach (object col in collection)
             {
+                ((FieldInfoVM)col).PropertyChanged -= Vm_PropertyChanged;
                 ((FieldInfoVM)col).PropertyChanged += Vm_PropertyChanged;
             }
         }

@@ -13,6 +13,7 @@
 using TeltaTro.RasterEngine.UI.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -73,6 +74,18 @@ namespace TeltaTro.RasterEngine.UI.Controls
             };
             _propertyGrid.Editors.AddRange(_sharedEditors);
         }
+
+        protected override void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var oldVm = e.OldValue as ViewModelBase;
+            if (oldVm != null)
+            {
+                oldVm.OutputFileUpload.PropertyChanged -= OutputFileUpload_PropertyChanged;
+                oldVm.OutputSettings.Compression.PropertyChanged -= Compression_PropertyChanged;
+            }
+            base.UserControl_DataContextChanged(sender, e);
+        }
+
         protected override void UserControlDataContextChanged(string processname = "")
         {
             // The base always receives an empty process name, whatever was passed in.
@@ -90,27 +103,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 _propertyGrid.SelectedObject = vm;
                 if (IsCompressionSettingSupported)
                 {
-                    vm.OutputFileUpload.PropertyChanged += (o, arg) =>
-                        {
-                            if (arg.PropertyName.Equals("OutputFileExtension"))
-                            {
-                                // Setting the flag true and straight back to false leaves it false
-                                // once the handler finishes.
-                                vm.AutoClosedOperation = true;
-                                vm.AutoClosedOperation = false;
-                            };
-                        };
+                    // Removed first, as a tool's own handler calls this method again for the same view model.
+                    vm.OutputFileUpload.PropertyChanged -= OutputFileUpload_PropertyChanged;
+                    vm.OutputFileUpload.PropertyChanged += OutputFileUpload_PropertyChanged;
 
 
-                    vm.OutputSettings.Compression.PropertyChanged += (o, arg) =>
-                    {
-                        if (arg.PropertyName.Equals("IsCompressionLevelSupported"))
-                        {
-                            vm.AutoClosedOperation = true;
-                            _propertyGrid.Invalidate();
-                            vm.AutoClosedOperation = false;
-                        };
-                    };
+                    vm.OutputSettings.Compression.PropertyChanged -= Compression_PropertyChanged;
+                    vm.OutputSettings.Compression.PropertyChanged += Compression_PropertyChanged;
                 }
             }
             else
@@ -126,6 +125,30 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
 
         }
+
+        private void OutputFileUpload_PropertyChanged(object o, PropertyChangedEventArgs arg)
+        {
+            var vm = (ViewModelBase)DataContext;
+            if (arg.PropertyName.Equals("OutputFileExtension"))
+            {
+                // Setting the flag true and straight back to false leaves it false
+                // once the handler finishes.
+                vm.AutoClosedOperation = true;
+                vm.AutoClosedOperation = false;
+            };
+        }
+
+        private void Compression_PropertyChanged(object o, PropertyChangedEventArgs arg)
+        {
+            var vm = (ViewModelBase)DataContext;
+            if (arg.PropertyName.Equals("IsCompressionLevelSupported"))
+            {
+                vm.AutoClosedOperation = true;
+                _propertyGrid.Invalidate();
+                vm.AutoClosedOperation = false;
+            };
+        }
+
         /// <summary>The property grids of the view under the element, not those inside a grid.</summary>
         private static IEnumerable<PropertyGrid> FindPropertyGrids(DependencyObject element)
         {

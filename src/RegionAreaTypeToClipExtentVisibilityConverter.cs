@@ -1,8 +1,8 @@
 /*
  * Collapses the clip-extent controls when the bound item's Value is the number of
- * RegionArea.FullRaster and shows them for every other region. A null value yields false rather
- * than a Visibility. ProvideValue returns one shared instance, and ConvertBack returns null, so
- * bindings are one-way.
+ * RegionArea.FullRaster and shows them for every other region. A null value, before a region is
+ * chosen, collapses them too. ProvideValue returns one shared instance, and ConvertBack returns
+ * null, so bindings are one-way.
  */
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             if (value == null)
             {
-                return false;
+                return Visibility.Collapsed;
             }
 
             // The binding must supply a KeyValuePair<string, int>, such as a combo item; any other

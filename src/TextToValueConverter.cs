@@ -10,12 +10,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 {
 	public class TextToValueConverter : MarkupExtension, IMultiValueConverter
 	{
-		private static IMultiValueConverter _converter;
 		private BreakType _currentBreakType;
 
 		public override object ProvideValue(IServiceProvider serviceProvider)
 		{
-			return _converter ?? (_converter = new TextToValueConverter());
+			// Each use gets its own converter, which keeps the break type of its own binding.
+			return this;
 		}
 
 		public object Convert(object[] values, Type targetType, object parameter,

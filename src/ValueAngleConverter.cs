@@ -12,7 +12,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             var minimum = (double)values[1];
             var maximum = (double)values[2];
 
-            return (value / (maximum - minimum)) * 360;
+            // Equal bounds leave no range to turn through.
+            return maximum == minimum ? 0.0 : ((value - minimum) / (maximum - minimum)) * 360;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

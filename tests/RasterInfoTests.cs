@@ -1,6 +1,6 @@
 // The raster information: RasterInfoCustomFilter and FieldInfoCustomFilter over the information
-// read from a small grid, the band filter of the bands' editor with the grid's null value, and the
-// request for the class table.
+// read from a small grid, the band filter of the bands' editor with the grid's null value (shown for
+// a grid that has one, hidden for one without), and the request for the class table.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,6 +83,25 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             Assert.DoesNotContain("ID_Clipped", shown);
             Assert.DoesNotContain("ID_IsTransformRequired", shown);
             Assert.Equal(-9999.0, nullValue.PropertyValue);
+        }
+
+        [Fact]
+        public void BandFilterHidesTheNullValueOfAGridWithoutOne()
+        {
+            var grid = ToolTestData.WriteGrid("ncols 2\nnrows 1\nxllcorner 0\nyllcorner 0\ncellsize 10\n1 2\n");
+            try
+            {
+                var withoutNoData = new RasterInformationVM(new[] { grid }, false, true).SingleField.Bands;
+
+                var shown = ToolTestData.ShownIds(withoutNoData, new BandInfoCustomFilter());
+
+                Assert.Contains("ID_RasterInfo_BandName", shown);
+                Assert.DoesNotContain("Id_Info_NULLValue", shown);
+            }
+            finally
+            {
+                File.Delete(grid);
+            }
         }
 
         [Fact]

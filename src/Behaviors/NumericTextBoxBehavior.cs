@@ -41,6 +41,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Behaviors
             DataObject.AddPastingHandler(AssociatedObject, OnClipboardPaste);
         }
 
+        protected override void OnDetaching()
+        {
+            AssociatedObject.PreviewTextInput -= OnPreviewTextInput;
+            DataObject.RemovePastingHandler(AssociatedObject, OnClipboardPaste);
+        }
+
         private void OnClipboardPaste(object sender, DataObjectPastingEventArgs e)
         {
             string pastedText = e.SourceDataObject.GetData(e.FormatToApply) as string;
@@ -83,11 +89,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Behaviors
                 return true;
             }
 
-            Regex regex = new Regex("^(\\d*)$");
+            Regex regex = new Regex(IsNegativeAllowed ? "^-?(\\d*)$" : "^(\\d*)$");
             if (regex.IsMatch(data))
             {
                 long value = 0L;
-                if (!long.TryParse(data, out value) && data.Length > 0)
+                if (!long.TryParse(data, out value) && data.TrimStart('-').Length > 0)
                 {
                     return false;
                 }
@@ -99,7 +105,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Behaviors
                 {
                     return false;
                 }
-                if (MinVal.HasValue && value < MinVal.Value)
+                // A number below the minimum may still reach it through the digits typed next, unless
+                // it is negative or one more digit would pass the maximum.
+                if (MinVal.HasValue && value < MinVal.Value && (value < 0 || value * 10 > (MaxVal ?? 4294967295L)))
                 {
                     return false;
                 }
