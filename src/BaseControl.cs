@@ -68,7 +68,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         protected virtual void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             var oldVm = e.OldValue as ViewModelBase;
-            if (oldVm != null) oldVm.InputFileSelectionChanged -= vm_InputFileSelectionChanged;
+            if (oldVm != null)
+            {
+                oldVm.InputFileSelectionChanged -= vm_InputFileSelectionChanged;
+            }
             UserControlDataContextChanged();
         }
 

@@ -2,10 +2,10 @@
  * Shows a list of rasters as a combo box of check boxes, with a "select all" dummy entry kept at
  * index 0, and mirrors the checked rasters into SelectedItems. Assigning ItemsSource or
  * SelectedItems reruns SetComboItemSource, which makes CmbItemSource a copy of ItemsSource and
- * puts the dummy at its head, so the caller's collection never holds the dummy. A check box click updates the dummy or the other
- * items, then raises a CLR PropertyChanged for SelectedItems, which the control handles itself to
- * add or remove rasters in place. Closing the drop-down replaces SelectedItems with a new
- * collection of the checked rasters.
+ * puts the dummy at its head, so the caller's collection never holds the dummy. A check box
+ * click updates the dummy or the other items, then raises a CLR PropertyChanged for
+ * SelectedItems, which the control handles itself to add or remove rasters in place. Closing
+ * the drop-down replaces SelectedItems with a new collection of the checked rasters.
  */
 using TeltaTro.RasterEngine.UI.ViewModels;
 using System;
