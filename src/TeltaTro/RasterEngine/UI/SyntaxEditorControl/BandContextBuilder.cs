@@ -61,7 +61,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 					};
 					iContext.AutoCompleteItems.Add(item);
 				}
-				catch (Exception ex)
+				catch (Exception)
 				{
 					continue;
 				}

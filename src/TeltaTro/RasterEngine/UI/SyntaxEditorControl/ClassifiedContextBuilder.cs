@@ -119,7 +119,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 								};
 								iContext.AutoCompleteItems.Add(item);
 							}
-							catch (Exception e)
+							catch (Exception)
 							{
 								continue;
 							}
