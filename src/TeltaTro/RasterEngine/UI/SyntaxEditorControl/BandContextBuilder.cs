@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using TeltaTro.RasterEngine.IO;
 using TeltaTro.RasterEngine.UI.ViewModels;
 
@@ -21,10 +20,10 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 			iContext.AutoCompleteItems.Clear();
 
 			//check if the VM is a calculator viewmodel
-			if (!(((FrameworkElement)editor).DataContext is CalculatorViewModel))
+			if (!(editor.DataContext is CalculatorViewModel))
 				return;
 
-			CalculatorViewModel vm = ((FrameworkElement)editor).DataContext as CalculatorViewModel;
+			CalculatorViewModel vm = editor.DataContext as CalculatorViewModel;
 			CalculatorInputGrid selectedInput = null;
 			foreach (var item in vm.Inputs)
 			{

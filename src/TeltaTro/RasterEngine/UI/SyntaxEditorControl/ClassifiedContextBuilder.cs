@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows;
 using System.Windows.Media;
 using TeltaTro.RasterEngine.Common;
 using TeltaTro.RasterEngine.IO;
@@ -53,7 +52,7 @@ namespace TeltaTro.RasterEngine.UI.SyntaxEditorControl
 			if (!isInputRasterClassified)
 				return;
 
-			CalculatorViewModel vm = (editor as FrameworkElement).DataContext as CalculatorViewModel;
+			CalculatorViewModel vm = editor.DataContext as CalculatorViewModel;
 			CalculatorInputGrid selectedInput = null;
 			if (vm != null)
 			{
