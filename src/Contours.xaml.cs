@@ -163,8 +163,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
 
             // Walks the visual tree depth first, one child at a time.
-            int num2 = VisualTreeHelper.GetChildrenCount(obj);
-            for (int i = 0; i < num2; i++)
+            int childCount = VisualTreeHelper.GetChildrenCount(obj);
+            for (int i = 0; i < childCount; i++)
             {
                 DependencyObject child = VisualTreeHelper.GetChild(obj, i);
                 if (child != null)
