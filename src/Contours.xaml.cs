@@ -72,7 +72,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 oldVm.PropertyChanged -= this.vm_PropertyChanged;
                 oldVm.ContourMoreOption.PropertyChanged -= this.vm_PropertyChanged;
-                ((NotifyPropertyBase)oldVm.ContourMoreOption.ContourRegionArea).PropertyChanged -= this.ContourRegionArea_PropertyChanged;
+                oldVm.ContourMoreOption.ContourRegionArea.PropertyChanged -= this.ContourRegionArea_PropertyChanged;
             }
 
             ContoursViewModel vm = this.DataContext as ContoursViewModel;
@@ -90,8 +90,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 // they are matched against the same list of names.
                 vm.ContourMoreOption.PropertyChanged -= this.vm_PropertyChanged;
                 vm.ContourMoreOption.PropertyChanged += this.vm_PropertyChanged;
-                ((NotifyPropertyBase)vm.ContourMoreOption.ContourRegionArea).PropertyChanged -= this.ContourRegionArea_PropertyChanged;
-                ((NotifyPropertyBase)vm.ContourMoreOption.ContourRegionArea).PropertyChanged += this.ContourRegionArea_PropertyChanged;
+                vm.ContourMoreOption.ContourRegionArea.PropertyChanged -= this.ContourRegionArea_PropertyChanged;
+                vm.ContourMoreOption.ContourRegionArea.PropertyChanged += this.ContourRegionArea_PropertyChanged;
             }
         }
 
