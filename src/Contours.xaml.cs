@@ -147,13 +147,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <summary>
         /// The find data grid.
         /// </summary>
-        /// <param name="obj">
-        /// The obj.
+        /// <param name="parent">
+        /// The element whose visual children are searched.
         /// </param>
         /// <returns>
         /// FindDataGrid instance
         /// </returns>
-        private DataGrid FindDataGrid(DependencyObject obj)
+        private DataGrid FindDataGrid(DependencyObject parent)
         {
             DataGrid dataGrid = null;
             ContoursViewModel vm = this.DataContext as ContoursViewModel;
@@ -163,10 +163,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
 
             // Walks the visual tree depth first, one child at a time.
-            int childCount = VisualTreeHelper.GetChildrenCount(obj);
+            int childCount = VisualTreeHelper.GetChildrenCount(parent);
             for (int i = 0; i < childCount; i++)
             {
-                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
                 if (child != null)
                 {
                     if (child is DataGrid)
