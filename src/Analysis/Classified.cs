@@ -489,7 +489,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                         var dataContext = dragableElement.OriginalElement as ListViewItem;
                         if (dataContext != null)
                         {
-                            var dataItem = dataContext.DataContext;
                             this.AddItemToDestinationList(dataContext.DataContext as DragableItemVM);
                         }
                         else
@@ -609,7 +608,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
             if ((_isDragging) && (!String.IsNullOrWhiteSpace(item.ItemName)) && (_dragDirection == DragDropDirection.DestinationToSource))
             {
                 Vm.ReClassifiedOptions.DragableSourceList.Add(item);
-                var groupList = Vm.ReClassifiedOptions.NodeList;
                 int indexOfOuterGroup = -1; int indexOfInnerChild = -1;
                 foreach (DragableGroupItemVM grpItem in Vm.ReClassifiedOptions.NodeList)
                 {
@@ -820,7 +818,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                 System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
                 return null;
 
-            var xx = grpItem.ItemContainerGenerator.Items;
             return grpItem.ItemContainerGenerator.ItemFromContainer(grpItem) as TreeViewItem;
 
         }
