@@ -486,10 +486,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                 if (elementList != null)
                     foreach (var dragableElement in elementList)
                     {
-                        var dataContext = dragableElement.OriginalElement as ListViewItem;
-                        if (dataContext != null)
+                        var listViewItem = dragableElement.OriginalElement as ListViewItem;
+                        if (listViewItem != null)
                         {
-                            this.AddItemToDestinationList(dataContext.DataContext as DragableItemVM);
+                            this.AddItemToDestinationList(listViewItem.DataContext as DragableItemVM);
                         }
                         else
                         {
