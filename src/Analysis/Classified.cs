@@ -214,7 +214,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
             DataContextChanged += Classified_DataContextChanged;
             Vm = (ClassifiedViewModel)DataContext;
-            PreviewKeyDown += MainWindow_PreviewKeyDown;
+            PreviewKeyDown += Classified_PreviewKeyDown;
         }
 
         private void Classified_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -950,7 +950,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
         #endregion
 
-        private void MainWindow_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void Classified_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             try
             {
