@@ -501,9 +501,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                             TreeViewItem item = dragableElement.OriginalElement as TreeViewItem;
                             if (item != null)
                             {
-                                ItemsControl trPItem = ItemsControl.ItemsControlFromItemContainer(item);
+                                ItemsControl parentControl = ItemsControl.ItemsControlFromItemContainer(item);
                                 _dragDirection = DragDropDirection.DestinationToDestination;
-                                this.AddItemToDestinationList(item.DataContext as DragableItemVM, trPItem, (e.OriginalSource as FrameworkElement)?.DataContext as DragableGroupItemVM);
+                                this.AddItemToDestinationList(item.DataContext as DragableItemVM, parentControl, (e.OriginalSource as FrameworkElement)?.DataContext as DragableGroupItemVM);
                             }
                         }
                     }
