@@ -575,9 +575,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                     Vm.ReClassifiedOptions.NodeList[grpIndex].Childern.Add(item);
                     Vm.ReClassifiedOptions.DragableSourceList.Remove(item);
                 }
-                var dr = Vm.ReClassifiedOptions.NodeList.FirstOrDefault(x => x.EnableHighLight);
-                if (dr != null)
-                    dr.EnableHighLight = false;
+                var highlightedGroup = Vm.ReClassifiedOptions.NodeList.FirstOrDefault(x => x.EnableHighLight);
+                if (highlightedGroup != null)
+                    highlightedGroup.EnableHighLight = false;
             }
             if ((_isDragging) && _dragDirection == DragDropDirection.DestinationToDestination)
             {
