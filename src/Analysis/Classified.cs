@@ -1131,10 +1131,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                         if (element.Name == "DragAbleGrid")
                             _grid = element as Grid;
                     }
-                    int childCount = (VisualTreeHelper.GetChildrenCount(uiElement as DependencyObject));
+                    int childCount = VisualTreeHelper.GetChildrenCount(uiElement);
                     for (int i = 0; i < childCount; i++)
                     {
-                        DependencyObject child = (VisualTreeHelper.GetChild(uiElement as DependencyObject, i));
+                        DependencyObject child = VisualTreeHelper.GetChild(uiElement, i);
                         FindChildElement(child as FrameworkElement, elementName);
                     }
                 }
