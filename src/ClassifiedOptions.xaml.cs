@@ -39,7 +39,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         // layout throws InvalidCastException, which the catch block logs, so no tab is added.
         if (grid != null)
         {
-          var viewModel = ((FrameworkElement)grid).DataContext as ClassifiedViewModel;
+          var viewModel = grid.DataContext as ClassifiedViewModel;
           if (viewModel != null)
           {
             ToggleApplyButton(grid);
@@ -103,10 +103,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
           return;
         }
-        var childCount = VisualTreeHelper.GetChildrenCount(((FrameworkElement)grid).Parent);
+        var childCount = VisualTreeHelper.GetChildrenCount(grid.Parent);
         for (var i = 0; i < childCount; i++)
         {
-          var child = VisualTreeHelper.GetChild(((FrameworkElement)grid).Parent, i);
+          var child = VisualTreeHelper.GetChild(grid.Parent, i);
           var localenum = child.GetLocalValueEnumerator();
           while (localenum.MoveNext())
           {
@@ -143,10 +143,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
           return;
         }
-        var childCount = VisualTreeHelper.GetChildrenCount(((FrameworkElement)grid).Parent);
+        var childCount = VisualTreeHelper.GetChildrenCount(grid.Parent);
         for (var i = 0; i < childCount; i++)
         {
-          var child = VisualTreeHelper.GetChild(((FrameworkElement)grid).Parent, i);
+          var child = VisualTreeHelper.GetChild(grid.Parent, i);
           var localenum = child.GetLocalValueEnumerator();
           while (localenum.MoveNext())
           {
@@ -204,7 +204,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
           return;
         }
 
-        var vm = ((FrameworkElement)grid).DataContext as ClassifiedViewModel;
+        var vm = grid.DataContext as ClassifiedViewModel;
         if (vm == null)
         {
           return;
