@@ -361,8 +361,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
           if (data.IntervalLineList.Count == 1 && vm.ClassifiedTypes.SelectedIndex == 1)
           {
-            var newClassName = ((TextBox)e.EditingElement).Text;
-            line.NewClassName = newClassName;
+            line.NewClassName = ((TextBox)e.EditingElement).Text;
           }
           bindingToProperty.UpdateSource();
         }
