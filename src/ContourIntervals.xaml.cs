@@ -462,10 +462,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                 ((RasterContainer)
                     ((FrameworkElement)
-                        ((FrameworkElement)((FrameworkElement)propGrid).Parent).Parent).Parent).
+                        ((FrameworkElement)propGrid.Parent).Parent).Parent).
                     FooterVisibility = Visibility.Collapsed;
 
-                var contourVM = ((FrameworkElement)propGrid).DataContext as ContoursViewModel;
+                var contourVM = propGrid.DataContext as ContoursViewModel;
                 if (contourVM != null)
                 {
                     var setup = new ContourIntervalSetup(contourVM)
@@ -481,7 +481,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 }
                 else
                 {
-                    var polyVM = ((FrameworkElement)propGrid).DataContext as PolygoniseViewModel;
+                    var polyVM = propGrid.DataContext as PolygoniseViewModel;
 
                     var setup = new PolygonizeIntervalSetup(polyVM)
                     {
