@@ -520,10 +520,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var grid = sender as DataGrid;
 
                 var contourOptionsViewModel = grid.DataContext as ContourOptionsViewModel;
-                var ContourIntervalItem = e.Row.Item as ContourIntervalItem;
-                if (contourOptionsViewModel == null || ContourIntervalItem == null)
+                var intervalItem = e.Row.Item as ContourIntervalItem;
+                if (contourOptionsViewModel == null || intervalItem == null)
                     return;
-                var index = contourOptionsViewModel.IntervalItems.IndexOf(ContourIntervalItem);
+                var index = contourOptionsViewModel.IntervalItems.IndexOf(intervalItem);
                
                 var bindingExpression = e.Row.BindingGroup.BindingExpressions[0];
                 var errorMessageFromValue = new ValidationError(new DataErrorValidationRule(), bindingExpression,
@@ -545,20 +545,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         var isDataSourceUpdatedRequired = true;
                         if (preRowDetails != null && value < preRowDetails.LineValue)
                         {
-                            ContourIntervalItem.LowerLimitIsValid = false;
+                            intervalItem.LowerLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageFromValue);
                             isDataSourceUpdatedRequired = false;
                         }
-                        if (value >= ContourIntervalItem.RangeValueHigh)
+                        if (value >= intervalItem.RangeValueHigh)
                         {
-                            ContourIntervalItem.LowerLimitIsValid = false;
+                            intervalItem.LowerLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageToValue);
                             isDataSourceUpdatedRequired = false;
                         }
                         if (isDataSourceUpdatedRequired)
                         {
                             Validation.ClearInvalid(bindingExpression);
-                            ContourIntervalItem.LowerLimitIsValid = true;
+                            intervalItem.LowerLimitIsValid = true;
                             if (preRowDetails != null && value != preRowDetails.RangeValueHigh)
                             {
                                 preRowDetails.RangeValueHigh = value;
@@ -583,23 +583,23 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     if (double.TryParse(currentEditingValue, out value))
                     {
                         var isDataSourceUpdatedRequired = true;
-                        if (value <= ContourIntervalItem.LineValue)
+                        if (value <= intervalItem.LineValue)
                         {
-                            ContourIntervalItem.UpperLimitIsValid = false;
+                            intervalItem.UpperLimitIsValid = false;
 
                             Validation.MarkInvalid(bindingExpression, errorMessageFromValue);
                             isDataSourceUpdatedRequired = false;
                         }
                         if (nextRowDetails != null && value > nextRowDetails.RangeValueHigh)
                         {
-                            ContourIntervalItem.UpperLimitIsValid = false;
+                            intervalItem.UpperLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageToValue);
                             isDataSourceUpdatedRequired = false;
                         }
                         if (isDataSourceUpdatedRequired)
                         {
                             Validation.ClearInvalid(bindingExpression);
-                            ContourIntervalItem.UpperLimitIsValid = true;
+                            intervalItem.UpperLimitIsValid = true;
                             if (nextRowDetails != null && value != nextRowDetails.LineValue)
                             {
                                 nextRowDetails.LineValue = value;
