@@ -251,7 +251,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         }
 
 
-        private LineDetails calculateNewRowDetails(ContourIntervalItem currentRow, ContourIntervalItem nextRow, bool blastRow)
+        private LineDetails calculateNewRowDetails(ContourIntervalItem currentRow, ContourIntervalItem nextRow, bool isLastRow)
         {
             var newLine = new LineDetails();
             double currentRowLineValue = 0, nextRowLineValue = 0;
@@ -261,7 +261,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 nextRowLineValue = nextRow.LineValue;
                 newLine.lineValue = (currentRowLineValue + nextRowLineValue) / 2;
                 newLine.rangeValueHigh = nextRow.LineValue;
-                if (blastRow)
+                if (isLastRow)
                 {
                     newLine.rangeValueHigh = currentRow.LineValue;
                 }
