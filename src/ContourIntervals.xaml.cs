@@ -221,8 +221,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                                 Action<int> insertAction =
                                     delegate (int i)
                                     {
-                                        var ili = new ContourIntervalItem(newLineCalc.lineValue, newLineCalc.rangeValueHigh);
-                                        vm.IntervalItems.Insert(i, ili);
+                                        var newItem = new ContourIntervalItem(newLineCalc.lineValue, newLineCalc.rangeValueHigh);
+                                        vm.IntervalItems.Insert(i, newItem);
                                     };
                                 if (selectedLines.Count == 0)
                                 {
