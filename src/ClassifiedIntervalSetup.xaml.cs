@@ -60,15 +60,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
             if (_parentViewModel.IntervalLineList.Count > 0)
             {
-                // Despite its name, maxLowerLimit holds the smallest LowerLimit. For lines [0,10]
-                // and [10,25] the interval min and max become 0 and 25.
-                var maxLowerLimit = _parentViewModel.IntervalLineList.Min(v => v.LowerLimit);
+                // The interval limits span the lines: for lines [0,10] and [10,25] the interval
+                // min and max become 0 and 25.
+                var minLowerLimit = _parentViewModel.IntervalLineList.Min(v => v.LowerLimit);
                 var maxUpperLimit = _parentViewModel.IntervalLineList.Max(v => v.UpperLimit);
                 if (_parentViewModel.ClassificationData != null)
                 {
                     vm.InputDataRangeMaximum = _parentViewModel.ClassificationData.InputIntervalMax;
                     vm.InputDataRangeMinimum = _parentViewModel.ClassificationData.InputIntervalMin;
-                    vm.SetInputClassIntervalsMinMax(maxLowerLimit, maxUpperLimit);
+                    vm.SetInputClassIntervalsMinMax(minLowerLimit, maxUpperLimit);
                     // The count comes from ClassificationData.IntervalLines, not from the
                     // IntervalLineList used for the limits.
                     vm.InputClassIntervalsValue = _parentViewModel.ClassificationData.IntervalLines.Count;
