@@ -91,9 +91,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             // Closing expects the grid's parent chain to lead to a RasterContainer three levels
             // up. Any other tree shape makes the cast throw before anything is saved.
-            var tmpProp = PropertyGrid.FindTopmostPropertyGridInVisualTree(e.Source as DependencyObject);
-            tmpProp.RemoveTab(0);
-            ((RasterContainer)((FrameworkElement)(tmpProp.Parent as FrameworkElement).Parent).Parent).FooterVisibility = Visibility.Visible;
+            var parentPropertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(e.Source as DependencyObject);
+            parentPropertyGrid.RemoveTab(0);
+            ((RasterContainer)((FrameworkElement)(parentPropertyGrid.Parent as FrameworkElement).Parent).Parent).FooterVisibility = Visibility.Visible;
             // Set when a value that shapes the intervals changes: range minimum, range maximum,
             // interval, spacing or interval method. For example, changing only the major interval
             // step saves it but does not trigger a rebuild.
@@ -147,9 +147,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             // Walks up from the control itself and closes the tab the same way as OK, but writes
             // nothing to ContourModel; the edits stay only in the panel's view model.
-            var tmpProp = PropertyGrid.FindTopmostPropertyGridInVisualTree(this);
-            tmpProp.RemoveTab(0);
-            ((RasterContainer)((FrameworkElement)(tmpProp.Parent as FrameworkElement).Parent).Parent).FooterVisibility = Visibility.Visible;
+            var parentPropertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(this);
+            parentPropertyGrid.RemoveTab(0);
+            ((RasterContainer)((FrameworkElement)(parentPropertyGrid.Parent as FrameworkElement).Parent).Parent).FooterVisibility = Visibility.Visible;
         }
     }
 }
