@@ -19,13 +19,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
         }
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
-            string strGropNme = string.Empty;
+            string groupName = string.Empty;
             if (legendItems != null)
             {
-                strGropNme = legendItems.GroupName;
+                groupName = legendItems.GroupName;
             }
 
-            return new object[] { strGropNme, value, Binding.DoNothing };
+            return new object[] { groupName, value, Binding.DoNothing };
         }
     }
 }
