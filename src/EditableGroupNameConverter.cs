@@ -7,22 +7,22 @@ namespace TeltaTro.RasterEngine.UI.Controls
 {
     public class EditableGroupNameConverter : IMultiValueConverter
     {
-        private ClassifiedGridLegend legendItems;
+        private ClassifiedGridLegend legendItem;
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             if (values != null && values.Length >= 3 && values[2] is ClassifiedGridLegend)
             {
-                legendItems = values[2] as ClassifiedGridLegend;
-                return legendItems.GroupName;
+                legendItem = values[2] as ClassifiedGridLegend;
+                return legendItem.GroupName;
             }
             return string.Empty;
         }
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
             string groupName = string.Empty;
-            if (legendItems != null)
+            if (legendItem != null)
             {
-                groupName = legendItems.GroupName;
+                groupName = legendItem.GroupName;
             }
 
             return new object[] { groupName, value, Binding.DoNothing };
