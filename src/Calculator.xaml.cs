@@ -146,7 +146,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void Calculator_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var calcVm = DataContext as CalculatorViewModel;
         }
 
         
