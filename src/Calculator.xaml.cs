@@ -248,10 +248,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (selectedKeyword != null)
             {
                 char seperator = ',';
-                var fieldSeperator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
+                var decimalSeparator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
 
                 string template = selectedKeyword.Template;
-                if (fieldSeperator == seperator)
+                if (decimalSeparator == seperator)
                 {
                     seperator = ';';
                     template = selectedKeyword.Template.Replace(",", seperator.ToString());
@@ -282,10 +282,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (selectedKeyword != null)
             {
                 char seperator = ',';
-                var fieldSeperator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
+                var decimalSeparator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
 
                 string template = selectedKeyword.Template;
-                if (fieldSeperator == seperator)
+                if (decimalSeparator == seperator)
                 {
                     seperator = ';';
                     template = selectedKeyword.Template.Replace(",", seperator.ToString());
