@@ -121,8 +121,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     return null;
                 }
 
-                var cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
-                return cell;
+                return (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
             }
             return null;
         }
