@@ -321,8 +321,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     CalculatorViewModel vm = this.DataContext as CalculatorViewModel;
                     string expr = this.RichSyntaxEditor.TextBox.Text();
                     var trimEnd = new char[] { '\r', '\n' };
-                    string e1 = expr.TrimEnd(trimEnd);
-                    vm.ValidateExpression(e1);
+                    vm.ValidateExpression(expr.TrimEnd(trimEnd));
 
                     validationStatusBox.Background = new SolidColorBrush(Colors.Azure);
                     validationStatusBox.BorderBrush = new SolidColorBrush(Colors.DarkGreen);
