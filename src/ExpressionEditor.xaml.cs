@@ -117,7 +117,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     {
                         foreach (CalculatorInputGrid item in args.NewItems)
                         {
-                            item.PropertyChanged += newItem_PropertyChanged;
+                            item.PropertyChanged += Inputs_PropertyChanged;
                             this.RichSyntaxEditor.AddSyntaxWord(item.Alias, _inputColor, item.GridPath);
                         }
                     }
@@ -127,7 +127,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     {
                         foreach (CalculatorInputGrid item in args.OldItems)
                         {
-                            item.PropertyChanged -= newItem_PropertyChanged;
+                            item.PropertyChanged -= Inputs_PropertyChanged;
 
                             // PrimaryGridIndex fix for Radio Group Binding 
                             if (vm.Inputs.Contains(vm.PrimaryInputGridItem))
@@ -145,12 +145,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 case NotifyCollectionChangedAction.Reset:
                     foreach (CalculatorInputGrid item in _inputItems)
                     {
-                        item.PropertyChanged -= newItem_PropertyChanged;
+                        item.PropertyChanged -= Inputs_PropertyChanged;
                         this.RichSyntaxEditor.RemoveSyntaxWord(item.Alias);
                     }
                     foreach (CalculatorInputGrid item in vm.Inputs)
                     {
-                        item.PropertyChanged += newItem_PropertyChanged;
+                        item.PropertyChanged += Inputs_PropertyChanged;
                         this.RichSyntaxEditor.AddSyntaxWord(item.Alias, _inputColor, item.GridPath);
                     }
                     break;
@@ -236,7 +236,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        void newItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        void Inputs_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             CalculatorInputGrid item = sender as CalculatorInputGrid;
             if (item != null)
