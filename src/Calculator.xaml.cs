@@ -121,8 +121,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     return null;
                 }
 
-                var cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
-                return cell;
+                return (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
             }
             return null;
         }
@@ -146,7 +145,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void Calculator_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var calcVm = DataContext as CalculatorViewModel;
         }
 
         
@@ -249,10 +247,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (selectedKeyword != null)
             {
                 char seperator = ',';
-                var fieldSeperator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
+                var decimalSeparator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
 
                 string template = selectedKeyword.Template;
-                if (fieldSeperator == seperator)
+                if (decimalSeparator == seperator)
                 {
                     seperator = ';';
                     template = selectedKeyword.Template.Replace(",", seperator.ToString());
@@ -283,10 +281,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (selectedKeyword != null)
             {
                 char seperator = ',';
-                var fieldSeperator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
+                var decimalSeparator = (Strings.ResourceManager.GetString("DecimalSeperator") ?? Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator).ToCharArray()[0];
 
                 string template = selectedKeyword.Template;
-                if (fieldSeperator == seperator)
+                if (decimalSeparator == seperator)
                 {
                     seperator = ';';
                     template = selectedKeyword.Template.Replace(",", seperator.ToString());

@@ -72,7 +72,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 oldVm.PropertyChanged -= this.vm_PropertyChanged;
                 oldVm.ContourMoreOption.PropertyChanged -= this.vm_PropertyChanged;
-                ((NotifyPropertyBase)oldVm.ContourMoreOption.ContourRegionArea).PropertyChanged -= this.ContourRegionArea_PropertyChanged;
+                oldVm.ContourMoreOption.ContourRegionArea.PropertyChanged -= this.ContourRegionArea_PropertyChanged;
             }
 
             ContoursViewModel vm = this.DataContext as ContoursViewModel;
@@ -90,8 +90,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 // they are matched against the same list of names.
                 vm.ContourMoreOption.PropertyChanged -= this.vm_PropertyChanged;
                 vm.ContourMoreOption.PropertyChanged += this.vm_PropertyChanged;
-                ((NotifyPropertyBase)vm.ContourMoreOption.ContourRegionArea).PropertyChanged -= this.ContourRegionArea_PropertyChanged;
-                ((NotifyPropertyBase)vm.ContourMoreOption.ContourRegionArea).PropertyChanged += this.ContourRegionArea_PropertyChanged;
+                vm.ContourMoreOption.ContourRegionArea.PropertyChanged -= this.ContourRegionArea_PropertyChanged;
+                vm.ContourMoreOption.ContourRegionArea.PropertyChanged += this.ContourRegionArea_PropertyChanged;
             }
         }
 
@@ -147,13 +147,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <summary>
         /// The find data grid.
         /// </summary>
-        /// <param name="obj">
-        /// The obj.
+        /// <param name="parent">
+        /// The element whose visual children are searched.
         /// </param>
         /// <returns>
         /// FindDataGrid instance
         /// </returns>
-        private DataGrid FindDataGrid(DependencyObject obj)
+        private DataGrid FindDataGrid(DependencyObject parent)
         {
             DataGrid dataGrid = null;
             ContoursViewModel vm = this.DataContext as ContoursViewModel;
@@ -163,10 +163,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
 
             // Walks the visual tree depth first, one child at a time.
-            int num2 = VisualTreeHelper.GetChildrenCount(obj);
-            for (int i = 0; i < num2; i++)
+            int childCount = VisualTreeHelper.GetChildrenCount(parent);
+            for (int i = 0; i < childCount; i++)
             {
-                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
                 if (child != null)
                 {
                     if (child is DataGrid)

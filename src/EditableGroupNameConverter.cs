@@ -7,25 +7,25 @@ namespace TeltaTro.RasterEngine.UI.Controls
 {
     public class EditableGroupNameConverter : IMultiValueConverter
     {
-        private ClassifiedGridLegend legendItems;
+        private ClassifiedGridLegend legendItem;
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             if (values != null && values.Length >= 3 && values[2] is ClassifiedGridLegend)
             {
-                legendItems = values[2] as ClassifiedGridLegend;
-                return legendItems.GroupName;
+                legendItem = values[2] as ClassifiedGridLegend;
+                return legendItem.GroupName;
             }
             return string.Empty;
         }
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
-            string strGropNme = string.Empty;
-            if (legendItems != null)
+            string groupName = string.Empty;
+            if (legendItem != null)
             {
-                strGropNme = legendItems.GroupName;
+                groupName = legendItem.GroupName;
             }
 
-            return new object[] { strGropNme, value, Binding.DoNothing };
+            return new object[] { groupName, value, Binding.DoNothing };
         }
     }
 }

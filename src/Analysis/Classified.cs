@@ -214,7 +214,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
             DataContextChanged += Classified_DataContextChanged;
             Vm = (ClassifiedViewModel)DataContext;
-            PreviewKeyDown += MainWindow_PreviewKeyDown;
+            PreviewKeyDown += Classified_PreviewKeyDown;
         }
 
         private void Classified_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -486,11 +486,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                 if (elementList != null)
                     foreach (var dragableElement in elementList)
                     {
-                        var dataContext = dragableElement.OriginalElement as ListViewItem;
-                        if (dataContext != null)
+                        var listViewItem = dragableElement.OriginalElement as ListViewItem;
+                        if (listViewItem != null)
                         {
-                            var dataItem = dataContext.DataContext;
-                            this.AddItemToDestinationList(dataContext.DataContext as DragableItemVM);
+                            this.AddItemToDestinationList(listViewItem.DataContext as DragableItemVM);
                         }
                         else
                         {
@@ -502,9 +501,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                             TreeViewItem item = dragableElement.OriginalElement as TreeViewItem;
                             if (item != null)
                             {
-                                ItemsControl trPItem = ItemsControl.ItemsControlFromItemContainer(item);
+                                ItemsControl parentControl = ItemsControl.ItemsControlFromItemContainer(item);
                                 _dragDirection = DragDropDirection.DestinationToDestination;
-                                this.AddItemToDestinationList(item.DataContext as DragableItemVM, trPItem, (e.OriginalSource as FrameworkElement)?.DataContext as DragableGroupItemVM);
+                                this.AddItemToDestinationList(item.DataContext as DragableItemVM, parentControl, (e.OriginalSource as FrameworkElement)?.DataContext as DragableGroupItemVM);
                             }
                         }
                     }
@@ -576,9 +575,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                     Vm.ReClassifiedOptions.NodeList[grpIndex].Childern.Add(item);
                     Vm.ReClassifiedOptions.DragableSourceList.Remove(item);
                 }
-                var dr = Vm.ReClassifiedOptions.NodeList.FirstOrDefault(x => x.EnableHighLight);
-                if (dr != null)
-                    dr.EnableHighLight = false;
+                var highlightedGroup = Vm.ReClassifiedOptions.NodeList.FirstOrDefault(x => x.EnableHighLight);
+                if (highlightedGroup != null)
+                    highlightedGroup.EnableHighLight = false;
             }
             if ((_isDragging) && _dragDirection == DragDropDirection.DestinationToDestination)
             {
@@ -609,7 +608,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
             if ((_isDragging) && (!String.IsNullOrWhiteSpace(item.ItemName)) && (_dragDirection == DragDropDirection.DestinationToSource))
             {
                 Vm.ReClassifiedOptions.DragableSourceList.Add(item);
-                var groupList = Vm.ReClassifiedOptions.NodeList;
                 int indexOfOuterGroup = -1; int indexOfInnerChild = -1;
                 foreach (DragableGroupItemVM grpItem in Vm.ReClassifiedOptions.NodeList)
                 {
@@ -820,7 +818,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                 System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
                 return null;
 
-            var xx = grpItem.ItemContainerGenerator.Items;
             return grpItem.ItemContainerGenerator.ItemFromContainer(grpItem) as TreeViewItem;
 
         }
@@ -953,7 +950,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
         #endregion
 
-        private void MainWindow_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void Classified_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             try
             {
@@ -1134,10 +1131,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                         if (element.Name == "DragAbleGrid")
                             _grid = element as Grid;
                     }
-                    int childCount = (VisualTreeHelper.GetChildrenCount(uiElement as DependencyObject));
+                    int childCount = VisualTreeHelper.GetChildrenCount(uiElement);
                     for (int i = 0; i < childCount; i++)
                     {
-                        DependencyObject child = (VisualTreeHelper.GetChild(uiElement as DependencyObject, i));
+                        DependencyObject child = VisualTreeHelper.GetChild(uiElement, i);
                         FindChildElement(child as FrameworkElement, elementName);
                     }
                 }

@@ -221,8 +221,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                                 Action<int> insertAction =
                                     delegate (int i)
                                     {
-                                        var ili = new ContourIntervalItem(newLineCalc.lineValue, newLineCalc.rangeValueHigh);
-                                        vm.IntervalItems.Insert(i, ili);
+                                        var newItem = new ContourIntervalItem(newLineCalc.lineValue, newLineCalc.rangeValueHigh);
+                                        vm.IntervalItems.Insert(i, newItem);
                                     };
                                 if (selectedLines.Count == 0)
                                 {
@@ -251,7 +251,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         }
 
 
-        private LineDetails calculateNewRowDetails(ContourIntervalItem currentRow, ContourIntervalItem nextRow, bool blastRow)
+        private LineDetails calculateNewRowDetails(ContourIntervalItem currentRow, ContourIntervalItem nextRow, bool isLastRow)
         {
             var newLine = new LineDetails();
             double currentRowLineValue = 0, nextRowLineValue = 0;
@@ -261,7 +261,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 nextRowLineValue = nextRow.LineValue;
                 newLine.lineValue = (currentRowLineValue + nextRowLineValue) / 2;
                 newLine.rangeValueHigh = nextRow.LineValue;
-                if (blastRow)
+                if (isLastRow)
                 {
                     newLine.rangeValueHigh = currentRow.LineValue;
                 }
@@ -462,10 +462,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                 ((RasterContainer)
                     ((FrameworkElement)
-                        ((FrameworkElement)((FrameworkElement)propGrid).Parent).Parent).Parent).
+                        ((FrameworkElement)propGrid.Parent).Parent).Parent).
                     FooterVisibility = Visibility.Collapsed;
 
-                var contourVM = ((FrameworkElement)propGrid).DataContext as ContoursViewModel;
+                var contourVM = propGrid.DataContext as ContoursViewModel;
                 if (contourVM != null)
                 {
                     var setup = new ContourIntervalSetup(contourVM)
@@ -481,7 +481,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 }
                 else
                 {
-                    var polyVM = ((FrameworkElement)propGrid).DataContext as PolygoniseViewModel;
+                    var polyVM = propGrid.DataContext as PolygoniseViewModel;
 
                     var setup = new PolygonizeIntervalSetup(polyVM)
                     {
@@ -520,10 +520,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var grid = sender as DataGrid;
 
                 var contourOptionsViewModel = grid.DataContext as ContourOptionsViewModel;
-                var ContourIntervalItem = e.Row.Item as ContourIntervalItem;
-                if (contourOptionsViewModel == null || ContourIntervalItem == null)
+                var intervalItem = e.Row.Item as ContourIntervalItem;
+                if (contourOptionsViewModel == null || intervalItem == null)
                     return;
-                var index = contourOptionsViewModel.IntervalItems.IndexOf(ContourIntervalItem);
+                var index = contourOptionsViewModel.IntervalItems.IndexOf(intervalItem);
                
                 var bindingExpression = e.Row.BindingGroup.BindingExpressions[0];
                 var errorMessageFromValue = new ValidationError(new DataErrorValidationRule(), bindingExpression,
@@ -545,20 +545,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         var isDataSourceUpdatedRequired = true;
                         if (preRowDetails != null && value < preRowDetails.LineValue)
                         {
-                            ContourIntervalItem.LowerLimitIsValid = false;
+                            intervalItem.LowerLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageFromValue);
                             isDataSourceUpdatedRequired = false;
                         }
-                        if (value >= ContourIntervalItem.RangeValueHigh)
+                        if (value >= intervalItem.RangeValueHigh)
                         {
-                            ContourIntervalItem.LowerLimitIsValid = false;
+                            intervalItem.LowerLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageToValue);
                             isDataSourceUpdatedRequired = false;
                         }
                         if (isDataSourceUpdatedRequired)
                         {
                             Validation.ClearInvalid(bindingExpression);
-                            ContourIntervalItem.LowerLimitIsValid = true;
+                            intervalItem.LowerLimitIsValid = true;
                             if (preRowDetails != null && value != preRowDetails.RangeValueHigh)
                             {
                                 preRowDetails.RangeValueHigh = value;
@@ -583,23 +583,23 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     if (double.TryParse(currentEditingValue, out value))
                     {
                         var isDataSourceUpdatedRequired = true;
-                        if (value <= ContourIntervalItem.LineValue)
+                        if (value <= intervalItem.LineValue)
                         {
-                            ContourIntervalItem.UpperLimitIsValid = false;
+                            intervalItem.UpperLimitIsValid = false;
 
                             Validation.MarkInvalid(bindingExpression, errorMessageFromValue);
                             isDataSourceUpdatedRequired = false;
                         }
                         if (nextRowDetails != null && value > nextRowDetails.RangeValueHigh)
                         {
-                            ContourIntervalItem.UpperLimitIsValid = false;
+                            intervalItem.UpperLimitIsValid = false;
                             Validation.MarkInvalid(bindingExpression, errorMessageToValue);
                             isDataSourceUpdatedRequired = false;
                         }
                         if (isDataSourceUpdatedRequired)
                         {
                             Validation.ClearInvalid(bindingExpression);
-                            ContourIntervalItem.UpperLimitIsValid = true;
+                            intervalItem.UpperLimitIsValid = true;
                             if (nextRowDetails != null && value != nextRowDetails.LineValue)
                             {
                                 nextRowDetails.LineValue = value;
