@@ -139,7 +139,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (selVm != null)
             {
                 if (item.PropertyId.Equals("ID_ColorToolIntervals") && selectedObject is ColorTableViewModel &&
-                    (Visibility)selVm.HistogramVm.IntervalInputVisibility != Visibility.Visible)
+                    selVm.HistogramVm.IntervalInputVisibility != Visibility.Visible)
                     args.IsHidden = true;
 
                 if (item.PropertyId.Equals("ID_ColorToolTransparent") && selVm.DataTransformVm.SelectedIndex != 3 && selectedObject is ColorTableViewModel)
