@@ -135,18 +135,18 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         args.IsHidden = true;
                 }
             }
-            var selVm = selectedObject as ColorTableViewModel;
-            if (selVm != null)
+            var colorTableVm = selectedObject as ColorTableViewModel;
+            if (colorTableVm != null)
             {
                 if (item.PropertyId.Equals("ID_ColorToolIntervals") && selectedObject is ColorTableViewModel &&
-                    selVm.HistogramVm.IntervalInputVisibility != Visibility.Visible)
+                    colorTableVm.HistogramVm.IntervalInputVisibility != Visibility.Visible)
                     args.IsHidden = true;
 
-                if (item.PropertyId.Equals("ID_ColorToolTransparent") && selVm.DataTransformVm.SelectedIndex != 3 && selectedObject is ColorTableViewModel)
-                    args.IsReadOnly = selVm.IsBandPassApplied ? false : true;
+                if (item.PropertyId.Equals("ID_ColorToolTransparent") && colorTableVm.DataTransformVm.SelectedIndex != 3 && selectedObject is ColorTableViewModel)
+                    args.IsReadOnly = colorTableVm.IsBandPassApplied ? false : true;
 
                 if (item.PropertyId.Equals("ID_FieldBand"))
-                    args.IsHidden = selVm.GridFieldBandInfo.IsVisible ? false : true;
+                    args.IsHidden = colorTableVm.GridFieldBandInfo.IsVisible ? false : true;
             }
             else if (selectedObject is RGBColorVm)
             {
