@@ -66,7 +66,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             _propertyGrid.Invalidate();
         }
 
-        private DataGrid FindDataGrid(DependencyObject obj)
+        private DataGrid FindDataGrid(DependencyObject parent)
         {
             DataGrid foundGrid = null;
 
@@ -74,10 +74,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (vm == null)
                 return null;
 
-            int childrenCount = VisualTreeHelper.GetChildrenCount(obj);
+            int childrenCount = VisualTreeHelper.GetChildrenCount(parent);
             for (int i = 0; i < childrenCount; i++)
             {
-                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
                 if (child != null)
                 {
                     DataGrid grid = child as DataGrid;
