@@ -1,3 +1,4 @@
+using TeltaTro.RasterEngine.Models;
 using TeltaTro.RasterEngine.UI.ViewModels;
 
 namespace TeltaTro.RasterEngine.UI.Controls
@@ -10,7 +11,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 		    var transformsColorVm = selectedObject as TransformColorVm;
             if (transformsColorVm != null)
 			{
-				if (transformsColorVm.RGBDataTransforms.SelectedValue.Value == 3)
+				if (transformsColorVm.RGBDataTransforms.SelectedValue.Value == (int)DataTransform.UserDefined)
 				{
 					if (item.PropertyId.Equals("ID_RGB_IsBandPassApplied")
 						|| item.PropertyId.Equals("ID_RGB_IsLimitTransparent") || item.PropertyId.Equals("ID_RGB_CutOffType")
