@@ -140,9 +140,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void Thumb_OnDragDelta(object sender, DragDeltaEventArgs e)
         {
             var thumb = e.Source as Thumb;
-            var color = DataContext as ColorHistogramVm;
+            var colorVm = DataContext as ColorHistogramVm;
 
-            if ((thumb != null) && (color != null))
+            if ((thumb != null) && (colorVm != null))
             {
                 double newX;
                 // Canvas.Left is NaN until it has been set, so the first delta is then taken as an
@@ -450,10 +450,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void BtnSelectDataSeries_OnClick(object sender, RoutedEventArgs e)
         {
-            var colorHistogram = DataContext as ColorHistogramVm;
-            if (colorHistogram != null)
+            var colorHistogramVm = DataContext as ColorHistogramVm;
+            if (colorHistogramVm != null)
             {
-                foreach (DataSeries dataSeries in colorHistogram.DataSeriesCollection)
+                foreach (DataSeries dataSeries in colorHistogramVm.DataSeriesCollection)
                 {
                     // IsChecked is null only in a three-state toggle's indeterminate state; the
                     // series are then left as they are.
