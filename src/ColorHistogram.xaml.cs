@@ -498,14 +498,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
             // pair is read as a BreakType.
             CutOffType = ((BreakType)((SelectorVM<KeyValuePair<string, int>>)values[1]).SelectedValue.Value);
             double val = (double)values[0];
-            var BPVm = values[3];
-            if (BPVm != null)
+            var bandpassLimits = values[3];
+            if (bandpassLimits != null)
             {
                 // Non-linear cut-off values are first converted into the linear/bytescaled domain,
                 // so the pixel mapping below always works on linear values.
                 if(CutOffType != BreakType.LinearOrBytescaled)
                 {
-                    converter = ((BandpassCutOff)BPVm).ValueConverter;
+                    converter = ((BandpassCutOff)bandpassLimits).ValueConverter;
                     if (converter != null)
                         val = converter.Invoke(val, CutOffType, BreakType.LinearOrBytescaled);
                 }
