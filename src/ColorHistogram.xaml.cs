@@ -513,8 +513,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             // minimumValue is the data value at the chart's left edge. For example, Offset.X 10,
             // Scale.X 2 and Zoom.X 4 give 10 * 2 / 4 = 5. A value of 3 then maps to 0, while 12
             // maps from the shifted value 12 - 5 = 7.
-            double testingValue = val, minimumValue = Chart.Offset.X * Chart.Scale.X / Chart.Zoom.X;
-            if (testingValue >= minimumValue)
+            double minimumValue = Chart.Offset.X * Chart.Scale.X / Chart.Zoom.X;
+            if (val >= minimumValue)
             {
                 var point = Chart.DataPointToPixelPoint(Chart, val - (Chart.Offset.X * Chart.Scale.X) / Chart.Zoom.X, 0);
                 var xValue = point.X;
