@@ -137,9 +137,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var sdCmb = sender as ComboBox;
+            var comboBox = sender as ComboBox;
             // With no SelectedValuePath set, SelectedValue is the selected RasterViewModel itself.
-            var selectedValue = sdCmb.SelectedValue as RasterViewModel;
+            var selectedValue = comboBox.SelectedValue as RasterViewModel;
 
             if (selectedValue != null)
             {
