@@ -12,15 +12,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
             args.IsHidden = false;
             var fieldCount = 0;
             var hideInputFileField = false;
-            RasterInformationVM rvm = selectedObject as RasterInformationVM;
+            RasterInformationVM rasterInfoVm = selectedObject as RasterInformationVM;
             var showCoordsysEditor = false;
-            if (rvm != null)
+            if (rasterInfoVm != null)
             {
-                fieldCount = rvm.FieldCount;
-                hideInputFileField = rvm.HideInputFileField;
-                if (rvm.CurrentProjection != null)
+                fieldCount = rasterInfoVm.FieldCount;
+                hideInputFileField = rasterInfoVm.HideInputFileField;
+                if (rasterInfoVm.CurrentProjection != null)
                 {
-                    showCoordsysEditor = rvm.CurrentProjection.ShowCoordsysEditor;
+                    showCoordsysEditor = rasterInfoVm.CurrentProjection.ShowCoordsysEditor;
                 }
             }
             if (item.PropertyId.Equals("ID_MultipleField") && fieldCount <= 1)
