@@ -17,12 +17,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 			var group = (BindingGroup)value;
 			var item = (BandpassCutOff)group.Items[0];
 			double lower;
-			bool isNumber = double.TryParse((string)group.GetValue(item, "LowerValue"), out lower);
+			bool isLowerNumber = double.TryParse((string)group.GetValue(item, "LowerValue"), out lower);
 
 			double upper;
 			bool isUpperNumber = double.TryParse((string)group.GetValue(item, "UpperValue"), out upper);
 
-			if (!isNumber)
+			if (!isLowerNumber)
 			{
 				return new ValidationResult(false,
 					Strings.ResourceManager.GetString("ErrorMessage_BandPass_InvalidValue"));
