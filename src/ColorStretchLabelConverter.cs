@@ -24,11 +24,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var index = Int32.Parse(parameter.ToString());
-            var valParser = value.ToString().Split('|');
+            var labelParts = value.ToString().Split('|');
 
             if (index == 1)
             {
-                if (valParser.Length > 1)
+                if (labelParts.Length > 1)
                 {
                     return value.ToString().Split('|')[1];
                 }
