@@ -16,8 +16,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 var value = (double)values[0];
                 _breakType = (BreakType)values[1];
-                var binPoint = HistogramPointsManager.GetXCoordinate(value, _breakType);
-                return binPoint;
+                return HistogramPointsManager.GetXCoordinate(value, _breakType);
             }
             return null;
         }
