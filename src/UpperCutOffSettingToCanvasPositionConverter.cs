@@ -25,18 +25,18 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             if (value != null && !double.IsNaN((double)value))
             {
-                var breakValue = HistogramPointsManager.GetBinPoint((double)value);
+                var binPoint = HistogramPointsManager.GetBinPoint((double)value);
                 double percentage = 0;
                 switch (_breakType)
                 {
                     case BreakType.Values:
-                        percentage = breakValue?.TopValue ?? 0;
+                        percentage = binPoint?.TopValue ?? 0;
                         break;
                     case BreakType.Percentage:
-                        percentage = breakValue?.TopPercentage ?? 0;
+                        percentage = binPoint?.TopPercentage ?? 0;
                         break;
                     case BreakType.Percentile:
-                        percentage = breakValue?.Percentile ?? 0;
+                        percentage = binPoint?.Percentile ?? 0;
                         break;
                 }
                 return new object[] { percentage, (double)_breakType };
