@@ -26,20 +26,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (value != null && !double.IsNaN((double)value))
             {
                 var binPoint = HistogramPointsManager.GetBinPoint((double)value);
-                double percentage = 0;
+                double cutOffValue = 0;
                 switch (_breakType)
                 {
                     case BreakType.Values:
-                        percentage = binPoint?.Bottomvalue ?? 0;
+                        cutOffValue = binPoint?.Bottomvalue ?? 0;
                         break;
                     case BreakType.Percentage:
-                        percentage = binPoint?.BottomPercentage ?? 0;
+                        cutOffValue = binPoint?.BottomPercentage ?? 0;
                         break;
                     case BreakType.Percentile:
-                        percentage = binPoint?.Percentile ?? 0;
+                        cutOffValue = binPoint?.Percentile ?? 0;
                         break;
                 }
-                return new object[] { percentage, (double)_breakType };
+                return new object[] { cutOffValue, (double)_breakType };
             }
             return null;
         }
