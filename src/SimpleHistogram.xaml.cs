@@ -810,9 +810,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void Selector_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var s = ParentTab.SelectedItem as TabItem;
+            var selectedTab = ParentTab.SelectedItem as TabItem;
 
-            if ((s != null && s.Name == Histogram.Name) && viewModel!=null)
+            if ((selectedTab != null && selectedTab.Name == Histogram.Name) && viewModel!=null)
             {
                 RefreshHistogramDrawing();
             }
