@@ -936,11 +936,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                 BindingExpressionBase be = e.Row.BindingGroup.BindingExpressions[0];
 
-                ValidationError vError = new ValidationError(
+                ValidationError greaterValueError = new ValidationError(
                     new DataErrorValidationRule(), be, "Error",
                     new Exception(UI.Resources.Strings.ResourceManager.GetString("Contour_Inerval_GreaterValue_validation")));
 
-                ValidationError lError = new ValidationError(
+                ValidationError lesserValueError = new ValidationError(
                     new DataErrorValidationRule(), be, "Error",
                     new Exception(UI.Resources.Strings.ResourceManager.GetString("Contour_Inerval_LesserValue_validation")));
 
@@ -972,7 +972,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                                 if (val < itemLesser.MinIntervalValue)
                                 {
                                     item.LowerLimitIsValid = false;
-                                    Validation.MarkInvalid(be, vError);
+                                    Validation.MarkInvalid(be, greaterValueError);
                                     validInput = false;
                                 }
                             }
@@ -980,7 +980,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                             if (val >= item.IntervalValue)
                             {
                                 item.LowerLimitIsValid = false;
-                                Validation.MarkInvalid(be, lError);
+                                Validation.MarkInvalid(be, lesserValueError);
                                 validInput = false;
                             }
 
@@ -1025,7 +1025,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                             if (val <= item.MinIntervalValue)
                             {
                                 item.UpperLimitIsValid = false;
-                                Validation.MarkInvalid(be, vError);
+                                Validation.MarkInvalid(be, greaterValueError);
                                 validInput = false;
                             }
 
@@ -1034,7 +1034,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                                 if (val > itemGreater.IntervalValue)
                                 {
                                     item.UpperLimitIsValid = false;
-                                    Validation.MarkInvalid(be, lError);
+                                    Validation.MarkInvalid(be, lesserValueError);
                                     validInput = false;
                                 }
                             }
