@@ -51,7 +51,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (MoreInfoButton.IsChecked == true)
             {
                 this.MoreInfoButton.Content = Strings.ResourceManager.GetString("Info_Popup_ViewBasicInfo");
-                var editor = this.DataContext as CalculatorViewModel;
+                var calculatorVm = this.DataContext as CalculatorViewModel;
                 if (rasterPropertyGrid.SelectedObject is RasterBasicInfoVM)
                 {
                     var inputSelected = (this.rasterPropertyGrid.SelectedObject as RasterBasicInfoVM).RasterFileName;
@@ -61,9 +61,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                         var rasterInfo = new RasterInformationVM(
                         new string[] { inputSelected }, true, false);
-                        if (editor != null)
+                        if (calculatorVm != null)
                         {
-                            foreach (var input in editor.Inputs)
+                            foreach (var input in calculatorVm.Inputs)
                             {
                                 if (input.GridPath != inputSelected)
                                 {
