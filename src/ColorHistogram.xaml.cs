@@ -140,9 +140,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void Thumb_OnDragDelta(object sender, DragDeltaEventArgs e)
         {
             var thumb = e.Source as Thumb;
-            var color = DataContext as ColorHistogramVm;
+            var colorVm = DataContext as ColorHistogramVm;
 
-            if ((thumb != null) && (color != null))
+            if ((thumb != null) && (colorVm != null))
             {
                 double newX;
                 // Canvas.Left is NaN until it has been set, so the first delta is then taken as an
@@ -450,10 +450,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void BtnSelectDataSeries_OnClick(object sender, RoutedEventArgs e)
         {
-            var colorHistogram = DataContext as ColorHistogramVm;
-            if (colorHistogram != null)
+            var colorHistogramVm = DataContext as ColorHistogramVm;
+            if (colorHistogramVm != null)
             {
-                foreach (DataSeries dataSeries in colorHistogram.DataSeriesCollection)
+                foreach (DataSeries dataSeries in colorHistogramVm.DataSeriesCollection)
                 {
                     // IsChecked is null only in a three-state toggle's indeterminate state; the
                     // series are then left as they are.
@@ -498,14 +498,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
             // pair is read as a BreakType.
             CutOffType = ((BreakType)((SelectorVM<KeyValuePair<string, int>>)values[1]).SelectedValue.Value);
             double val = (double)values[0];
-            var BPVm = values[3];
-            if (BPVm != null)
+            var bandpassLimits = values[3];
+            if (bandpassLimits != null)
             {
                 // Non-linear cut-off values are first converted into the linear/bytescaled domain,
                 // so the pixel mapping below always works on linear values.
                 if(CutOffType != BreakType.LinearOrBytescaled)
                 {
-                    converter = ((BandpassCutOff)BPVm).ValueConverter;
+                    converter = ((BandpassCutOff)bandpassLimits).ValueConverter;
                     if (converter != null)
                         val = converter.Invoke(val, CutOffType, BreakType.LinearOrBytescaled);
                 }
@@ -513,8 +513,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             // minimumValue is the data value at the chart's left edge. For example, Offset.X 10,
             // Scale.X 2 and Zoom.X 4 give 10 * 2 / 4 = 5. A value of 3 then maps to 0, while 12
             // maps from the shifted value 12 - 5 = 7.
-            double testingValue = val, minimumValue = Chart.Offset.X * Chart.Scale.X / Chart.Zoom.X;
-            if (testingValue >= minimumValue)
+            double minimumValue = Chart.Offset.X * Chart.Scale.X / Chart.Zoom.X;
+            if (val >= minimumValue)
             {
                 var point = Chart.DataPointToPixelPoint(Chart, val - (Chart.Offset.X * Chart.Scale.X) / Chart.Zoom.X, 0);
                 var xValue = point.X;

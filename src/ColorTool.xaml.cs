@@ -66,7 +66,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             _propertyGrid.Invalidate();
         }
 
-        private DataGrid FindDataGrid(DependencyObject obj)
+        private DataGrid FindDataGrid(DependencyObject parent)
         {
             DataGrid foundGrid = null;
 
@@ -74,10 +74,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (vm == null)
                 return null;
 
-            int childrenCount = VisualTreeHelper.GetChildrenCount(obj);
+            int childrenCount = VisualTreeHelper.GetChildrenCount(parent);
             for (int i = 0; i < childrenCount; i++)
             {
-                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
                 if (child != null)
                 {
                     DataGrid grid = child as DataGrid;
@@ -135,18 +135,18 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         args.IsHidden = true;
                 }
             }
-            var selVm = selectedObject as ColorTableViewModel;
-            if (selVm != null)
+            var colorTableVm = selectedObject as ColorTableViewModel;
+            if (colorTableVm != null)
             {
                 if (item.PropertyId.Equals("ID_ColorToolIntervals") && selectedObject is ColorTableViewModel &&
-                    (Visibility)selVm.HistogramVm.IntervalInputVisibility != Visibility.Visible)
+                    colorTableVm.HistogramVm.IntervalInputVisibility != Visibility.Visible)
                     args.IsHidden = true;
 
-                if (item.PropertyId.Equals("ID_ColorToolTransparent") && selVm.DataTransformVm.SelectedIndex != 3 && selectedObject is ColorTableViewModel)
-                    args.IsReadOnly = selVm.IsBandPassApplied ? false : true;
+                if (item.PropertyId.Equals("ID_ColorToolTransparent") && colorTableVm.DataTransformVm.SelectedIndex != 3 && selectedObject is ColorTableViewModel)
+                    args.IsReadOnly = colorTableVm.IsBandPassApplied ? false : true;
 
                 if (item.PropertyId.Equals("ID_FieldBand"))
-                    args.IsHidden = selVm.GridFieldBandInfo.IsVisible ? false : true;
+                    args.IsHidden = colorTableVm.GridFieldBandInfo.IsVisible ? false : true;
             }
             else if (selectedObject is RGBColorVm)
             {

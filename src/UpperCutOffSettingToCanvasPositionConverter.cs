@@ -16,8 +16,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 var value = (double)values[0];
                 _breakType = (BreakType)values[1];
-                var binPoint = HistogramPointsManager.GetXCoordinate(value, _breakType);
-                return binPoint;
+                return HistogramPointsManager.GetXCoordinate(value, _breakType);
             }
             return null;
         }
@@ -26,21 +25,21 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             if (value != null && !double.IsNaN((double)value))
             {
-                var breakValue = HistogramPointsManager.GetBinPoint((double)value);
-                double percentage = 0;
+                var binPoint = HistogramPointsManager.GetBinPoint((double)value);
+                double cutOffValue = 0;
                 switch (_breakType)
                 {
                     case BreakType.Values:
-                        percentage = breakValue?.TopValue ?? 0;
+                        cutOffValue = binPoint?.TopValue ?? 0;
                         break;
                     case BreakType.Percentage:
-                        percentage = breakValue?.TopPercentage ?? 0;
+                        cutOffValue = binPoint?.TopPercentage ?? 0;
                         break;
                     case BreakType.Percentile:
-                        percentage = breakValue?.Percentile ?? 0;
+                        cutOffValue = binPoint?.Percentile ?? 0;
                         break;
                 }
-                return new object[] { percentage, (double)_breakType };
+                return new object[] { cutOffValue, (double)_breakType };
             }
             return null;
         }
