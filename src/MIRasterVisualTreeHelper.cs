@@ -17,9 +17,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                 DependencyObject foundChild = null;
 
-                for (var index = 0; index < VisualTreeHelper.GetChildrenCount((DependencyObject)obj); index++)
+                for (var index = 0; index < VisualTreeHelper.GetChildrenCount(obj); index++)
                 {
-                    foundChild = VisualTreeHelper.GetChild((DependencyObject)obj, index);
+                    foundChild = VisualTreeHelper.GetChild(obj, index);
                     if (foundChild != null)
                     {
                         // If the child is not of the request child type child
@@ -84,13 +84,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (v == null) return null;
 
-                v = VisualTreeHelper.GetParent(v as DependencyObject) as Visual;
+                v = VisualTreeHelper.GetParent(v) as Visual;
                 while (v != null)
                 {
                     T result = v as T;
                     if (result != null)
                         return result;
-                    v = VisualTreeHelper.GetParent(v as DependencyObject) as Visual;
+                    v = VisualTreeHelper.GetParent(v) as Visual;
                 }
 
                 return null;
