@@ -9,17 +9,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
     public class MIRasterVisualTreeHelper
     {
         // To find a child of specified type 
-        public static T FindChild<T>(DependencyObject obj) where T : DependencyObject
+        public static T FindChild<T>(DependencyObject parent) where T : DependencyObject
         {
             try
             {
-                if (obj == null) return null;
+                if (parent == null) return null;
 
                 DependencyObject foundChild = null;
 
-                for (var index = 0; index < VisualTreeHelper.GetChildrenCount(obj); index++)
+                for (var index = 0; index < VisualTreeHelper.GetChildrenCount(parent); index++)
                 {
-                    foundChild = VisualTreeHelper.GetChild(obj, index);
+                    foundChild = VisualTreeHelper.GetChild(parent, index);
                     if (foundChild != null)
                     {
                         // If the child is not of the request child type child
