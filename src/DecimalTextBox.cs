@@ -121,13 +121,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var precision = TextDisplayFormat.Length - 6 > 0 ? TextDisplayFormat.Length - 6 : 0;
                 txt = NumberExtension.RoundedDoubleNumber(result, precision).ToString(CultureInfo.CurrentCulture);
                 Text = txt; // To avoid binding error
-                bool validFlag = true;
+                bool isValid = true;
                 var expr = GetBindingExpression(ActualTextProperty);
                 if (expr != null)
                 {
-                    validFlag = expr.ValidationError == null;
+                    isValid = expr.ValidationError == null;
                 }
-                UpdateValidationMark(validFlag);
+                UpdateValidationMark(isValid);
             }
             else
             {
@@ -135,9 +135,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        private void UpdateValidationMark(bool vflag)
+        private void UpdateValidationMark(bool isValid)
         {
-            if (vflag)
+            if (isValid)
             {
                 var expr = GetBindingExpression(ActualTextProperty);
                 if (expr != null)
