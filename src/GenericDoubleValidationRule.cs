@@ -33,8 +33,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public override ValidationResult Validate(object value,
             CultureInfo cultureInfo, BindingExpressionBase bindingExpression)
         {
-            var bindingExpressionBase = bindingExpression as BindingExpression;
-            var obj = bindingExpressionBase.ResolvedSource as BaseVm;
+            var expression = bindingExpression as BindingExpression;
+            var obj = expression.ResolvedSource as BaseVm;
             try
             {
                 if (((string)value).Length > 0)
