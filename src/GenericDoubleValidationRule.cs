@@ -34,7 +34,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             CultureInfo cultureInfo, BindingExpressionBase bindingExpression)
         {
             var expression = bindingExpression as BindingExpression;
-            var obj = expression.ResolvedSource as BaseVm;
+            var viewModel = expression.ResolvedSource as BaseVm;
             try
             {
                 if (((string)value).Length > 0)
@@ -42,13 +42,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
             catch (System.Exception)
             {
-                if (obj != null)
-                    obj.HasError = true;
+                if (viewModel != null)
+                    viewModel.HasError = true;
                 return new ValidationResult(false, Resources.Strings.ResourceManager.GetString("ErrorMessage_InvalidNumber"));
             }
 
-            if (obj != null)
-                obj.HasError = false;
+            if (viewModel != null)
+                viewModel.HasError = false;
             return new ValidationResult(true, null);
         }
     }
