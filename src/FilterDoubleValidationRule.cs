@@ -18,9 +18,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// </summary>
         public override System.Windows.Controls.ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            System.Windows.Controls.ValidationResult vr = new System.Windows.Controls.ValidationResult(true, null);
-
-            return vr;
+            return new System.Windows.Controls.ValidationResult(true, null);
         }
         public override System.Windows.Controls.ValidationResult Validate(object value, CultureInfo cultureInfo, System.Windows.Data.BindingExpressionBase bindingExpression)
         {
@@ -46,8 +44,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     context.HasError = true;
                 }
 
-                System.Windows.Controls.ValidationResult vr = new System.Windows.Controls.ValidationResult(false, Strings.ErrorMessage_InvalidNumber);
-                return vr;
+                return new System.Windows.Controls.ValidationResult(false, Strings.ErrorMessage_InvalidNumber);
             }
 
             if (context != null)
@@ -55,8 +52,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 context.HasError = false;
             }
 
-            System.Windows.Controls.ValidationResult vr1 = new System.Windows.Controls.ValidationResult(true, null);
-            return vr1;
+            return new System.Windows.Controls.ValidationResult(true, null);
         }
     }
 }
