@@ -8,14 +8,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
     /// </summary>
     public partial class OutputSettingAdvPanel
     {
-        public OutputSettingAdvPanel(SuggestedRasterInfo ri)
+        public OutputSettingAdvPanel(SuggestedRasterInfo suggestedRasterInfo)
         {
             this.InitializeComponent();
             var viewModel = new OutputSettingAdvViewModel();
             this.propertyGrid.CustomFilter = new OutputSettingAdvPanelFilter();
             this.DataContext = viewModel;
             this.propertyGrid.SelectedObject = viewModel;
-            viewModel.SuggestedRaster_Info = ri;
+            viewModel.SuggestedRaster_Info = suggestedRasterInfo;
         }
 
         public SuggestedRasterInfo SuggestedRaster_Info { get; set; }
