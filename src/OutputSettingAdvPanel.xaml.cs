@@ -45,8 +45,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var model = selectedObject as OutputSettingAdvViewModel;
                 if (model.MasterPropertyList.ContainsKey(item.PropertyId))
                 {
-                    RasterInfoPropertyItem kv = model.MasterPropertyList[item.PropertyId];
-                    if ((kv != null) && (kv.IsVisible == false))
+                    RasterInfoPropertyItem propertyItem = model.MasterPropertyList[item.PropertyId];
+                    if ((propertyItem != null) && (propertyItem.IsVisible == false))
                     {
                         args.IsHidden = true;
                     }
