@@ -8,15 +8,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
     {
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            var frmwrkElement = container as FrameworkElement;
+            var element = container as FrameworkElement;
             var vm = item as SelectorVM<string>;
-            if (frmwrkElement != null && vm != null)
+            if (element != null && vm != null)
             {
                 if (vm.IsMultiSelectionMode)
                 {
-                    return frmwrkElement.FindResource("MultiSelectionModeSelector") as DataTemplate;
+                    return element.FindResource("MultiSelectionModeSelector") as DataTemplate;
                 }
-                return frmwrkElement.FindResource("SingleSelectionModeSelector") as DataTemplate;
+                return element.FindResource("SingleSelectionModeSelector") as DataTemplate;
             }
             return null;
         }
