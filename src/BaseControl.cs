@@ -171,7 +171,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 dlg.FileName = System.IO.Path.GetFileName(args.CurrentPath);
                 dlg.InitialDirectory = System.IO.Path.GetDirectoryName(args.CurrentPath);
-                var filerfilters = dlg.Filter.Split('|');
+                var filterEntries = dlg.Filter.Split('|');
                 if (allWriteDrivers != null)
                 {
                     var rasterdriver =
@@ -188,7 +188,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                     if (rasterdriver != null)
                     {
-                        var currentfilterindex = filerfilters.ToList().FindIndex(v => v.Contains(rasterdriver.Capabilities.Name));
+                        var currentfilterindex = filterEntries.ToList().FindIndex(v => v.Contains(rasterdriver.Capabilities.Name));
                         if (currentfilterindex > 1)
                         {
                             dlg.FilterIndex = (currentfilterindex/2) + 1;
@@ -205,7 +205,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     var pathExt = System.IO.Path.GetExtension(dlg.FileName);
                     if (!String.IsNullOrEmpty(pathExt))
                     {
-                        var currentfilterindex = filerfilters.ToList().FindIndex(v => v.Contains(pathExt));
+                        var currentfilterindex = filterEntries.ToList().FindIndex(v => v.Contains(pathExt));
                         if (currentfilterindex > 1)
                         {
                             dlg.FilterIndex = (currentfilterindex/2) + 1;
