@@ -36,10 +36,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <returns>Rectangle.</returns>
         public static Rectangle GetWindowRect(this IntPtr hWnd)
         {
-            Rectangle temp;
-            GetWindowRect(hWnd, out temp);
+            Rectangle edges;
+            GetWindowRect(hWnd, out edges);
             // The native call fills the four fields with left, top, right and bottom.
-            return Rectangle.FromLTRB(temp.X, temp.Y, temp.Width, temp.Height);
+            return Rectangle.FromLTRB(edges.X, edges.Y, edges.Width, edges.Height);
         }
 
         /// <summary>
