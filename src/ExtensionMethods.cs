@@ -24,7 +24,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 window.Owner = Application.Current.MainWindow;
             else if (Application.Current == null)
             {
-                var helper = new WindowInteropHelper(window) {Owner = hwnd};
+                new WindowInteropHelper(window) {Owner = hwnd};
             }
             window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
         }
