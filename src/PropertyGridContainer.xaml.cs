@@ -173,7 +173,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 {
                     return;
                 }
-                var count = System.Windows.Media.VisualTreeHelper.GetChildrenCount(_propertyGrid);
                 // The indices walk a fixed path through the grid's template. A tree of another
                 // shape makes one of these calls throw or reach a different element, and any
                 // exception is swallowed below.
