@@ -176,7 +176,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 // The indices walk a fixed path through the grid's template. A tree of another
                 // shape makes one of these calls throw or reach a different element, and any
                 // exception is swallowed below.
-                var objPropGrid = VisualTreeHelper.GetChild(
+                var descriptionPanel = VisualTreeHelper.GetChild(
                                                 VisualTreeHelper.GetChild(
                                                 VisualTreeHelper.GetChild(
                                                 VisualTreeHelper.GetChild(
@@ -187,13 +187,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
 
 
-                var tbTitle = VisualTreeHelper.GetChild(objPropGrid, 0) as TextBlock;
+                var tbTitle = VisualTreeHelper.GetChild(descriptionPanel, 0) as TextBlock;
                 if (tbTitle != null)
                 {
                     // SetCurrentValue changes the shown text without removing any binding on Text.
                     tbTitle.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[0]));
                 }
-                var tbHelp = VisualTreeHelper.GetChild(objPropGrid, 1) as TextBlock;
+                var tbHelp = VisualTreeHelper.GetChild(descriptionPanel, 1) as TextBlock;
                 if (tbHelp != null)
                 {
                     tbHelp.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[1]));
