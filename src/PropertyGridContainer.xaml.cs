@@ -168,8 +168,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 // Expects "titleKey,helpKey". For example, "A,B" sets the title to resource A and
                 // the help to resource B, while a string without a comma returns early.
-                var strArr = desc.Split(',');
-                if (strArr.Length < 2)
+                var keys = desc.Split(',');
+                if (keys.Length < 2)
                 {
                     return;
                 }
@@ -191,12 +191,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 if (tbTitle != null)
                 {
                     // SetCurrentValue changes the shown text without removing any binding on Text.
-                    tbTitle.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[0]));
+                    tbTitle.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(keys[0]));
                 }
                 var tbHelp = VisualTreeHelper.GetChild(descriptionPanel, 1) as TextBlock;
                 if (tbHelp != null)
                 {
-                    tbHelp.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[1]));
+                    tbHelp.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(keys[1]));
                 }
             }
             catch (Exception) { /*Mute Exception*/ }
