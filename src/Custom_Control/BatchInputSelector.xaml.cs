@@ -24,9 +24,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Custom_Control
             if (propertyGrid == null) return;
 
             ((RasterContainer)((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent).FooterVisibility = Visibility.Collapsed;
-            var mainWindowVm = propertyGrid.DataContext as IBatchProcessable;
-            if (mainWindowVm == null) return;
-            var tileDialogUserSettingVm = mainWindowVm.MultiInputFileUpload;
+            var batchVm = propertyGrid.DataContext as IBatchProcessable;
+            if (batchVm == null) return;
+            var tileDialogUserSettingVm = batchVm.MultiInputFileUpload;
 
             var uc = new BatchInputControl
             {
@@ -40,7 +40,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Custom_Control
             {
                 if (arguments.ApplyOptions)
                 {
-                    UpdateModelSettings(mainWindowVm);
+                    UpdateModelSettings(batchVm);
                 }
             };
 
