@@ -26,7 +26,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Custom_Control
             ((RasterContainer)((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent).FooterVisibility = Visibility.Collapsed;
             var batchVm = propertyGrid.DataContext as IBatchProcessable;
             if (batchVm == null) return;
-            var tileDialogUserSettingVm = batchVm.MultiInputFileUpload;
+            var batchInputVm = batchVm.MultiInputFileUpload;
 
             var uc = new BatchInputControl
             {
@@ -34,7 +34,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Custom_Control
                 VerticalContentAlignment = VerticalAlignment.Top,
                 HorizontalAlignment = HorizontalAlignment.Left,
                 HorizontalContentAlignment = HorizontalAlignment.Left,
-                DataContext = tileDialogUserSettingVm
+                DataContext = batchInputVm
             };
             uc.CloseMultiFileGriddingInputPanel += (o, arguments) =>
             {
