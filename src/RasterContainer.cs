@@ -122,10 +122,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
             // WPF runs this callback only when the value changes, never for the default, so the
             // constructor binds the button for the default name itself.
-            RasterContainer pgc = d as RasterContainer;
-            if (pgc != null)
+            RasterContainer container = d as RasterContainer;
+            if (container != null)
             {
-                pgc.AttachProperties();
+                container.AttachProperties();
             }
         }
 
