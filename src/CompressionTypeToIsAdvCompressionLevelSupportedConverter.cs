@@ -47,7 +47,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             return false;
         }
 
-        public object ConvertBack(object value, Type targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             return null;
         }

@@ -34,7 +34,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 (RasterCompressionType)((System.Collections.Generic.KeyValuePair<string, int>)value).Value);
         }
 
-        public object ConvertBack(object value, Type targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             return null;
         }

@@ -50,7 +50,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             return Visibility.Visible;
         }
 
-        public object ConvertBack(object value, Type targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             return null;
         }
