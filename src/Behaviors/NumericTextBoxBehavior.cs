@@ -101,13 +101,13 @@ namespace TeltaTro.RasterEngine.UI.Controls.Behaviors
                 {
                     return false;
                 }
-                if (value > 4294967295L)
+                if (value > uint.MaxValue)
                 {
                     return false;
                 }
                 // A number below the minimum may still reach it through the digits typed next, unless
                 // it is negative or one more digit would pass the maximum.
-                if (MinVal.HasValue && value < MinVal.Value && (value < 0 || value * 10 > (MaxVal ?? 4294967295L)))
+                if (MinVal.HasValue && value < MinVal.Value && (value < 0 || value * 10 > (MaxVal ?? uint.MaxValue)))
                 {
                     return false;
                 }
