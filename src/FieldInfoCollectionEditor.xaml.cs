@@ -49,9 +49,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             FieldInfoCollection oldCollection = e.OldValue as FieldInfoCollection;
             if (oldCollection != null)
             {
-                foreach (object col in oldCollection)
+                foreach (object field in oldCollection)
                 {
-                    ((FieldInfoVM)col).PropertyChanged -= Vm_PropertyChanged;
+                    ((FieldInfoVM)field).PropertyChanged -= Vm_PropertyChanged;
                 }
             }
 
@@ -62,10 +62,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 return;
             }
 
-            foreach (object col in collection)
+            foreach (object field in collection)
             {
-                ((FieldInfoVM)col).PropertyChanged -= Vm_PropertyChanged;
-                ((FieldInfoVM)col).PropertyChanged += Vm_PropertyChanged;
+                ((FieldInfoVM)field).PropertyChanged -= Vm_PropertyChanged;
+                ((FieldInfoVM)field).PropertyChanged += Vm_PropertyChanged;
             }
         }
 
