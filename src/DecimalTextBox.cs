@@ -86,8 +86,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public DecimalTextBox()
         {
             MinHeight = 25;
-            GotFocus += TextBoxEx_GotFocus;
-            LostFocus += TextBoxEx_LostFocus;
+            GotFocus += DecimalTextBox_GotFocus;
+            LostFocus += DecimalTextBox_LostFocus;
             VerticalContentAlignment = VerticalAlignment.Center;
         }
 
@@ -100,12 +100,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        private void TextBoxEx_LostFocus(object sender, RoutedEventArgs e)
+        private void DecimalTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
             SetFormattedText();
         }
 
-        private void TextBoxEx_GotFocus(object sender, RoutedEventArgs e)
+        private void DecimalTextBox_GotFocus(object sender, RoutedEventArgs e)
         {
             Text = ActualText; // To retain the original value when user click on the text box
         }
