@@ -16,10 +16,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             advancedCollectionGrid.CustomFilter = new BandInfoCustomFilter();
 
             //set the data context for collection grid when it is available
-            DataContextChanged += AdvancedCollectionTypeEditor_DataContextChanged;
+            DataContextChanged += BandInfoCollectionEditor_DataContextChanged;
         }
 
-        private void AdvancedCollectionTypeEditor_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void BandInfoCollectionEditor_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             advancedCollectionGrid.SelectedObject = DataContext;
         }

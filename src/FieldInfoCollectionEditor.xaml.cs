@@ -35,7 +35,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             InitializeComponent();
 
-            this.DataContextChanged += AdvancedCollectionTypeEditor_DataContextChanged;
+            this.DataContextChanged += FieldInfoCollectionEditor_DataContextChanged;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// the items present at this moment get a handler, once; items added to the collection later
         /// do not.
         /// </summary>
-        private void AdvancedCollectionTypeEditor_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void FieldInfoCollectionEditor_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             FieldInfoCollection oldCollection = e.OldValue as FieldInfoCollection;
             if (oldCollection != null)
