@@ -41,7 +41,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
     }
 
     /// <summary>
-    /// The bandInfocustomerfilter class.
+    /// The BandInfoCustomFilter class.
     /// </summary>
     public class BandInfoCustomFilter : IDataFilter
     {
