@@ -86,8 +86,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public DecimalTextBox()
         {
             MinHeight = 25;
-            GotFocus += TextBoxEx_GotFocus;
-            LostFocus += TextBoxEx_LostFocus;
+            GotFocus += DecimalTextBox_GotFocus;
+            LostFocus += DecimalTextBox_LostFocus;
             VerticalContentAlignment = VerticalAlignment.Center;
         }
 
@@ -100,12 +100,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        private void TextBoxEx_LostFocus(object sender, RoutedEventArgs e)
+        private void DecimalTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
             SetFormattedText();
         }
 
-        private void TextBoxEx_GotFocus(object sender, RoutedEventArgs e)
+        private void DecimalTextBox_GotFocus(object sender, RoutedEventArgs e)
         {
             Text = ActualText; // To retain the original value when user click on the text box
         }
@@ -121,13 +121,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var precision = TextDisplayFormat.Length - 6 > 0 ? TextDisplayFormat.Length - 6 : 0;
                 txt = NumberExtension.RoundedDoubleNumber(result, precision).ToString(CultureInfo.CurrentCulture);
                 Text = txt; // To avoid binding error
-                bool validFlag = true;
+                bool isValid = true;
                 var expr = GetBindingExpression(ActualTextProperty);
                 if (expr != null)
                 {
-                    validFlag = expr.ValidationError == null;
+                    isValid = expr.ValidationError == null;
                 }
-                UpdateValidationMark(validFlag);
+                UpdateValidationMark(isValid);
             }
             else
             {
@@ -135,9 +135,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        private void UpdateValidationMark(bool vflag)
+        private void UpdateValidationMark(bool isValid)
         {
-            if (vflag)
+            if (isValid)
             {
                 var expr = GetBindingExpression(ActualTextProperty);
                 if (expr != null)

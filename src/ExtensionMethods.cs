@@ -24,7 +24,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 window.Owner = Application.Current.MainWindow;
             else if (Application.Current == null)
             {
-                var helper = new WindowInteropHelper(window) {Owner = hwnd};
+                new WindowInteropHelper(window) {Owner = hwnd};
             }
             window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
         }
@@ -36,10 +36,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <returns>Rectangle.</returns>
         public static Rectangle GetWindowRect(this IntPtr hWnd)
         {
-            Rectangle temp;
-            GetWindowRect(hWnd, out temp);
+            Rectangle edges;
+            GetWindowRect(hWnd, out edges);
             // The native call fills the four fields with left, top, right and bottom.
-            return Rectangle.FromLTRB(temp.X, temp.Y, temp.Width, temp.Height);
+            return Rectangle.FromLTRB(edges.X, edges.Y, edges.Width, edges.Height);
         }
 
         /// <summary>

@@ -33,8 +33,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public override ValidationResult Validate(object value,
             CultureInfo cultureInfo, BindingExpressionBase bindingExpression)
         {
-            var bindingExpressionBase = bindingExpression as BindingExpression;
-            var obj = bindingExpressionBase.ResolvedSource as BaseVm;
+            var expression = bindingExpression as BindingExpression;
+            var viewModel = expression.ResolvedSource as BaseVm;
             try
             {
                 if (((string)value).Length > 0)
@@ -42,13 +42,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
             catch (System.Exception)
             {
-                if (obj != null)
-                    obj.HasError = true;
+                if (viewModel != null)
+                    viewModel.HasError = true;
                 return new ValidationResult(false, Resources.Strings.ResourceManager.GetString("ErrorMessage_InvalidNumber"));
             }
 
-            if (obj != null)
-                obj.HasError = false;
+            if (viewModel != null)
+                viewModel.HasError = false;
             return new ValidationResult(true, null);
         }
     }

@@ -9,17 +9,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
     public class MIRasterVisualTreeHelper
     {
         // To find a child of specified type 
-        public static T FindChild<T>(DependencyObject obj) where T : DependencyObject
+        public static T FindChild<T>(DependencyObject parent) where T : DependencyObject
         {
             try
             {
-                if (obj == null) return null;
+                if (parent == null) return null;
 
                 DependencyObject foundChild = null;
 
-                for (var index = 0; index < VisualTreeHelper.GetChildrenCount((DependencyObject)obj); index++)
+                for (var index = 0; index < VisualTreeHelper.GetChildrenCount(parent); index++)
                 {
-                    foundChild = VisualTreeHelper.GetChild((DependencyObject)obj, index);
+                    foundChild = VisualTreeHelper.GetChild(parent, index);
                     if (foundChild != null)
                     {
                         // If the child is not of the request child type child
@@ -84,13 +84,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (v == null) return null;
 
-                v = VisualTreeHelper.GetParent(v as DependencyObject) as Visual;
+                v = VisualTreeHelper.GetParent(v) as Visual;
                 while (v != null)
                 {
                     T result = v as T;
                     if (result != null)
                         return result;
-                    v = VisualTreeHelper.GetParent(v as DependencyObject) as Visual;
+                    v = VisualTreeHelper.GetParent(v) as Visual;
                 }
 
                 return null;

@@ -168,16 +168,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 // Expects "titleKey,helpKey". For example, "A,B" sets the title to resource A and
                 // the help to resource B, while a string without a comma returns early.
-                var strArr = desc.Split(',');
-                if (strArr.Length < 2)
+                var keys = desc.Split(',');
+                if (keys.Length < 2)
                 {
                     return;
                 }
-                var count = System.Windows.Media.VisualTreeHelper.GetChildrenCount(_propertyGrid);
                 // The indices walk a fixed path through the grid's template. A tree of another
                 // shape makes one of these calls throw or reach a different element, and any
                 // exception is swallowed below.
-                var objPropGrid = VisualTreeHelper.GetChild(
+                var descriptionPanel = VisualTreeHelper.GetChild(
                                                 VisualTreeHelper.GetChild(
                                                 VisualTreeHelper.GetChild(
                                                 VisualTreeHelper.GetChild(
@@ -188,16 +187,16 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
 
 
-                var tbTitle = VisualTreeHelper.GetChild(objPropGrid, 0) as TextBlock;
+                var tbTitle = VisualTreeHelper.GetChild(descriptionPanel, 0) as TextBlock;
                 if (tbTitle != null)
                 {
                     // SetCurrentValue changes the shown text without removing any binding on Text.
-                    tbTitle.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[0]));
+                    tbTitle.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(keys[0]));
                 }
-                var tbHelp = VisualTreeHelper.GetChild(objPropGrid, 1) as TextBlock;
+                var tbHelp = VisualTreeHelper.GetChild(descriptionPanel, 1) as TextBlock;
                 if (tbHelp != null)
                 {
-                    tbHelp.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(strArr[1]));
+                    tbHelp.SetCurrentValue(TextBlock.TextProperty, Strings.ResourceManager.GetString(keys[1]));
                 }
             }
             catch (Exception) { /*Mute Exception*/ }
