@@ -1,7 +1,7 @@
 /*
  * Reads the point files that gridding takes, told apart by their extension (FilePatterns): text
  * files of points (Ascii: .txt, .csv, delimited columns named by a first line that is not all
- * numbers, else X, Y, Z, Column 4 ...; XYZ: .xyz, x y z per line), MapInfo interchange files (.mif:
+ * numbers, else X, Y, Z, Column 4 ...; XYZ: .xyz, x y z per line), MIF interchange files (.mif:
  * the columns of its Columns section, its coordinate system, its Point objects) and band
  * interleaved rasters (.bil: its bands, NBANDS of the .hdr beside it). The fields that can be
  * gridded are a text file's columns after X and Y, a MIF file's columns and a BIL file's bands. A
