@@ -604,13 +604,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 }
                 else if (selectedObject is NearestNeighbourIntegrationOptionsVm)
                 {
-                    var naturalNeighbourMethodOptionsVm = selectedObject as NearestNeighbourIntegrationOptionsVm;
-                    if (naturalNeighbourMethodOptionsVm != null)
+                    var nearestNeighbourMethodOptionsVm = selectedObject as NearestNeighbourIntegrationOptionsVm;
+                    if (nearestNeighbourMethodOptionsVm != null)
                     {
                         if (item.PropertyId.Equals("GriddingNearestNeighbour_Near"))
                         {
-                            if (naturalNeighbourMethodOptionsVm.Clipping.SelectedValue.Value == 0 ||
-                                naturalNeighbourMethodOptionsVm.Clipping.SelectedValue.Value == 3)
+                            if (nearestNeighbourMethodOptionsVm.Clipping.SelectedValue.Value == 0 ||
+                                nearestNeighbourMethodOptionsVm.Clipping.SelectedValue.Value == 3)
                             {
                                 args.IsHidden = true;
                             }
@@ -618,7 +618,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                         if (item.PropertyId.Equals("GriddingNearestNeighbour_Far"))
                         {
-                            if (naturalNeighbourMethodOptionsVm.Clipping.SelectedValue.Value != 2)
+                            if (nearestNeighbourMethodOptionsVm.Clipping.SelectedValue.Value != 2)
                             {
                                 args.IsHidden = true;
                             }
@@ -627,7 +627,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         if (item.PropertyId.Equals("GriddingNearestNeighbour_ClipPolygonRegion") ||
                             item.PropertyId.Equals("GriddingNearestNeighbour_Clip_Action"))
                         {
-                            if (naturalNeighbourMethodOptionsVm.Clipping.SelectedValue.Value != 3)
+                            if (nearestNeighbourMethodOptionsVm.Clipping.SelectedValue.Value != 3)
                             {
                                 args.IsHidden = true;
                             }
@@ -635,7 +635,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                         if (item.PropertyId.Equals("ID_Gridding_CoincidentPointRange"))
                         {
-                            if (naturalNeighbourMethodOptionsVm.CoincidentPointMethods.SelectedValue.Value == 0)
+                            if (nearestNeighbourMethodOptionsVm.CoincidentPointMethods.SelectedValue.Value == 0)
                             {
                                 args.IsHidden = true;
                             }
