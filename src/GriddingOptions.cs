@@ -122,7 +122,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 return;
             }
 
-            var vm = ((FrameworkElement)parentPropertyGrid).DataContext as GridCreationViewModel;
+            var vm = parentPropertyGrid.DataContext as GridCreationViewModel;
             if (vm == null)
             {
                 return;
@@ -139,20 +139,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 decimal d;
                 if (decimal.TryParse(txt, out d))
                 {
-                    ((BaseVm)vm.OptionsVm).IsValid = true;
-                    ((BaseVm)optionsVm).IsValid = true;
+                    vm.OptionsVm.IsValid = true;
+                    optionsVm.IsValid = true;
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(txt))
                     {
-                        ((BaseVm)vm.OptionsVm).IsValid = e.EditAction == DataGridEditAction.Cancel;
-                        ((BaseVm)optionsVm).IsValid = ((BaseVm)vm.OptionsVm).IsValid;
+                        vm.OptionsVm.IsValid = e.EditAction == DataGridEditAction.Cancel;
+                        optionsVm.IsValid = vm.OptionsVm.IsValid;
                     }
                     else
                     {
-                        ((BaseVm)vm.OptionsVm).IsValid = true;
-                        ((BaseVm)optionsVm).IsValid = true;
+                        vm.OptionsVm.IsValid = true;
+                        optionsVm.IsValid = true;
                     }
                 }
             }
@@ -168,7 +168,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 return;
             }
 
-            var vm = ((FrameworkElement)parentPropertyGrid).DataContext as GridCreationViewModel;
+            var vm = parentPropertyGrid.DataContext as GridCreationViewModel;
             if (vm == null)
             {
                 return;
@@ -184,18 +184,18 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var txt = ((TextBox)e.EditingElement).Text;
                 if (decimal.TryParse(txt, out d))
                 {
-                    ((BaseVm)vm.OptionsVm).IsValid = true;
-                    ((BaseVm)optionsVm).IsValid = true;
+                    vm.OptionsVm.IsValid = true;
+                    optionsVm.IsValid = true;
                 }
                 else if (!string.IsNullOrEmpty(txt))
                 {
-                    ((BaseVm)vm.OptionsVm).IsValid = e.EditAction == DataGridEditAction.Cancel;
-                    ((BaseVm)optionsVm).IsValid = ((BaseVm)vm.OptionsVm).IsValid;
+                    vm.OptionsVm.IsValid = e.EditAction == DataGridEditAction.Cancel;
+                    optionsVm.IsValid = vm.OptionsVm.IsValid;
                 }
                 else
                 {
-                    ((BaseVm)vm.OptionsVm).IsValid = true;
-                    ((BaseVm)optionsVm).IsValid = true;
+                    vm.OptionsVm.IsValid = true;
+                    optionsVm.IsValid = true;
                 }
             }
 
@@ -204,20 +204,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 var txt = ((TextBox)e.EditingElement).Text;
                 if (decimal.TryParse(txt, out d))
                 {
-                    ((BaseVm)vm.OptionsVm).IsValid = true;
-                    ((BaseVm)optionsVm).IsValid = true;
+                    vm.OptionsVm.IsValid = true;
+                    optionsVm.IsValid = true;
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(txt))
                     {
-                        ((BaseVm)vm.OptionsVm).IsValid = e.EditAction == DataGridEditAction.Cancel;
-                        ((BaseVm)optionsVm).IsValid = ((BaseVm)vm.OptionsVm).IsValid;
+                        vm.OptionsVm.IsValid = e.EditAction == DataGridEditAction.Cancel;
+                        optionsVm.IsValid = vm.OptionsVm.IsValid;
                     }
                     else
                     {
-                        ((BaseVm)vm.OptionsVm).IsValid = true;
-                        ((BaseVm)optionsVm).IsValid = true;
+                        vm.OptionsVm.IsValid = true;
+                        optionsVm.IsValid = true;
                     }
                 }
             }
