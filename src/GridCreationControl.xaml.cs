@@ -190,7 +190,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             try
             {
                 var button = sender as Button;
-                var griddingOutputControl = PropertyGrid.FindTopmostPropertyGridInVisualTree((DependencyObject)button);
+                var griddingOutputControl = PropertyGrid.FindTopmostPropertyGridInVisualTree(button);
                 ((RasterContainer)((FrameworkElement)((FrameworkElement)griddingOutputControl.Parent).Parent).Parent).FooterVisibility = Visibility.Collapsed;
                 if (griddingOutputControl != null)
                 {

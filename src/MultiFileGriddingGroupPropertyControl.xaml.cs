@@ -147,14 +147,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 {
                     if(item.PropertyId.Equals("ID_SelectedProjection"))
                     {
-                        if (string.IsNullOrEmpty(((GroupProperties) groupProperties).SelectedProjection))
+                        if (string.IsNullOrEmpty(groupProperties.SelectedProjection))
                         {
                             args.IsHidden = true;
                         }
                     }
                     else if(item.PropertyId.Equals("ID_ProjectionSetting"))
                     {
-                        if (!string.IsNullOrEmpty(((GroupProperties)groupProperties).SelectedProjection))
+                        if (!string.IsNullOrEmpty(groupProperties.SelectedProjection))
                         {
                             args.IsHidden = true;
                         }

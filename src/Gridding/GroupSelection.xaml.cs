@@ -37,7 +37,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Gridding
             }
             gridvm.GriddingGroupSelection.GriddingOutputFields.SelectedIndex = gridvm.GroupSelectionVm.SelectedColumn.SelectedIndex;
             propertyGrid.RemoveTab(0);
-            ((RasterContainer)(((FrameworkElement)((FrameworkElement)((FrameworkElement)propertyGrid).Parent).Parent).Parent)).FooterVisibility = Visibility.Visible;
+            ((RasterContainer)(((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent)).FooterVisibility = Visibility.Visible;
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Gridding
                     gridvm.GriddingGroupSelection.GriddingOutputFields.SelectedIndex = 0;
                 }
                 propertyGrid.RemoveTab(0);
-                ((RasterContainer)(((FrameworkElement)((FrameworkElement)((FrameworkElement)propertyGrid).Parent).Parent).Parent)).FooterVisibility = Visibility.Visible;
+                ((RasterContainer)(((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent)).FooterVisibility = Visibility.Visible;
             }
         }
     }
