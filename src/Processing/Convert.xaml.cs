@@ -87,17 +87,17 @@ namespace TeltaTro.RasterEngine.UI.Controls.Processing
 
                 for (var index = 0; index < VisualTreeHelper.GetChildrenCount(grid.Parent); index++)
                 {
-                    var oImg = (DependencyObject)VisualTreeHelper.GetChild(grid.Parent, index);
-                    var oValue = oImg.GetLocalValueEnumerator();
-                    while (oValue.MoveNext())
+                    var child = (DependencyObject)VisualTreeHelper.GetChild(grid.Parent, index);
+                    var localValues = child.GetLocalValueEnumerator();
+                    while (localValues.MoveNext())
                     {
-                        if (oValue.Current.Value.ToString().Equals("MainButtons"))
+                        if (localValues.Current.Value.ToString().Equals("MainButtons"))
                         {
-                            oImg.SetCurrentValue(UIElement.VisibilityProperty, Visibility.Hidden);
+                            child.SetCurrentValue(UIElement.VisibilityProperty, Visibility.Hidden);
                         }
-                        if (oValue.Current.Value.ToString().Equals("LocalButtons"))
+                        if (localValues.Current.Value.ToString().Equals("LocalButtons"))
                         {
-                            oImg.SetCurrentValue(UIElement.VisibilityProperty, Visibility.Visible);
+                            child.SetCurrentValue(UIElement.VisibilityProperty, Visibility.Visible);
                         }
                     }
                 }
