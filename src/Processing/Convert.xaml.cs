@@ -87,7 +87,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Processing
 
                 for (var index = 0; index < VisualTreeHelper.GetChildrenCount(grid.Parent); index++)
                 {
-                    var child = (DependencyObject)VisualTreeHelper.GetChild(grid.Parent, index);
+                    var child = VisualTreeHelper.GetChild(grid.Parent, index);
                     var localValues = child.GetLocalValueEnumerator();
                     while (localValues.MoveNext())
                     {
