@@ -30,7 +30,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
 		void vm_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			Invalidate invalid = new Invalidate(this._propertyGrid.Invalidate);
-			var context = DataContext as AlignRasterViewModel;
 			if (e.PropertyName == "InValidate")
 				Dispatcher.BeginInvoke(invalid, System.Windows.Threading.DispatcherPriority.Normal, null);				
 		}		

@@ -288,7 +288,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     _infoWindow.Closing += infoWindow_Closing;
                     if (_infoWindow.Owner == null && owner != IntPtr.Zero)
                     {
-                        WindowInteropHelper x = new WindowInteropHelper(_infoWindow)
+                        new WindowInteropHelper(_infoWindow)
                         {
                             Owner
                             = owner
@@ -444,7 +444,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (((string)value).Length > 0)
                 {
-                    float floatValue = float.Parse((string)value, System.Threading.Thread.CurrentThread.CurrentCulture);
+                    float.Parse((string)value, System.Threading.Thread.CurrentThread.CurrentCulture);
                 }
                 else
                     return new ValidationResult(false, Strings.ResourceManager.GetString("ErrorMessage_InvalidNumber"));

@@ -36,7 +36,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
             if (this.DataContext is MultiFileGriddingInputVm)
             {
                 ((MultiFileGriddingInputVm)this.DataContext).MultiFileGriddingInputView = this;
-                int hash = sender.GetHashCode();
             }
         }
 
@@ -125,9 +124,6 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     PropertyGrid.FindTopmostPropertyGridInVisualTree(sender as Button);
                 if (propertyGrid != null)
                 {
-                    // view model
-                    var dataContent = propertyGrid.DataContext;
-
                     // refresh
                     RasterContainer optContainer = (RasterContainer)((FrameworkElement)((FrameworkElement)propertyGrid.Parent).Parent).Parent;
                     optContainer.FooterVisibility = Visibility.Collapsed;
@@ -225,7 +221,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (this.Parent != null)
                 {
-                    PropertyGrid propertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(this.Parent);
+                    PropertyGrid.FindTopmostPropertyGridInVisualTree(this.Parent);
                 }
             }
             catch (Exception ex)
