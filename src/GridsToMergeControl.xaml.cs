@@ -103,8 +103,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (e.LeftButton == MouseButtonState.Pressed && _selectedRowForDrag != null)
                 {
-                    var de = DragDropEffects.Move;
-                    var de1 = DragDrop.DoDragDrop(draggableGrid, _selectedRowForDrag, de);
+                    var de1 = DragDrop.DoDragDrop(draggableGrid, _selectedRowForDrag, DragDropEffects.Move);
 
                     if (de1 != DragDropEffects.None)
                     {
