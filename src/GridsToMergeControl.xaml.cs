@@ -103,9 +103,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (e.LeftButton == MouseButtonState.Pressed && _selectedRowForDrag != null)
                 {
-                    var de1 = DragDrop.DoDragDrop(draggableGrid, _selectedRowForDrag, DragDropEffects.Move);
+                    var dropEffect = DragDrop.DoDragDrop(draggableGrid, _selectedRowForDrag, DragDropEffects.Move);
 
-                    if (de1 != DragDropEffects.None)
+                    if (dropEffect != DragDropEffects.None)
                     {
                         draggableGrid.SelectedItem = _selectedRowForDrag;
                     }
