@@ -138,13 +138,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 mergeVm.GridsToMerge.CollectionChanged -= mergeVm.GridsToMerge_CollectionChanged;
                 try
                 {
-                    var tabCurrent = mergeVm.GridsToMerge[mergeVm.PrimaryGridIndex];
-                    var tabDraged = mergeVm.GridsToMerge[rowIndex];
+                    var primaryItem = mergeVm.GridsToMerge[mergeVm.PrimaryGridIndex];
+                    var draggedItem = mergeVm.GridsToMerge[rowIndex];
                     mergeVm.GridsToMerge.RemoveAt(rowIndex);
-                    mergeVm.GridsToMerge.Insert(currentRowIndex, tabDraged);
-                    if (tabCurrent != null)
+                    mergeVm.GridsToMerge.Insert(currentRowIndex, draggedItem);
+                    if (primaryItem != null)
                     {
-                        mergeVm.PrimaryGridIndex = mergeVm.GridsToMerge.IndexOf(tabCurrent);
+                        mergeVm.PrimaryGridIndex = mergeVm.GridsToMerge.IndexOf(primaryItem);
                     }
                 }
                 finally
