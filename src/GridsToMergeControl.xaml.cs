@@ -293,16 +293,16 @@ namespace TeltaTro.RasterEngine.UI.Controls
                             = owner
                         };
                     }
-                    Grid _infoGrd = new Grid();
-                    _infoWindow.Content = _infoGrd;
-                    Border _infoonTopBrd = new Border()
+                    Grid infoGrid = new Grid();
+                    _infoWindow.Content = infoGrid;
+                    Border infoBorder = new Border()
                     {
                         Background = Brushes.WhiteSmoke,
                         BorderBrush = Brushes.Silver,
                         BorderThickness = new Thickness(1),
                         Name = "InfoPopup"
                     };
-                    _infoGrd.Children.Add(_infoonTopBrd);
+                    infoGrid.Children.Add(infoBorder);
                 }
                 try
                 {
@@ -313,9 +313,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     basicInfo.InfoPopupHeader.Text = Strings.ResourceManager.GetString("Info") + " " + System.IO.Path.GetFileNameWithoutExtension(fileName);
                     basicInfo.rasterPropertyGrid.SelectedObject = basicInfoVm;
 
-                    if (_infoWindow.Content is Grid _infoGrd && (_infoGrd.Children[0] is Border _infoBorder))
+                    if (_infoWindow.Content is Grid infoGrid && (infoGrid.Children[0] is Border infoBorder))
                     {
-                        _infoBorder.Child = basicInfo;
+                        infoBorder.Child = basicInfo;
                     }
                     _infoWindow.Show();
                 }
