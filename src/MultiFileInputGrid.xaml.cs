@@ -117,10 +117,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     ContentPresenter myContentPresenter = FindVisualChild<ContentPresenter>(listBoxItem);
 
                     // Finding the data grid from the DataTemplate that is set on that ContentPresenter
-                    DataGrid myTextBlock = (DataGrid)myContentPresenter.ContentTemplate.FindName("groupListView", myContentPresenter);
-                    myTextBlock.SelectionChanged -= GroupListView_OnSelectionChanged;
-                    myTextBlock.SelectedItems.Clear();
-                    myTextBlock.SelectionChanged += GroupListView_OnSelectionChanged;
+                    DataGrid fileGrid = (DataGrid)myContentPresenter.ContentTemplate.FindName("groupListView", myContentPresenter);
+                    fileGrid.SelectionChanged -= GroupListView_OnSelectionChanged;
+                    fileGrid.SelectedItems.Clear();
+                    fileGrid.SelectionChanged += GroupListView_OnSelectionChanged;
                 }
             }
         }
