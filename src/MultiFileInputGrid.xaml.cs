@@ -91,15 +91,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">event argument.</param>
         private void ListBox_KeyDown(object sender, KeyEventArgs e)
         {
-            DataGrid currListBox = sender as DataGrid;
-            if (currListBox == null)
+            DataGrid fileGrid = sender as DataGrid;
+            if (fileGrid == null)
                 e.Handled = true;
 
-            MultiFileInputGroup grp = currListBox.DataContext as MultiFileInputGroup;
+            MultiFileInputGroup grp = fileGrid.DataContext as MultiFileInputGroup;
 
             if (e.Key == Key.Delete && grp != null)
             {
-              grp.RemoveFileFromGroupCommand.Execute(currListBox.SelectedItems);
+              grp.RemoveFileFromGroupCommand.Execute(fileGrid.SelectedItems);
             }
         }
 
