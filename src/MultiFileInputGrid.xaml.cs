@@ -36,9 +36,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">event argument.</param>
         private void OK_OnClick(object sender, RoutedEventArgs e)
         {
-            PropertyGrid topMostPropertyGraid = PropertyGrid.FindTopmostPropertyGridInVisualTree(e.Source as DependencyObject);
-            topMostPropertyGraid.RemoveTab(0);
-            ((RasterContainer)((topMostPropertyGraid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
+            PropertyGrid topMostPropertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(e.Source as DependencyObject);
+            topMostPropertyGrid.RemoveTab(0);
+            ((RasterContainer)((topMostPropertyGrid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
             this.CloseMultiFileInputPanel(sender, new ApplyOptionsEventArgs() { ApplyOptions = true });
         }
 
@@ -49,9 +49,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">event argument.</param>
         private void Cancel_OnClick(object sender, RoutedEventArgs e)
         {
-            PropertyGrid topMostPropertyGraid = PropertyGrid.FindTopmostPropertyGridInVisualTree(this);
-            topMostPropertyGraid.RemoveTab(0);
-            ((RasterContainer)((topMostPropertyGraid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
+            PropertyGrid topMostPropertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(this);
+            topMostPropertyGrid.RemoveTab(0);
+            ((RasterContainer)((topMostPropertyGrid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
             this.CloseMultiFileInputPanel(sender, new ApplyOptionsEventArgs());
         }
 
