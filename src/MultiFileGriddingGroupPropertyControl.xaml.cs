@@ -56,10 +56,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public MultiFileGriddingGroupPropertyControl()
         {
             InitializeComponent();
-            DataContextChanged += MultiFileGridInputHeader_DataContextChanged;
+            DataContextChanged += MultiFileGriddingGroupPropertyControl_DataContextChanged;
         }
 
-        private void MultiFileGridInputHeader_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void MultiFileGriddingGroupPropertyControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             ViewModels.Gridding.MultiFileInputGroup oldViewmodel = e.OldValue as ViewModels.Gridding.MultiFileInputGroup;
             if (oldViewmodel != null)
