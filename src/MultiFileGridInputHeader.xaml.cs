@@ -49,11 +49,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 optContainer.FooterVisibility = Visibility.Collapsed;
 
                 // view model
-                var window = propertyGrid.DataContext as GridCreationViewModel;
+                var gridCreationVm = propertyGrid.DataContext as GridCreationViewModel;
 
-                if (window != null)
+                if (gridCreationVm != null)
                 {
-                    var optionVM = window.CloneMultiFileGriddingInputVm(window.MultiInputFileUpload);
+                    var optionVM = gridCreationVm.CloneMultiFileGriddingInputVm(gridCreationVm.MultiInputFileUpload);
 
                     MultiFileInputGrid mFileInputGrid = new MultiFileInputGrid()
                     {
@@ -68,8 +68,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     {
                         if (arguments.ApplyOptions)
                         {
-                            window.MultiInputFileUpload = mFileInputGrid.DataContext as MultiFileGriddingInputVm;
-                            UpdateModelSettings(window);
+                            gridCreationVm.MultiInputFileUpload = mFileInputGrid.DataContext as MultiFileGriddingInputVm;
+                            UpdateModelSettings(gridCreationVm);
                         }
                     };
                     propertyGrid.AddTab("Intervals", mFileInputGrid, false);
@@ -129,9 +129,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     optContainer.FooterVisibility = Visibility.Collapsed;
 
                     // view model
-                    var window = propertyGrid.DataContext as GridCreationViewModel;
+                    var gridCreationVm = propertyGrid.DataContext as GridCreationViewModel;
 
-                    if (window != null)
+                    if (gridCreationVm != null)
                     {
                         GriddingOptions gOptions = new GriddingOptions()
                         {
@@ -143,14 +143,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
                         //// Cloning keyvaluevariable
                         GriddingOptionsVm optionsVm = new GriddingOptionsVm();
-                        optionsVm.ApplyToAll = window.OptionsVm.ApplyToAll;
+                        optionsVm.ApplyToAll = gridCreationVm.OptionsVm.ApplyToAll;
 
                         KeyValueSelectorVm<string, GriddingOptionsModel> griddingOptions =
                             new KeyValueSelectorVm<string, GriddingOptionsModel>();
 
-                        if (window.DataConditioningCollection != null)
+                        if (gridCreationVm.DataConditioningCollection != null)
                         {
-                            foreach (var key in window.DataConditioningCollection.ItemSource)
+                            foreach (var key in gridCreationVm.DataConditioningCollection.ItemSource)
                             {
                                 GriddingOptionsModel gridOption = new GriddingOptionsModel();
                                 gridOption.IsInValidRangeSpecified = key.Value.IsInValidRangeSpecified;
@@ -183,11 +183,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
                             optionsVm.OptionsModel = optionsVm.DataConditioningCollection.SelectedValue.Value;
                             optionsVm.InValidRange = new GriddingInValidRange(optionsVm.DataConditioningCollection.SelectedValue.Value,
                                 TeltaTro.RasterEngine.UI.Resources.Strings.GridDataCond_SpecInvalidValues, TeltaTro.RasterEngine.UI.Resources.Strings.GridDataCond_SpecInvalidRanges, true);
-                            optionsVm.ClipRegionTypesVm.SelectedIndex = window.OptionsVm.ClipRegionTypesVm.SelectedIndex;
-                            optionsVm.ActionTypesVm.SelectedIndex = window.OptionsVm.ActionTypesVm.SelectedIndex;
-                            optionsVm.ClipRectangleRegionVm = window.OptionsVm.ClipRectangleRegionVm;
-                            optionsVm.PolygonTypesVm = window.OptionsVm.PolygonTypesVm;
-                            optionsVm.IsLASFilteringApplicable = window.IslasFilteringApplicable();
+                            optionsVm.ClipRegionTypesVm.SelectedIndex = gridCreationVm.OptionsVm.ClipRegionTypesVm.SelectedIndex;
+                            optionsVm.ActionTypesVm.SelectedIndex = gridCreationVm.OptionsVm.ActionTypesVm.SelectedIndex;
+                            optionsVm.ClipRectangleRegionVm = gridCreationVm.OptionsVm.ClipRectangleRegionVm;
+                            optionsVm.PolygonTypesVm = gridCreationVm.OptionsVm.PolygonTypesVm;
+                            optionsVm.IsLASFilteringApplicable = gridCreationVm.IslasFilteringApplicable();
 
                             optionsVm.ClassfilterDetails = new GriddingInValidRange(optionsVm.OptionsModel,
                                 Strings.GriddingOptions_ClassNumbersList, Strings.GriddingOptions_ClassNumbersList, false);
