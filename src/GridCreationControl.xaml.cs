@@ -305,17 +305,17 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        private UserControl CreateGroupSelectionControl(GridCreationViewModel mainWindowVm)
+        private UserControl CreateGroupSelectionControl(GridCreationViewModel gridCreationVm)
         {
             var uc = new GroupSelection { VerticalAlignment = VerticalAlignment.Stretch, VerticalContentAlignment = VerticalAlignment.Stretch, HorizontalAlignment = HorizontalAlignment.Stretch, HorizontalContentAlignment = HorizontalAlignment.Stretch };
             GroupSelectionVm vm = null;
-            if (mainWindowVm.GroupSelectionVm != null)
+            if (gridCreationVm.GroupSelectionVm != null)
             {
-                vm = mainWindowVm.GroupSelectionVm.Clone() as GroupSelectionVm;
+                vm = gridCreationVm.GroupSelectionVm.Clone() as GroupSelectionVm;
             }
             else
             {
-                vm = new GroupSelectionVm(mainWindowVm);
+                vm = new GroupSelectionVm(gridCreationVm);
             }
 
             uc.DataContext = vm;
