@@ -52,8 +52,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 }
 
                 var color = (System.Windows.Media.Color)values[1];
-                var obj = new BitmapImage(new Uri(string.Format("pack://application:,,,/TeltaTro.RasterEngine.UI.Controls;component/Resource/Patterns/LStyle_{0}.png", index)));
-                var bmp = BitmapImage2Bitmap(obj);
+                var patternImage = new BitmapImage(new Uri(string.Format("pack://application:,,,/TeltaTro.RasterEngine.UI.Controls;component/Resource/Patterns/LStyle_{0}.png", index)));
+                var bmp = BitmapImage2Bitmap(patternImage);
 
                 // The alpha of the chosen colour is dropped, because FromArgb with three
                 // components gives an opaque colour.
