@@ -101,11 +101,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 // Re-encodes the GDI bitmap as PNG and loads the BitmapImage from a separate byte
                 // copy, so the returned image does not depend on the handle deleted in finally.
-                var bitmap1 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                var bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 var pngBitmapEncoder = new PngBitmapEncoder();
                 var memoryStream = new System.IO.MemoryStream();
 
-                pngBitmapEncoder.Frames.Add(BitmapFrame.Create(bitmap1));
+                pngBitmapEncoder.Frames.Add(BitmapFrame.Create(bitmapSource));
                 pngBitmapEncoder.Save(memoryStream);
 
                 bitmapImage.BeginInit();
