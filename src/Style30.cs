@@ -31,14 +31,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
         {
             // A thickness below 1 is treated as 1, so ticks and gaps never get smaller than they
             // are at thickness 1.
-            double _lineWidth = _strokeThickness;
+            double lineWidth = _strokeThickness;
             if (_strokeThickness < 1)
             {
-                _lineWidth = 1;
+                lineWidth = 1;
             }
 
-            double wavelength = 22 * _lineWidth;
-            double amplitude = 1 * _lineWidth;
+            double wavelength = 22 * lineWidth;
+            double amplitude = 1 * lineWidth;
 
             // The unit direction is turned 90 degrees and scaled to twice the width, so each tick
             // runs from +perp to -perp and is 4 widths long.
@@ -47,7 +47,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             Matrix rotation = new Matrix();
             rotation.Rotate(90);
             perp *= rotation;
-            perp *= 2 * _lineWidth;
+            perp *= 2 * lineWidth;
             double h = Math.Sqrt((X2 - X1) * (X2 - X1) + (Y2 - Y1) * (Y2 - Y1));
             // segments is the length counted in wavelengths, so xunit and yunit are one wavelength
             // along the line and xamp and yamp are one amplitude. Example: width 1 on

@@ -29,21 +29,21 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         public override Geometry RenderItem(double X1, double Y1, double X2, double Y2)
         {
-            double _lineWidth = _strokeThickness;
+            double lineWidth = _strokeThickness;
             if (_strokeThickness < 1)
             {
-                _lineWidth = 1;
+                lineWidth = 1;
             }
 
-            double wavelength = 22*_lineWidth;
-            double amplitude = 10*_lineWidth;
+            double wavelength = 22*lineWidth;
+            double amplitude = 10*lineWidth;
 
             Vector perp = new Vector(X2 - X1, Y2 - Y1);
             perp.Normalize();
             Matrix rotation = new Matrix();
             rotation.Rotate(90);
             perp *= rotation;
-            perp *= 2*_lineWidth;
+            perp *= 2*lineWidth;
             double h = Math.Sqrt((X2 - X1) * (X2 - X1) + (Y2 - Y1) * (Y2 - Y1));
             double segments = h / wavelength;
             double xunit = (X2 - X1) / segments;
