@@ -42,7 +42,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Utilities
                 else
                 {
                     bool tabOption = outType.ToString().Equals(Strings.ResourceManager.GetString("Export_Tab"), StringComparison.CurrentCultureIgnoreCase);
-                    if ((int) vmDef.ExportToOption.SelectedValue.Value == 1)
+                    if (vmDef.ExportToOption.SelectedValue.Value == ExportToOption.Tab)
                         tabOption = true;
                     if (vmDef.IsContinuous)
                     {
