@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows;
 using TeltaTro.RasterEngine.UI.Controls.Helpers.Extensions;
 using System.Windows.Threading;
+using TeltaTro.RasterEngine.UI.ViewModels.Analysis;
 
 namespace TeltaTro.RasterEngine.UI.Controls.Processing
 {
@@ -65,11 +66,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Processing
                         {
                             return;
                         }
-                        if (mergeVm.MergeRegionTypesVm.SelectedValue.Value == 1 && mergeVm.SelectedRaster != null)
+                        if (mergeVm.MergeRegionTypesVm.SelectedValue.Value == (int)RegionArea.Rectangle && mergeVm.SelectedRaster != null)
                         {
                             mergeVm.MergeTypeRectRegion.FillRectangleRegionDetails(0, mergeVm.SelectedRaster.RasterCoordinateString);
                         }
-                        if (mergeVm.MergeRegionTypesVm.SelectedValue.Value == 2 && mergeVm.SelectedRaster != null)
+                        if (mergeVm.MergeRegionTypesVm.SelectedValue.Value == (int)RegionArea.MapExtent && mergeVm.SelectedRaster != null)
                         {
                             mergeVm.MergeTypeRectRegion.FillMapExtentDetails(mergeVm.SelectedRaster.FileName, mergeVm.SelectedRaster.RasterCoordinateString);
                         }
