@@ -34,8 +34,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         args.IsHidden = viewModel.MergeRegionTypesVm.SelectedIndex == 0 || viewModel.EditPrimaryRaster;
                         if (!args.IsHidden && viewModel.MergeRegionTypesVm.SelectedIndex == 1)
                         {
-                            var clipRectangleRegionVm = viewModel.MergeTypeRectRegion;
-                            clipRectangleRegionVm.ResetRectangleDetails();
+                            viewModel.MergeTypeRectRegion.ResetRectangleDetails();
                             return;
                         }
                     }
