@@ -103,10 +103,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (e.LeftButton == MouseButtonState.Pressed && _selectedRowForDrag != null)
                 {
-                    var de = DragDropEffects.Move;
-                    var de1 = DragDrop.DoDragDrop(draggableGrid, _selectedRowForDrag, de);
+                    var dropEffect = DragDrop.DoDragDrop(draggableGrid, _selectedRowForDrag, DragDropEffects.Move);
 
-                    if (de1 != DragDropEffects.None)
+                    if (dropEffect != DragDropEffects.None)
                     {
                         draggableGrid.SelectedItem = _selectedRowForDrag;
                     }
@@ -139,13 +138,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 mergeVm.GridsToMerge.CollectionChanged -= mergeVm.GridsToMerge_CollectionChanged;
                 try
                 {
-                    var tabCurrent = mergeVm.GridsToMerge[mergeVm.PrimaryGridIndex];
-                    var tabDraged = mergeVm.GridsToMerge[rowIndex];
+                    var primaryItem = mergeVm.GridsToMerge[mergeVm.PrimaryGridIndex];
+                    var draggedItem = mergeVm.GridsToMerge[rowIndex];
                     mergeVm.GridsToMerge.RemoveAt(rowIndex);
-                    mergeVm.GridsToMerge.Insert(currentRowIndex, tabDraged);
-                    if (tabCurrent != null)
+                    mergeVm.GridsToMerge.Insert(currentRowIndex, draggedItem);
+                    if (primaryItem != null)
                     {
-                        mergeVm.PrimaryGridIndex = mergeVm.GridsToMerge.IndexOf(tabCurrent);
+                        mergeVm.PrimaryGridIndex = mergeVm.GridsToMerge.IndexOf(primaryItem);
                     }
                 }
                 finally
@@ -288,22 +287,22 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     _infoWindow.Closing += infoWindow_Closing;
                     if (_infoWindow.Owner == null && owner != IntPtr.Zero)
                     {
-                        WindowInteropHelper x = new WindowInteropHelper(_infoWindow)
+                        new WindowInteropHelper(_infoWindow)
                         {
                             Owner
                             = owner
                         };
                     }
-                    Grid _infoGrd = new Grid();
-                    _infoWindow.Content = _infoGrd;
-                    Border _infoonTopBrd = new Border()
+                    Grid infoGrid = new Grid();
+                    _infoWindow.Content = infoGrid;
+                    Border infoBorder = new Border()
                     {
                         Background = Brushes.WhiteSmoke,
                         BorderBrush = Brushes.Silver,
                         BorderThickness = new Thickness(1),
                         Name = "InfoPopup"
                     };
-                    _infoGrd.Children.Add(_infoonTopBrd);
+                    infoGrid.Children.Add(infoBorder);
                 }
                 try
                 {
@@ -314,9 +313,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     basicInfo.InfoPopupHeader.Text = Strings.ResourceManager.GetString("Info") + " " + System.IO.Path.GetFileNameWithoutExtension(fileName);
                     basicInfo.rasterPropertyGrid.SelectedObject = basicInfoVm;
 
-                    if (_infoWindow.Content is Grid _infoGrd && (_infoGrd.Children[0] is Border _infoBorder))
+                    if (_infoWindow.Content is Grid infoGrid && (infoGrid.Children[0] is Border infoBorder))
                     {
-                        _infoBorder.Child = basicInfo;
+                        infoBorder.Child = basicInfo;
                     }
                     _infoWindow.Show();
                 }
@@ -444,7 +443,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (((string)value).Length > 0)
                 {
-                    float floatValue = float.Parse((string)value, System.Threading.Thread.CurrentThread.CurrentCulture);
+                    float.Parse((string)value, System.Threading.Thread.CurrentThread.CurrentCulture);
                 }
                 else
                     return new ValidationResult(false, Strings.ResourceManager.GetString("ErrorMessage_InvalidNumber"));

@@ -52,8 +52,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 }
 
                 var color = (System.Windows.Media.Color)values[1];
-                var obj = new BitmapImage(new Uri(string.Format("pack://application:,,,/TeltaTro.RasterEngine.UI.Controls;component/Resource/Patterns/LStyle_{0}.png", index)));
-                var bmp = BitmapImage2Bitmap(obj);
+                var patternImage = new BitmapImage(new Uri(string.Format("pack://application:,,,/TeltaTro.RasterEngine.UI.Controls;component/Resource/Patterns/LStyle_{0}.png", index)));
+                var bmp = BitmapImage2Bitmap(patternImage);
 
                 // The alpha of the chosen colour is dropped, because FromArgb with three
                 // components gives an opaque colour.
@@ -101,11 +101,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 // Re-encodes the GDI bitmap as PNG and loads the BitmapImage from a separate byte
                 // copy, so the returned image does not depend on the handle deleted in finally.
-                var bitmap1 = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                var bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 var pngBitmapEncoder = new PngBitmapEncoder();
                 var memoryStream = new System.IO.MemoryStream();
 
-                pngBitmapEncoder.Frames.Add(BitmapFrame.Create(bitmap1));
+                pngBitmapEncoder.Frames.Add(BitmapFrame.Create(bitmapSource));
                 pngBitmapEncoder.Save(memoryStream);
 
                 bitmapImage.BeginInit();

@@ -56,10 +56,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
         public MultiFileGriddingGroupPropertyControl()
         {
             InitializeComponent();
-            DataContextChanged += MultiFileGridInputHeader_DataContextChanged;
+            DataContextChanged += MultiFileGriddingGroupPropertyControl_DataContextChanged;
         }
 
-        private void MultiFileGridInputHeader_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void MultiFileGriddingGroupPropertyControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             ViewModels.Gridding.MultiFileInputGroup oldViewmodel = e.OldValue as ViewModels.Gridding.MultiFileInputGroup;
             if (oldViewmodel != null)
@@ -147,14 +147,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 {
                     if(item.PropertyId.Equals("ID_SelectedProjection"))
                     {
-                        if (string.IsNullOrEmpty(((GroupProperties) groupProperties).SelectedProjection))
+                        if (string.IsNullOrEmpty(groupProperties.SelectedProjection))
                         {
                             args.IsHidden = true;
                         }
                     }
                     else if(item.PropertyId.Equals("ID_ProjectionSetting"))
                     {
-                        if (!string.IsNullOrEmpty(((GroupProperties)groupProperties).SelectedProjection))
+                        if (!string.IsNullOrEmpty(groupProperties.SelectedProjection))
                         {
                             args.IsHidden = true;
                         }

@@ -36,9 +36,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">event argument.</param>
         private void OK_OnClick(object sender, RoutedEventArgs e)
         {
-            PropertyGrid topMostPropertyGraid = PropertyGrid.FindTopmostPropertyGridInVisualTree(e.Source as DependencyObject);
-            topMostPropertyGraid.RemoveTab(0);
-            ((RasterContainer)((topMostPropertyGraid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
+            PropertyGrid topMostPropertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(e.Source as DependencyObject);
+            topMostPropertyGrid.RemoveTab(0);
+            ((RasterContainer)((topMostPropertyGrid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
             this.CloseMultiFileInputPanel(sender, new ApplyOptionsEventArgs() { ApplyOptions = true });
         }
 
@@ -49,9 +49,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">event argument.</param>
         private void Cancel_OnClick(object sender, RoutedEventArgs e)
         {
-            PropertyGrid topMostPropertyGraid = PropertyGrid.FindTopmostPropertyGridInVisualTree(this);
-            topMostPropertyGraid.RemoveTab(0);
-            ((RasterContainer)((topMostPropertyGraid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
+            PropertyGrid topMostPropertyGrid = PropertyGrid.FindTopmostPropertyGridInVisualTree(this);
+            topMostPropertyGrid.RemoveTab(0);
+            ((RasterContainer)((topMostPropertyGrid.Parent as FrameworkElement).Parent as FrameworkElement).Parent).FooterVisibility = Visibility.Visible;
             this.CloseMultiFileInputPanel(sender, new ApplyOptionsEventArgs());
         }
 
@@ -91,15 +91,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// <param name="e">event argument.</param>
         private void ListBox_KeyDown(object sender, KeyEventArgs e)
         {
-            DataGrid currListBox = sender as DataGrid;
-            if (currListBox == null)
+            DataGrid fileGrid = sender as DataGrid;
+            if (fileGrid == null)
                 e.Handled = true;
 
-            MultiFileInputGroup grp = currListBox.DataContext as MultiFileInputGroup;
+            MultiFileInputGroup grp = fileGrid.DataContext as MultiFileInputGroup;
 
             if (e.Key == Key.Delete && grp != null)
             {
-              grp.RemoveFileFromGroupCommand.Execute(currListBox.SelectedItems);
+              grp.RemoveFileFromGroupCommand.Execute(fileGrid.SelectedItems);
             }
         }
 
@@ -117,10 +117,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     ContentPresenter myContentPresenter = FindVisualChild<ContentPresenter>(listBoxItem);
 
                     // Finding the data grid from the DataTemplate that is set on that ContentPresenter
-                    DataGrid myTextBlock = (DataGrid)myContentPresenter.ContentTemplate.FindName("groupListView", myContentPresenter);
-                    myTextBlock.SelectionChanged -= GroupListView_OnSelectionChanged;
-                    myTextBlock.SelectedItems.Clear();
-                    myTextBlock.SelectionChanged += GroupListView_OnSelectionChanged;
+                    DataGrid fileGrid = (DataGrid)myContentPresenter.ContentTemplate.FindName("groupListView", myContentPresenter);
+                    fileGrid.SelectionChanged -= GroupListView_OnSelectionChanged;
+                    fileGrid.SelectedItems.Clear();
+                    fileGrid.SelectionChanged += GroupListView_OnSelectionChanged;
                 }
             }
         }
