@@ -111,7 +111,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 			}
 		}
@@ -165,7 +165,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 			}
 		}
