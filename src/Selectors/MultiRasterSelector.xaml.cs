@@ -362,7 +362,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 if (raster != null)
                 {
                     int index = CmbItemSource.IndexOf(raster);
-                    bool source = chkBox.IsChecked.Value;
+                    bool isChecked = chkBox.IsChecked.Value;
 
                     // Index 0 is taken to be the dummy that SetComboItemSource places at the head.
                     if (index == 0)
@@ -372,12 +372,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
                         foreach (RasterViewModel item in CmbItemSource)
                         {
-                            item.IsSelected = source;
+                            item.IsSelected = isChecked;
                         }
                     }
                     else
                     {
-                        if (source == true)
+                        if (isChecked == true)
                         {
                             bool flag = false;
 
@@ -399,7 +399,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                             if (CmbItemSource.Count > 1)
                             {
                                 // Unchecking any raster always unchecks the dummy.
-                                CmbItemSource[0].IsSelected = source;
+                                CmbItemSource[0].IsSelected = isChecked;
                             }
                         }
                     }
