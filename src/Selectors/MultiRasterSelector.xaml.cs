@@ -379,19 +379,19 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                     {
                         if (isChecked == true)
                         {
-                            bool flag = false;
+                            bool allChecked = false;
 
                             // Example: with A and B checked, checking C leaves no unchecked raster
                             // besides the dummy, so the dummy becomes checked. If B were
                             // unchecked, the dummy would stay unchecked.
                             if (!CmbItemSource.Any(x => x.IsSelected == false && x != raster && CmbItemSource.IndexOf(x) != 0))
                             {
-                                flag = true;
+                                allChecked = true;
                             }
 
                             if (CmbItemSource.Count > 1)
                             {
-                                CmbItemSource[0].IsSelected = flag;
+                                CmbItemSource[0].IsSelected = allChecked;
                             }
                         }
                         else
