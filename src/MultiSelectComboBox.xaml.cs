@@ -320,15 +320,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// </summary>
         private void ChkFileName_OnClick(object sender, RoutedEventArgs e)
         {
-            CheckBox parent = sender as CheckBox;
-            ComboBoxItem cbItem = MIRasterVisualTreeHelper.FindParent<ComboBoxItem>(parent);
+            CheckBox checkBox = sender as CheckBox;
+            ComboBoxItem cbItem = MIRasterVisualTreeHelper.FindParent<ComboBoxItem>(checkBox);
             if (cbItem != null)
             {
                 var item = cbItem.DataContext as Node;
                 if (item != null)
                 {
                     var index = MultiSelectComboItemsSource.IndexOf(item);
-                    var isChecked = parent.IsChecked.Value;
+                    var isChecked = checkBox.IsChecked.Value;
                     // Row 0 copies its state to every row, itself included.
                     if (index == 0)
                     {
