@@ -261,8 +261,8 @@ namespace TeltaTro.RasterEngine.UI.Controls
             ObservableCollection<string> temp = new ObservableCollection<string>();
             // Rows titled with the row-0 text are left out, even when that title came from the
             // source.
-            var _selectedItems = MultiSelectComboItemsSource.Where(x => x.IsSelected && x.Title != Strings.ResourceManager.GetString("MultiSelectCombo_All")).Select(x => x.Title);
-            foreach (var item in _selectedItems)
+            var checkedTitles = MultiSelectComboItemsSource.Where(x => x.IsSelected && x.Title != Strings.ResourceManager.GetString("MultiSelectCombo_All")).Select(x => x.Title);
+            foreach (var item in checkedTitles)
             {
                 temp.Add(item);
             }
