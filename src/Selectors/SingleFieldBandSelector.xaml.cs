@@ -43,7 +43,6 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
         private void rbField_Checked(object sender, RoutedEventArgs e)
         {
-            var radiocheckbox = (RadioButton)sender;
         }
 
         private void rbField_Click(object sender, RoutedEventArgs e)
