@@ -47,8 +47,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
         private void rbField_Click(object sender, RoutedEventArgs e)
         {
-            var obj = DataContext as SingleFieldBandSelectorVm;
-            if (obj == null)
+            var singleFieldBandSelectorVm = DataContext as SingleFieldBandSelectorVm;
+            if (singleFieldBandSelectorVm == null)
                 return;
             var radiocheckbox = (RadioButton)sender;
             if (radiocheckbox == null)
@@ -56,9 +56,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
             if (radiocheckbox.Name == "rb_SelectAll")
             {
-                obj.AllSingleEnabled = "All";
-                obj.SelectedFieldBand = TeltaTro.RasterEngine.UI.Resources.Strings.FieldBand_AllFieldsAllBands;
-                EnableDisableBands(obj);
+                singleFieldBandSelectorVm.AllSingleEnabled = "All";
+                singleFieldBandSelectorVm.SelectedFieldBand = TeltaTro.RasterEngine.UI.Resources.Strings.FieldBand_AllFieldsAllBands;
+                EnableDisableBands(singleFieldBandSelectorVm);
             }
 
             if (radiocheckbox.Name != "rbField")
@@ -70,8 +70,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 return;
             rasterfield.IsSelected = true;
             rb_SelectAll.IsChecked = false;
-            obj.IsAllFieldBandSelected = false;
-            obj.AllSingleEnabled = "";
+            singleFieldBandSelectorVm.IsAllFieldBandSelected = false;
+            singleFieldBandSelectorVm.AllSingleEnabled = "";
             foreach (var item in rasterfield.BandList)
                 item.IsSelected = true;
             foreach (var field in rasterfield.Parent.FieldList.Where(field => field.FieldIndex != rasterfield.FieldIndex))
@@ -80,7 +80,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 foreach (var item in field.BandList)
                     item.IsSelected = false;
             }
-            EnableDisableBands(obj);
+            EnableDisableBands(singleFieldBandSelectorVm);
         }
 
         private void chkBoxBand_Click(object sender, RoutedEventArgs e)
