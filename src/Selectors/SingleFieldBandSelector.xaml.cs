@@ -100,10 +100,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                     item.IsSelected = false;
             }
             var singleFieldBandSelectorVm = DataContext as SingleFieldBandSelectorVm;
-            var vm = singleFieldBandSelectorVm.SelectedRasterVm.FieldList.FirstOrDefault(v => v.IsSelected);
-            if (vm != null)
+            var selectedField = singleFieldBandSelectorVm.SelectedRasterVm.FieldList.FirstOrDefault(v => v.IsSelected);
+            if (selectedField != null)
             {
-                var count = vm.BandList.Count(v => v.IsSelected);
+                var count = selectedField.BandList.Count(v => v.IsSelected);
                 singleFieldBandSelectorVm.AllSingleEnabled = count == 1 ? "Single" : String.Empty;
                 EnableDisableBands(singleFieldBandSelectorVm);
             }
