@@ -29,11 +29,11 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 return;
             }
 
-            FieldBandInfoListSingleSelectVm thisListbox = DataContext as FieldBandInfoListSingleSelectVm;
+            FieldBandInfoListSingleSelectVm selectVm = DataContext as FieldBandInfoListSingleSelectVm;
 
-            if (thisListbox != null)
+            if (selectVm != null)
             {
-                thisListbox.IsPopupOpen = false;
+                selectVm.IsPopupOpen = false;
             }
         }
 
