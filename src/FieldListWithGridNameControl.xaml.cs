@@ -18,13 +18,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void UIElement_OnMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            var evenToRaise =
+            var eventToRaise =
                 new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                 {
                     RoutedEvent = MouseWheelEvent,
                     Source = sender
                 };
-            Parentlistbox.RaiseEvent(evenToRaise);
+            Parentlistbox.RaiseEvent(eventToRaise);
         }
 
         private void FieldList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)

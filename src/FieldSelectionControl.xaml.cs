@@ -20,13 +20,13 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void UIElement_OnMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            var evenToRaise =
+            var eventToRaise =
                 new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                 {
                     RoutedEvent = MouseWheelEvent,
                     Source = sender
                 };
-            parentlistbox.RaiseEvent(evenToRaise);
+            parentlistbox.RaiseEvent(eventToRaise);
         }
     }
 }
