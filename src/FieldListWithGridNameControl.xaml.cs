@@ -29,12 +29,12 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void FieldList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var fieldVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
+            var rasterVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
             var bandSelectVm = DataContext as RasterFieldBandSelectVm;
-            if (bandSelectVm != null && fieldVm != null)
+            if (bandSelectVm != null && rasterVm != null)
             {
                 var param = sender as ListView;
-                bandSelectVm.SelectedRaster = fieldVm;
+                bandSelectVm.SelectedRaster = rasterVm;
                 if (param != null && param.SelectedIndex != -1)
                 {
                     bandSelectVm.SelectedRaster.FieldIndex = param.SelectedIndex;
@@ -55,11 +55,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            var fieldVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
+            var rasterVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
             var bandSelectVm = DataContext as RasterFieldBandSelectVm;
-            if (fieldVm == null || bandSelectVm == null || fieldVm.FieldList.Count != 1) return;
+            if (rasterVm == null || bandSelectVm == null || rasterVm.FieldList.Count != 1) return;
             ((ToggleButton) sender).IsChecked = false;
-            bandSelectVm.SelectedRaster = fieldVm;
+            bandSelectVm.SelectedRaster = rasterVm;
             bandSelectVm.IsPopupOpen = false;
         }
     }
