@@ -33,11 +33,11 @@ namespace TeltaTro.RasterEngine.UI.Controls
             var bandSelectVm = DataContext as RasterFieldBandSelectVm;
             if (bandSelectVm != null && rasterVm != null)
             {
-                var param = sender as ListView;
+                var fieldList = sender as ListView;
                 bandSelectVm.SelectedRaster = rasterVm;
-                if (param != null && param.SelectedIndex != -1)
+                if (fieldList != null && fieldList.SelectedIndex != -1)
                 {
-                    bandSelectVm.SelectedRaster.FieldIndex = param.SelectedIndex;
+                    bandSelectVm.SelectedRaster.FieldIndex = fieldList.SelectedIndex;
                 }
                 // Hack, for single array in the list
                 // As my RasterFieldBandSelectVm encloses the selected band selection medium as well as the
@@ -46,9 +46,9 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 // Ideally RasterFieldBandSelectVm should have another element of SelectableRaster (raster field
                 // holder), which would be reassigned (using ObservableObject) in concern 3 and 4.
                 bandSelectVm.IsPopupOpen = false;
-                if (param != null)
+                if (fieldList != null)
                 {
-                    param.SelectedIndex = -1;
+                    fieldList.SelectedIndex = -1;
                 }
             }
         }
