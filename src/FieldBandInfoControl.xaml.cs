@@ -50,14 +50,14 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         }
                     }
                     
-                    FieldBandInfoListSingleSelectVm datacontext = this.DataContext as FieldBandInfoListSingleSelectVm;
+                    FieldBandInfoListSingleSelectVm selectVm = this.DataContext as FieldBandInfoListSingleSelectVm;
 
-                    if (datacontext != null )
+                    if (selectVm != null )
                     {
-                        datacontext.SelectedField = fieldBandInfo.FieldName;
-                        datacontext.SelectedFieldIndex = (uint)fieldindex;
-                        datacontext.SelectedBandIndex = (uint)bandIndex;
-                        datacontext.IsPopupOpen = false;
+                        selectVm.SelectedField = fieldBandInfo.FieldName;
+                        selectVm.SelectedFieldIndex = (uint)fieldindex;
+                        selectVm.SelectedBandIndex = (uint)bandIndex;
+                        selectVm.IsPopupOpen = false;
                     }
 
                 }
