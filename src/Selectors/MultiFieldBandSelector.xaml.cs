@@ -33,13 +33,13 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                     // Turn off all the other Raster Fields Selection
                     foreach (var field in fieldListBox.Items)
                     {
-                        RasterFieldViewModel _field = field as RasterFieldViewModel;
+                        RasterFieldViewModel rasterField = field as RasterFieldViewModel;
 
                         // Fields are matched by FieldName, so any other field with the same name
                         // as the chosen one keeps its IsSelected state.
-                        if (_field.FieldName != selectedField.FieldName)
+                        if (rasterField.FieldName != selectedField.FieldName)
                         {
-                            _field.IsSelected = false;
+                            rasterField.IsSelected = false;
                         }
                     }
 
