@@ -29,7 +29,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 ListBox lbox = sender as ListBox;
                 FieldBandInfo fieldBandInfo = lbox.DataContext as FieldBandInfo;
                 int bandIndex = 0;
-                int fieldindex = 0;
+                int fieldIndex = 0;
                 //find selecetd field band info and deselect all other fields from listview
                 if (fieldBandInfo != null)
                 {
@@ -46,7 +46,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                         else
                         {
                             bandIndex = field.BandInfos[lbox.SelectedIndex].BandIndex;
-                            fieldindex = field.FieldIndex;
+                            fieldIndex = field.FieldIndex;
                         }
                     }
                     
@@ -55,7 +55,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
                     if (selectVm != null )
                     {
                         selectVm.SelectedField = fieldBandInfo.FieldName;
-                        selectVm.SelectedFieldIndex = (uint)fieldindex;
+                        selectVm.SelectedFieldIndex = (uint)fieldIndex;
                         selectVm.SelectedBandIndex = (uint)bandIndex;
                         selectVm.IsPopupOpen = false;
                     }
