@@ -258,21 +258,21 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 return;
             }
-            ObservableCollection<string> temp = new ObservableCollection<string>();
+            ObservableCollection<string> newSelection = new ObservableCollection<string>();
             // Rows titled with the row-0 text are left out, even when that title came from the
             // source.
             var checkedTitles = MultiSelectComboItemsSource.Where(x => x.IsSelected && x.Title != Strings.ResourceManager.GetString("MultiSelectCombo_All")).Select(x => x.Title);
             foreach (var item in checkedTitles)
             {
-                temp.Add(item);
+                newSelection.Add(item);
             }
 
             // Except compares as sets, case-sensitively, so order and duplicates are ignored.
             // Assigning fires OnSelectedItemsChanged, which reapplies the selection and checks row
             // 0 when everything is checked.
-            if (SelectedItems == null || (temp.Except(SelectedItems)).Any() || (SelectedItems.Except(temp)).Any())
+            if (SelectedItems == null || (newSelection.Except(SelectedItems)).Any() || (SelectedItems.Except(newSelection)).Any())
             {
-                SelectedItems = temp;
+                SelectedItems = newSelection;
             }
         }
 
