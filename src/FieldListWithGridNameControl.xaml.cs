@@ -18,26 +18,26 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void UIElement_OnMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            var evenToRaise =
+            var eventToRaise =
                 new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
                 {
                     RoutedEvent = MouseWheelEvent,
                     Source = sender
                 };
-            Parentlistbox.RaiseEvent(evenToRaise);
+            Parentlistbox.RaiseEvent(eventToRaise);
         }
 
         private void FieldList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var fieldVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
+            var rasterVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
             var bandSelectVm = DataContext as RasterFieldBandSelectVm;
-            if (bandSelectVm != null && fieldVm != null)
+            if (bandSelectVm != null && rasterVm != null)
             {
-                var param = sender as ListView;
-                bandSelectVm.SelectedRaster = fieldVm;
-                if (param != null && param.SelectedIndex != -1)
+                var fieldList = sender as ListView;
+                bandSelectVm.SelectedRaster = rasterVm;
+                if (fieldList != null && fieldList.SelectedIndex != -1)
                 {
-                    bandSelectVm.SelectedRaster.FieldIndex = param.SelectedIndex;
+                    bandSelectVm.SelectedRaster.FieldIndex = fieldList.SelectedIndex;
                 }
                 // Hack, for single array in the list
                 // As my RasterFieldBandSelectVm encloses the selected band selection medium as well as the
@@ -46,20 +46,20 @@ namespace TeltaTro.RasterEngine.UI.Controls
                 // Ideally RasterFieldBandSelectVm should have another element of SelectableRaster (raster field
                 // holder), which would be reassigned (using ObservableObject) in concern 3 and 4.
                 bandSelectVm.IsPopupOpen = false;
-                if (param != null)
+                if (fieldList != null)
                 {
-                    param.SelectedIndex = -1;
+                    fieldList.SelectedIndex = -1;
                 }
             }
         }
 
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            var fieldVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
+            var rasterVm = ((FrameworkElement) e.Source).DataContext as RasterViewModel;
             var bandSelectVm = DataContext as RasterFieldBandSelectVm;
-            if (fieldVm == null || bandSelectVm == null || fieldVm.FieldList.Count != 1) return;
+            if (rasterVm == null || bandSelectVm == null || rasterVm.FieldList.Count != 1) return;
             ((ToggleButton) sender).IsChecked = false;
-            bandSelectVm.SelectedRaster = fieldVm;
+            bandSelectVm.SelectedRaster = rasterVm;
             bandSelectVm.IsPopupOpen = false;
         }
     }

@@ -258,21 +258,21 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 return;
             }
-            ObservableCollection<string> temp = new ObservableCollection<string>();
+            ObservableCollection<string> newSelection = new ObservableCollection<string>();
             // Rows titled with the row-0 text are left out, even when that title came from the
             // source.
-            var _selectedItems = MultiSelectComboItemsSource.Where(x => x.IsSelected && x.Title != Strings.ResourceManager.GetString("MultiSelectCombo_All")).Select(x => x.Title);
-            foreach (var item in _selectedItems)
+            var checkedTitles = MultiSelectComboItemsSource.Where(x => x.IsSelected && x.Title != Strings.ResourceManager.GetString("MultiSelectCombo_All")).Select(x => x.Title);
+            foreach (var item in checkedTitles)
             {
-                temp.Add(item);
+                newSelection.Add(item);
             }
 
             // Except compares as sets, case-sensitively, so order and duplicates are ignored.
             // Assigning fires OnSelectedItemsChanged, which reapplies the selection and checks row
             // 0 when everything is checked.
-            if (SelectedItems == null || (temp.Except(SelectedItems)).Any() || (SelectedItems.Except(temp)).Any())
+            if (SelectedItems == null || (newSelection.Except(SelectedItems)).Any() || (SelectedItems.Except(newSelection)).Any())
             {
-                SelectedItems = temp;
+                SelectedItems = newSelection;
             }
         }
 
@@ -320,15 +320,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
         /// </summary>
         private void ChkFileName_OnClick(object sender, RoutedEventArgs e)
         {
-            CheckBox parent = sender as CheckBox;
-            ComboBoxItem cbItem = MIRasterVisualTreeHelper.FindParent<ComboBoxItem>(parent);
+            CheckBox checkBox = sender as CheckBox;
+            ComboBoxItem cbItem = MIRasterVisualTreeHelper.FindParent<ComboBoxItem>(checkBox);
             if (cbItem != null)
             {
                 var item = cbItem.DataContext as Node;
                 if (item != null)
                 {
                     var index = MultiSelectComboItemsSource.IndexOf(item);
-                    var isChecked = parent.IsChecked.Value;
+                    var isChecked = checkBox.IsChecked.Value;
                     // Row 0 copies its state to every row, itself included.
                     if (index == 0)
                     {

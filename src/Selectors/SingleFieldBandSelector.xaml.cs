@@ -43,13 +43,12 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
         private void rbField_Checked(object sender, RoutedEventArgs e)
         {
-            var radiocheckbox = (RadioButton)sender;
         }
 
         private void rbField_Click(object sender, RoutedEventArgs e)
         {
-            var obj = DataContext as SingleFieldBandSelectorVm;
-            if (obj == null)
+            var singleFieldBandSelectorVm = DataContext as SingleFieldBandSelectorVm;
+            if (singleFieldBandSelectorVm == null)
                 return;
             var radiocheckbox = (RadioButton)sender;
             if (radiocheckbox == null)
@@ -57,9 +56,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
 
             if (radiocheckbox.Name == "rb_SelectAll")
             {
-                obj.AllSingleEnabled = "All";
-                obj.SelectedFieldBand = TeltaTro.RasterEngine.UI.Resources.Strings.FieldBand_AllFieldsAllBands;
-                EnableDisableBands(obj);
+                singleFieldBandSelectorVm.AllSingleEnabled = "All";
+                singleFieldBandSelectorVm.SelectedFieldBand = TeltaTro.RasterEngine.UI.Resources.Strings.FieldBand_AllFieldsAllBands;
+                EnableDisableBands(singleFieldBandSelectorVm);
             }
 
             if (radiocheckbox.Name != "rbField")
@@ -71,8 +70,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 return;
             rasterfield.IsSelected = true;
             rb_SelectAll.IsChecked = false;
-            obj.IsAllFieldBandSelected = false;
-            obj.AllSingleEnabled = "";
+            singleFieldBandSelectorVm.IsAllFieldBandSelected = false;
+            singleFieldBandSelectorVm.AllSingleEnabled = "";
             foreach (var item in rasterfield.BandList)
                 item.IsSelected = true;
             foreach (var field in rasterfield.Parent.FieldList.Where(field => field.FieldIndex != rasterfield.FieldIndex))
@@ -81,7 +80,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                 foreach (var item in field.BandList)
                     item.IsSelected = false;
             }
-            EnableDisableBands(obj);
+            EnableDisableBands(singleFieldBandSelectorVm);
         }
 
         private void chkBoxBand_Click(object sender, RoutedEventArgs e)
@@ -101,10 +100,10 @@ namespace TeltaTro.RasterEngine.UI.Controls.Selectors
                     item.IsSelected = false;
             }
             var singleFieldBandSelectorVm = DataContext as SingleFieldBandSelectorVm;
-            var vm = singleFieldBandSelectorVm.SelectedRasterVm.FieldList.FirstOrDefault(v => v.IsSelected);
-            if (vm != null)
+            var selectedField = singleFieldBandSelectorVm.SelectedRasterVm.FieldList.FirstOrDefault(v => v.IsSelected);
+            if (selectedField != null)
             {
-                var count = vm.BandList.Count(v => v.IsSelected);
+                var count = selectedField.BandList.Count(v => v.IsSelected);
                 singleFieldBandSelectorVm.AllSingleEnabled = count == 1 ? "Single" : String.Empty;
                 EnableDisableBands(singleFieldBandSelectorVm);
             }
