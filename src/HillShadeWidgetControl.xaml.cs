@@ -20,21 +20,21 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
         private void SunShadowAzimuth_WidgetPositionChanged(object sender, ValueChangeEventArgs e)
         {
-            int value = e.OldValue;
-            int oldValue = e.NewValue;
-            if (value == (int) highlightAzimuth.Value)
+            int oldValue = e.OldValue;
+            int newValue = e.NewValue;
+            if (oldValue == (int) highlightAzimuth.Value)
             {
-                highlightAzimuth.Value = oldValue;
+                highlightAzimuth.Value = newValue;
             }
         }
 
         private void SunShadowElevation_OnWidgetPositionChanged(object sender, ValueChangeEventArgs e)
         {
-            int value = e.OldValue;
-            int oldValue = e.NewValue;
-            if (value == (int) ucHighlightElevation.Value)
+            int oldValue = e.OldValue;
+            int newValue = e.NewValue;
+            if (oldValue == (int) ucHighlightElevation.Value)
             {
-                ucHighlightElevation.Value = oldValue;
+                ucHighlightElevation.Value = newValue;
             }
         }
     }
