@@ -38,10 +38,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             }
         }
 
-        private void Vm_PropertyChanged(object x, System.ComponentModel.PropertyChangedEventArgs y)
+        private void Vm_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             //refresh the Sun shadow & Highlight settings properties.
-            if (y.PropertyName.Equals("IsSunShadowEnabled") || y.PropertyName.Equals("IsHighlightEnabled"))
+            if (e.PropertyName.Equals("IsSunShadowEnabled") || e.PropertyName.Equals("IsHighlightEnabled"))
             {
                 _propertyGrid.Invalidate();
             }

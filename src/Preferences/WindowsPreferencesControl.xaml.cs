@@ -23,9 +23,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Preferences
             var viewModel = DataContext as WindowsPreferencesViewModel;
             this.PropertyGrid.SelectedObject = viewModel;
             if (viewModel != null)
-                viewModel.PropertyChanged += (x, y) =>
+                viewModel.PropertyChanged += (source, args) =>
                     {
-                        if (y.PropertyName.Equals("RestrictDecimals"))
+                        if (args.PropertyName.Equals("RestrictDecimals"))
                         {
                             PropertyGrid.Invalidate();
                         }
