@@ -9,22 +9,22 @@ namespace TeltaTro.RasterEngine.UI.Controls
             args.IsHidden = false;
             base.Filter(selectedObject, item, args);
 
-            var pDataSet = selectedObject as SlopeAspectViewModel;
-            if (pDataSet != null)
+            var vm = selectedObject as SlopeAspectViewModel;
+            if (vm != null)
             {
                 if (item.PropertyId.Equals("ID_SlopeUnit") || item.PropertyId.Equals("ID_Curvature_Type"))
                 {
-                    if (pDataSet.SelectedGridType == GridType.Aspect)
+                    if (vm.SelectedGridType == GridType.Aspect)
                         args.IsHidden = true;
                 }
 
-                if (item.PropertyId.Equals("ID_SlopeUnit") && pDataSet.SelectedGridType == GridType.Curvature)
+                if (item.PropertyId.Equals("ID_SlopeUnit") && vm.SelectedGridType == GridType.Curvature)
                     args.IsHidden = true;
-                if (item.PropertyId.Equals("ID_Curvature_Type") && pDataSet.SelectedGridType == GridType.Slope)
+                if (item.PropertyId.Equals("ID_Curvature_Type") && vm.SelectedGridType == GridType.Slope)
                     args.IsHidden = true;
 
                 if (item.PropertyName.Equals("RecentFieldBandDetails") || item.PropertyId.Equals("ID_FieldBandSelect"))
-                    args.IsHidden = !pDataSet.SinglefieldBandSelector.IsVisible;
+                    args.IsHidden = !vm.SinglefieldBandSelector.IsVisible;
                 
             }
         }
