@@ -132,10 +132,10 @@ namespace TeltaTro.RasterEngine.UI.Controls
             {
                 if (vm.QualityMode.SelectedIndex == 1)
                 {
-                    var flag = MiUtility.Instance.TableList.Any(v => v.ImageFileName == vm.SelectedFile);
+                    var isRasterOpen = MiUtility.Instance.TableList.Any(v => v.ImageFileName == vm.SelectedFile);
                     var exMgr = new ExceptionManager();
                     var res = MessageBox.Show(Strings.ResourceManager.GetString("Statistics_CloseMessage"), Strings.ResourceManager.GetString("TeltaTro_Raster_Title"), MessageBoxButton.YesNo, MessageBoxImage.Information);
-                    if (!flag && res == MessageBoxResult.Yes)
+                    if (!isRasterOpen && res == MessageBoxResult.Yes)
                     {
                         vm.Cal();
                         vm.RasterInputSelector.CombinedRasterList.Remove(vm.SelectedRaster);
