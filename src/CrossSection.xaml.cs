@@ -333,10 +333,10 @@ namespace TeltaTro.RasterEngine.UI.Controls {
 
 
             string str = inputStr;
-            int num = 0;
-            while (num < str.Length)
+            int index = 0;
+            while (index < str.Length)
             {
-                var character = str[num];
+                var character = str[index];
                 if (char.IsLetterOrDigit(character))
                 {
                     if (lastCharWasSpecial)
@@ -350,7 +350,7 @@ namespace TeltaTro.RasterEngine.UI.Controls {
                 {
                     lastCharWasSpecial = true; ;
                 }
-                num++;
+                index++;
             }
 
 
