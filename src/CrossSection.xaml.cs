@@ -187,9 +187,6 @@ namespace TeltaTro.RasterEngine.UI.Controls {
         }
 
         private void OnExportChartClick(object sender, RoutedEventArgs e) {
-            var eventArgs = new FileUIEventArgs();
-            eventArgs.Filters = "Jpeg files|*.jpg|Bmp Files|*.bmp|PNG Files|*.png|Tiff Files|*.tif|Gif Files|*.gif";
-            eventArgs.Title = Strings.ResourceManager.GetString("CrossSection_ExportChart");
             var vm = DataContext as ProfilingBaseVM;
             string fileName = string.Empty;
             if (vm != null)
