@@ -418,7 +418,7 @@ namespace TeltaTro.RasterEngine.UI.Controls {
             if (value is CrossSectionOptionsViewModel)
             {
                 var options = value as CrossSectionOptionsViewModel;
-                if ((value as CrossSectionOptionsViewModel).ShowXAxisLabel)
+                if (options.ShowXAxisLabel)
                     frameType = frameType | ChartOuterFrame.Bottom;
                 if (options.ShowYAxisLabel)
                     frameType = frameType | ChartOuterFrame.Left;
