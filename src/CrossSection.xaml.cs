@@ -221,13 +221,13 @@ namespace TeltaTro.RasterEngine.UI.Controls {
                 (int)(scale * bounds.Height), 96 * scale, 96 * scale,
                 PixelFormats.Pbgra32);
 
-            var drawingvisual = new DrawingVisual();
-            using (var context = drawingvisual.RenderOpen()) {
+            var backgroundVisual = new DrawingVisual();
+            using (var context = backgroundVisual.RenderOpen()) {
                 context.DrawRectangle(Brushes.White, null,
                                       new Rect(new Point(0, 0), bounds.Size));
             }
 
-            renderTargetBitmap.Render(drawingvisual);
+            renderTargetBitmap.Render(backgroundVisual);
 
             ChartHeaderLeftPanel.Visibility = Visibility.Collapsed;
             ChartHeaderRightPanel.Visibility = Visibility.Collapsed;
