@@ -388,9 +388,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                     PropertyGridItem grdItem = bindinggroup.Items[0] as PropertyGridItem;
                     if (grdItem != null)
                     {
-                        SinglePointXy viewmodle = grdItem.PropertyValue as SinglePointXy;
+                        SinglePointXy pointXy = grdItem.PropertyValue as SinglePointXy;
                         object xCoordinate;
-                        bool isXValid = bindinggroup.TryGetValue(viewmodle, "XCoordinate", out xCoordinate);
+                        bool isXValid = bindinggroup.TryGetValue(pointXy, "XCoordinate", out xCoordinate);
                         if (isXValid)
                         {
                             double xcoord;
@@ -398,7 +398,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                         }
 
                         object yCoordinate;
-                        bool isYValid = bindinggroup.TryGetValue(viewmodle, "YCoordinate", out yCoordinate);
+                        bool isYValid = bindinggroup.TryGetValue(pointXy, "YCoordinate", out yCoordinate);
                         if (isYValid)
                         {
                             double ycoord;
