@@ -291,8 +291,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
             if (item.PropertyId.Equals("ID_ViewShedOptions_SweepAngle") && selectedObject is SinglePointMoreOptions)
             {
-                var points = selectedObject as SinglePointMoreOptions;
-                args.IsHidden = !points.ViewShedSinglePointUseSweepAngle;
+                var singlePointOptions = selectedObject as SinglePointMoreOptions;
+                args.IsHidden = !singlePointOptions.ViewShedSinglePointUseSweepAngle;
             }
 
             // Hide filter width option if smoothing is false
