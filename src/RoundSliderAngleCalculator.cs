@@ -11,8 +11,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             var rad = GetAngleR(currentPosition, slider.Width / 2);
             var outputAngle = (int)((slider.Maximum - slider.Minimum) * rad / (2 * Math.PI));
 
-            var result = outputAngle >= slider.MaxAngle ? (int)slider.Value : outputAngle;
-            return result;
+            return outputAngle >= slider.MaxAngle ? (int)slider.Value : outputAngle;
         }
 
         private static double GetAngleR(Point pos, double radius)
