@@ -102,7 +102,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
             reverseFigure.Segments.Add(line);
 
             //Create an arc segment from the origin to the final point
-            var arc1 = new ArcSegment
+            var arc = new ArcSegment
             {
                 Size = new Size(this.Width, this.Height),
                 RotationAngle = 0,
@@ -113,7 +113,7 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
             // IsLargeArc false together with the clockwise sweep selects the short arc bulging
             // toward the top right; changing either picks another of the possible arcs.
-            reverseFigure.Segments.Add(arc1);
+            reverseFigure.Segments.Add(arc);
 
             //Indicate whether the figure's region is filled.
             reverseFigure.IsClosed = true;
