@@ -91,15 +91,15 @@ namespace TeltaTro.RasterEngine.UI.Controls
         private void SetPathData()
         {
             //Create a Path Figure 
-            var reverseFigure = new PathFigure();
+            var sectorFigure = new PathFigure();
 
             //locate the start point of the Path.
-            reverseFigure.StartPoint = new Point(0, this.Height);
+            sectorFigure.StartPoint = new Point(0, this.Height);
 
             //Create a line segment to the origin
             var line = new LineSegment { Point = new Point(0, 0) };
 
-            reverseFigure.Segments.Add(line);
+            sectorFigure.Segments.Add(line);
 
             //Create an arc segment from the origin to the final point
             var arc = new ArcSegment
@@ -113,19 +113,19 @@ namespace TeltaTro.RasterEngine.UI.Controls
 
             // IsLargeArc false together with the clockwise sweep selects the short arc bulging
             // toward the top right; changing either picks another of the possible arcs.
-            reverseFigure.Segments.Add(arc);
+            sectorFigure.Segments.Add(arc);
 
             //Indicate whether the figure's region is filled.
-            reverseFigure.IsClosed = true;
+            sectorFigure.IsClosed = true;
 
             //Define a geometry for the figure
-            var reversePathGeometry = new PathGeometry();
+            var sectorGeometry = new PathGeometry();
 
             //Set the path geometry
-            reversePathGeometry.Figures = new PathFigureCollection { reverseFigure };
+            sectorGeometry.Figures = new PathFigureCollection { sectorFigure };
 
             //Final PathGeometry
-            sectorPath.Data = reversePathGeometry;
+            sectorPath.Data = sectorGeometry;
         }
     }
 }
