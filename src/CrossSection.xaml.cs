@@ -187,9 +187,6 @@ namespace TeltaTro.RasterEngine.UI.Controls {
         }
 
         private void OnExportChartClick(object sender, RoutedEventArgs e) {
-            var eventArgs = new FileUIEventArgs();
-            eventArgs.Filters = "Jpeg files|*.jpg|Bmp Files|*.bmp|PNG Files|*.png|Tiff Files|*.tif|Gif Files|*.gif";
-            eventArgs.Title = Strings.ResourceManager.GetString("CrossSection_ExportChart");
             var vm = DataContext as ProfilingBaseVM;
             string fileName = string.Empty;
             if (vm != null)
@@ -224,13 +221,13 @@ namespace TeltaTro.RasterEngine.UI.Controls {
                 (int)(scale * bounds.Height), 96 * scale, 96 * scale,
                 PixelFormats.Pbgra32);
 
-            var drawingvisual = new DrawingVisual();
-            using (var context = drawingvisual.RenderOpen()) {
+            var backgroundVisual = new DrawingVisual();
+            using (var context = backgroundVisual.RenderOpen()) {
                 context.DrawRectangle(Brushes.White, null,
                                       new Rect(new Point(0, 0), bounds.Size));
             }
 
-            renderTargetBitmap.Render(drawingvisual);
+            renderTargetBitmap.Render(backgroundVisual);
 
             ChartHeaderLeftPanel.Visibility = Visibility.Collapsed;
             ChartHeaderRightPanel.Visibility = Visibility.Collapsed;
@@ -333,10 +330,10 @@ namespace TeltaTro.RasterEngine.UI.Controls {
 
 
             string str = inputStr;
-            int num = 0;
-            while (num < str.Length)
+            int index = 0;
+            while (index < str.Length)
             {
-                var character = str[num];
+                var character = str[index];
                 if (char.IsLetterOrDigit(character))
                 {
                     if (lastCharWasSpecial)
@@ -350,7 +347,7 @@ namespace TeltaTro.RasterEngine.UI.Controls {
                 {
                     lastCharWasSpecial = true; ;
                 }
-                num++;
+                index++;
             }
 
 
@@ -421,7 +418,7 @@ namespace TeltaTro.RasterEngine.UI.Controls {
             if (value is CrossSectionOptionsViewModel)
             {
                 var options = value as CrossSectionOptionsViewModel;
-                if ((value as CrossSectionOptionsViewModel).ShowXAxisLabel)
+                if (options.ShowXAxisLabel)
                     frameType = frameType | ChartOuterFrame.Bottom;
                 if (options.ShowYAxisLabel)
                     frameType = frameType | ChartOuterFrame.Left;

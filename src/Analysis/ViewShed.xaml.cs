@@ -291,8 +291,8 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
 
             if (item.PropertyId.Equals("ID_ViewShedOptions_SweepAngle") && selectedObject is SinglePointMoreOptions)
             {
-                var points = selectedObject as SinglePointMoreOptions;
-                args.IsHidden = !points.ViewShedSinglePointUseSweepAngle;
+                var singlePointOptions = selectedObject as SinglePointMoreOptions;
+                args.IsHidden = !singlePointOptions.ViewShedSinglePointUseSweepAngle;
             }
 
             // Hide filter width option if smoothing is false
@@ -388,9 +388,9 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                     PropertyGridItem grdItem = bindinggroup.Items[0] as PropertyGridItem;
                     if (grdItem != null)
                     {
-                        SinglePointXy viewmodle = grdItem.PropertyValue as SinglePointXy;
+                        SinglePointXy pointXy = grdItem.PropertyValue as SinglePointXy;
                         object xCoordinate;
-                        bool isXValid = bindinggroup.TryGetValue(viewmodle, "XCoordinate", out xCoordinate);
+                        bool isXValid = bindinggroup.TryGetValue(pointXy, "XCoordinate", out xCoordinate);
                         if (isXValid)
                         {
                             double xcoord;
@@ -398,7 +398,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Analysis
                         }
 
                         object yCoordinate;
-                        bool isYValid = bindinggroup.TryGetValue(viewmodle, "YCoordinate", out yCoordinate);
+                        bool isYValid = bindinggroup.TryGetValue(pointXy, "YCoordinate", out yCoordinate);
                         if (isYValid)
                         {
                             double ycoord;
