@@ -1,4 +1,4 @@
-// The clip job: ClipFilter over ClipViewModel for each region type, a clip run reaching the engine
+// The clip tool: ClipFilter over ClipViewModel for each region type, a clip run reaching the engine
 // with the rectangle chosen, and the region taken from the host's selection.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The convert job: ConvertFilter over ConvertViewModel, the advanced output settings, edited as
+// The convert tool: ConvertFilter over ConvertViewModel, the advanced output settings, edited as
 // the advanced panel edits them, reaching the engine, and the batch input, run file by file.
 using System;
 using System.Collections.Generic;

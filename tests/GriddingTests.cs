@@ -1,4 +1,4 @@
-// The gridding job: GriddingCustomFilter over GridCreationViewModel for each gridding method and
+// The gridding tool: GriddingCustomFilter over GridCreationViewModel for each gridding method and
 // the rules of the methods' options, GriddingOptionsFilter over the data conditioning, clipping and
 // LAS options, GriddingPropertyFilter over the properties of file groups, the multi-file input and
 // the data conditioning as the panels hand them over, and a run reaching the engine with the

@@ -1,4 +1,4 @@
-// The merge job: MergeOptionsFilter over MergeViewModel and its options, a merge run reaching the
+// The merge tool: MergeOptionsFilter over MergeViewModel and its options, a merge run reaching the
 // engine with the rasters in order, and the primary raster that the list keeps.
 using System;
 using System.Collections.Generic;

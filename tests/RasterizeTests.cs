@@ -1,4 +1,4 @@
-// The rasterize job: RasterizeOptionsFilter over RasterizeViewModel and its options for each
+// The rasterize tool: RasterizeOptionsFilter over RasterizeViewModel and its options for each
 // foreground value type, and a rasterize run handing the engine the vector table.
 using System.Collections.Generic;
 using System.Linq;

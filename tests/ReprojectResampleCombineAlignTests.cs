@@ -1,4 +1,4 @@
-// The reproject, resample, combine and align jobs: ReprojectFilter over ReprojectViewmodel with a
+// The reproject, resample, combine and align tools: ReprojectFilter over ReprojectViewmodel with a
 // reprojection run, resampling's cell size and run, a combine run over the rasters chosen, and
 // AlignFilter over AlignRasterViewModel, its options and its run.
 using System;

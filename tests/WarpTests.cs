@@ -1,4 +1,4 @@
-// The warp job: the control points entered in ControlPointVM (inserted, edited and deleted as the
+// The warp tool: the control points entered in ControlPointVM (inserted, edited and deleted as the
 // view's grid and buttons do) handed to the warp run.
 using System.IO;
 using TeltaTro.Engine;
