@@ -2,7 +2,6 @@
 // engine with the rasters in order, and the primary raster that the list keeps.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using TeltaTro.Engine;
@@ -145,7 +144,7 @@ namespace TeltaTro.RasterEngine.UI.Controls.Tests
             grids.GridsToMerge.Add(new MergeGridItem { GridFileName = "a.asc" });
             grids.GridsToMerge.Add(new MergeGridItem { GridFileName = "b.asc" });
             var changes = new List<string>();
-            ((INotifyPropertyChanged)grids.GridsToMerge[1]).PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+            grids.GridsToMerge[1].PropertyChanged += (s, e) => changes.Add(e.PropertyName);
 
             grids.GridsToMerge.RemoveAt(0);
 
