@@ -52,7 +52,7 @@ namespace TeltaTro.RasterEngine.Common
         Squared
     }
 
-    /// <summary>The types of gridding's point files: delimited text, x y z text, MapInfo interchange, band interleaved.</summary>
+    /// <summary>The types of gridding's point files: delimited text, x y z text, MIF interchange, band interleaved.</summary>
     public enum RasterInterpolationInputFileType
     {
         Ascii,
