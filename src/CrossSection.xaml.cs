@@ -345,7 +345,7 @@ namespace TeltaTro.RasterEngine.UI.Controls {
                 }
                 else
                 {
-                    lastCharWasSpecial = true; ;
+                    lastCharWasSpecial = true;
                 }
                 index++;
             }
